@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A placeable structure with no behaviour beyond the Structure base.
+/// </summary>
+public class ChuteLoader : Structure
+{
+
+}

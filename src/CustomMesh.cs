@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CustomMesh : MonoBehaviour {
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ItemAgent.
+/// </summary>
+public class Harvester : ItemAgent
+{
+
+}

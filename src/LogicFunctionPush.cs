@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LogicFunctionPush : LogicStructure
+{
+    public override void ReceiveValue(float valueToProcess)
+    {
+        SendPush();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members of its own.
+/// </summary>
+public class RailGraph : MonoBehaviour
+{
+
+
+}

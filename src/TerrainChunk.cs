@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no data or behaviour of its own.
+/// </summary>
+public class TerrainChunk : MonoBehaviour
+{
+
+
+
+}
