@@ -62,7 +62,7 @@ public class AutoMover : ItemConveyor
         moveDir = data.IntProperty("dir");
         // Movers that were idle or had arrived need a fresh path; others resume on their saved
         // path.
-        if(moveState == MoveState.ReachedTarget || moveState == MoveState.None)
+        if(moveState == MoveState.ReachedTarget || moveState == MoveState.Idle)
         {
             pathState = PathfindState.None;
         }
@@ -107,7 +107,7 @@ public class AutoMover : ItemConveyor
     {
         if(TimeManager.isPaused) return;
 
-        if(moveState == MoveState.None) return;
+        if(moveState == MoveState.Idle) return;
 
         // A cooldown of 0 still enters this block once; the wait only ends after it drops to zero
         // or below.

@@ -725,7 +725,7 @@ public class DropOffItem : MoveItem
         else if(null != target.behaviorTarget && target.behaviorTarget is Building)
         {
             Building b = (Building)target.behaviorTarget;
-            if(b.productionState == ProductionState.Idle)
+            if(b.productionState == ProductionState.None)
             {
                 if(!target.isSpecified)
                     target.Clear();

@@ -532,7 +532,7 @@ public class Building : BehaviorTarget
             return ProductionBlockReason.NoRecipe;
         }
 
-        if (currentlyProducingRecipe.category == RecipeCategory.Crafting)
+        if (currentlyProducingRecipe.category == RecipeCategory.DefaultItem)
         {
             //Check for space in inventory
             if (!inventory.HasSpaceForProductionOutput(currentlyProducingRecipe.outputs))
@@ -1833,7 +1833,7 @@ public class Building : BehaviorTarget
         List<ItemType> types = inventory.UniqueDesignatedOrAvailableTypes();  //Warning- don't use uniqueownedkeys because this is an upstream method
         // For crafting recipes, input types are never offered for pickup, so agents cannot take
         // ingredients back out.
-        if (activeRecipe != null && activeRecipe.category == RecipeCategory.Crafting)
+        if (activeRecipe != null && activeRecipe.category == RecipeCategory.DefaultItem)
         {
             //IF we're not an agent replicator, remove any specified input types unless they're in the output
             types.RemoveAll(x => Item.MatchesFilterList(x, activeRecipe.uniqueInputs));
@@ -1992,7 +1992,7 @@ public class Building : BehaviorTarget
 				continue;
 			}
 
-            if (ap.accessNode.navModifier != NavModifierType.None)
+            if (ap.accessNode.navModifier != NavModifier.None)
                 continue;
 
             //Only path out from conveyor and chutes

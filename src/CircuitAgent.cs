@@ -24,7 +24,7 @@ public class CircuitAgent : MonoBehaviour {
 
 	public void UpdateDisplay() {
 		Color c = CircuitUtility.ColorForSignalColor (carriedColor);
-		if (carriedSignal != SignalType.Origin) {
+		if (carriedSignal != SignalType.None) {
 			iconRenderer.material.color = c;
 			iconRenderer.material.SetColor ("_EmissionColor", c);
 			basicRenderer.enabled = false;

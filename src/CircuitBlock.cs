@@ -43,7 +43,7 @@ public class CircuitBlock : MonoBehaviour {
 		node.consumedSignal = consumedSignal;
 		// Only the Origin colour gets production rate 1. The name set later for a producer,
 		// consumer or filter replaces this one.
-		if (color == ColorType.Origin) {
+		if (color == ColorType.None) {
 			node.productionRate = 1;
 			newNode.name = "Node Origin";
 		}
@@ -241,7 +241,7 @@ public class CircuitBlock : MonoBehaviour {
 	/// nodes.
 	/// </summary>
 	public void PropagateColorRestrictionToJunction(ColorType c, CircuitPipe p) {
-		if (p.filterColor != ColorType.Origin)
+		if (p.filterColor != ColorType.None)
 			return;
 
 		p.filterColor = c;

@@ -150,7 +150,7 @@ public class CircuitNode : MonoBehaviour {
 			CircuitGridManager.Instance.agentCollectTimers.Add(0);
 			CircuitGridManager.Instance.money ++;
 		} else if (IsSignalProducer()) {
-			if (a.state == AgentState.Ready) {
+			if (a.state == AgentState.Origin) {
 				a.carriedSignal = producedSignal;
 				a.carriedColor = producedColor;
 				a.state = AgentState.Carry;

@@ -134,7 +134,7 @@ public class CircuitPipe : MonoBehaviour {
     /// pipe of the same colour or leaving a consumer.
     /// </summary>
     public bool CanAcceptAgent(CircuitAgent agent) {
-        if (agent.state == AgentState.Ready) {
+        if (agent.state == AgentState.Origin) {
             return true;
         }
         if (filterColor != ColorType.Black) {

@@ -136,7 +136,7 @@ public class CraftButton : ListItem {
             // it's auto crafting, no manual trigger
 
             // if same recipe && producing
-            if(null != building.currentlyProducingRecipe && this.recipe.type == building.currentlyProducingRecipe.type && ProductionState.Active != building.productionState) {
+            if(null != building.currentlyProducingRecipe && this.recipe.type == building.currentlyProducingRecipe.type && ProductionState.None != building.productionState) {
 
                 if(ProductionState.Producing == building.productionState) {
                     Menu.ShowTimedMessage("Already producing");

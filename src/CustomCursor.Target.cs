@@ -303,7 +303,7 @@ public class CursorTarget {
 			} else if (CustomCursor.Instance.primaryCursorMode == CustomCursorMode.BlockStructure) {
 				// in block mode, we can always action the structure's adjacent block
 				actionUpwards = true;
-			} else if (cursorHitDir == 8 && Structure.PathTypeForStructureTop(structure.type) != StructurePathType.None) {
+			} else if (cursorHitDir == 8 && Structure.PathTypeForStructureTop(structure.type) != NavPathType.None) {
 				// top action, structure type has an external path
 				actionUpwards = true;
 			}
@@ -342,7 +342,7 @@ public class CursorTarget {
 			cursorHitGridY = actionPosition.y;
 			cursorHitDir = 8;
 		} else if (null != conveyor) {
-			Node cNode = conveyor.occupiedNode;
+			NavData cNode = conveyor.occupiedNode;
 			if (null != cNode) {
 				actionPosition = cNode.position;
 				hitPos = cNode.position;

@@ -136,7 +136,7 @@ public class Data {
         // Store enum values for iteration
         recipeTypes = new List<RecipeType>();
         foreach (RecipeType t in System.Enum.GetValues(typeof(RecipeType))) {
-            if (t != RecipeType.Invalid) { recipeTypes.Add(t); }
+            if (t != RecipeType.None) { recipeTypes.Add(t); }
         }
 
         structureTypes = new List<StructureType>();

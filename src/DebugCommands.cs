@@ -150,13 +150,13 @@ public class DebugCommands : MonoBehaviour
 		}
 		if (command == "logic") {
 			foreach (Building b in BuildingManager.Instance.buildings.GetList(BuildingType.Extractor)) {
-				BlockManager.Instance.CreateStructure(StructureType.ExtractorLogic, b.block.Position.LogicPos, 0, true);
+				BlockManager.Instance.CreateStructure(StructureType.ManaProducer, b.block.Position.LogicPos, 0, true);
 			}
 			foreach (Building b in BuildingManager.Instance.buildings.GetList(BuildingType.Diffuser)) {
-				BlockManager.Instance.CreateStructure(StructureType.DiffuserLogic, b.block.Position.LogicPos, 0, true);
+				BlockManager.Instance.CreateStructure(StructureType.ManaDiffuser, b.block.Position.LogicPos, 0, true);
 			}
 			foreach (Building b in BuildingManager.Instance.buildings.GetList(BuildingType.LumberMill)) {
-				BlockManager.Instance.CreateStructure(StructureType.LumberMillLogic, b.block.Position.LogicPos, 0, true);
+				BlockManager.Instance.CreateStructure(StructureType.ManaConsumer, b.block.Position.LogicPos, 0, true);
 			}
 		}
 		if (command == "remove invalid") {

@@ -57,7 +57,8 @@ public enum BehaviorCategory
     Default,
     Command,
     Interrupt,
-    SubBehavior
+    SubBehavior,
+    BaseBehavior
 }
 
 public enum BehaviorReqType
@@ -290,7 +291,9 @@ public enum GroundFillState
     SteepRamp,
     SteepUneven,
     CliffBase,
-    CliffSide
+    CliffSide,
+    Water,
+    Clear
 }
 
 public enum GroundType
@@ -742,13 +745,6 @@ public enum PathErrorType
     NullStartNode,
     ZeroPathLength,
     SafetyCountExceeded
-}
-
-public enum PathType
-{
-    None,
-    Flat,
-    Ramp
 }
 
 public enum PathfindState

@@ -635,7 +635,7 @@ public class GameManager : MonoBehaviour
         // on the success path. On failure nothing here resets it.
         isLoading = true;
         LoadResult loadResult = TryLoad( gameToLoad);
-        if( loadResult != LoadResult.Success)
+        if( loadResult != LoadResult.OK)
         {
             Menu.Instance.modalMessagePanel.ShowOKMessage( TextDisplay.LabelForLoadResult( loadResult), MenuFunction.Welcome);
         }

@@ -71,7 +71,7 @@ public class GridData {
 
 	public void LoadLocalTerrainMetadata () {
 		this.terrainFillState = BlockManager.Instance.TerrainFillStateForPos(this.position).fillState;
-		if (this.terrainFillState == GroundFillState.Filled) {
+		if (this.terrainFillState == GroundFillState.Full) {
 			// A filled cell counts as on terrain only if the cell below has some fill.
 			this.isOnTerrain = BlockManager.Instance.TerrainFillStateForPos(this.position.Down).fillState == GroundFillState.None ? false : true;
 

@@ -48,7 +48,7 @@ public class ItemSlot {
 		
 	}
 
-	public ItemSlot(SlotType slotType, ItemType itemType, int rawCapacity) {
+	public ItemSlot(SlotType slotType, ItemType itemType, int rawCapacity = 1) {
 		type = slotType;
 		designatedItemType = itemType;
 		this.rawCapacity = rawCapacity;

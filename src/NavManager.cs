@@ -894,7 +894,7 @@ public class NavManager : MonoBehaviour
                             // occupyingAgent is read without a null check. This relies on
                             // isOccupied being set only by SetOccupied, which keeps the two in
                             // step.
-                            if (activeSearchNeighbor.occupyingAgent.moveState == ItemConveyorMoveState.Idle &&
+                            if (activeSearchNeighbor.occupyingAgent.moveState == MoveState.Idle &&
                                 activeSearchNeighbor != searchCondition.targetNode)
                             {
                                 continue;

@@ -47,7 +47,7 @@ public class Person : ItemAgent {
 
         // Progress advances five cycles per game second and wraps, so 0.2 game seconds is one full
         // bob.
-        if (this.moveState == ItemAgent.MoveState.Moving) {
+        if (this.moveState == MoveState.Moving) {
             this.walkAnimationProgress += TimeManager.deltaGameTime * 5f;
             this.walkAnimationProgress = this.walkAnimationProgress % 1f;
         } else if (this.walkAnimationProgress > 0f && this.walkAnimationProgress < 1f) {
@@ -65,7 +65,7 @@ public class Person : ItemAgent {
     /// </summary>
     protected override void ConfigureVisibleItems() {
         ItemType anyCarriedItemType = inventory.AnyItem();
-        if (anyCarriedItemType == ItemType.Nothing) {
+        if (anyCarriedItemType == ItemType.None) {
             if (null != carriedItem) {
                 carriedItem.SetActive(false);
             }

@@ -108,7 +108,7 @@ public class TargetInventoryPanel : MonoBehaviour
                 }
                 supplyRow.AddItem(t);
             }
-            if (displayedTarget.activeRecipe.category == RecipeCategory.Crafting)
+            if (displayedTarget.activeRecipe.category == RecipeCategory.DefaultItem)
             {
                 foreach (var t in displayedTarget.activeRecipe.uniqueOutputs)
                 {

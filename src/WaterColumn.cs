@@ -54,14 +54,10 @@ public class WaterColumn : MonoBehaviour
     public float startFill;
 
 
-    /// <summary>
-    /// Flow arrays are sized by TankManager.flowDirMax while the direction loops below also use
-    /// WaterManager.flowDirMax, so the two must stay equal.
-    /// </summary>
     private void Awake()
     {
-        outFlow = new float[TankManager.flowDirMax];
-        inFlow = new float[TankManager.flowDirMax];
+        outFlow = new float[WaterManager.flowDirMax];
+        inFlow = new float[WaterManager.flowDirMax];
         neighbors = new WaterColumn[WaterManager.neighborMax];
         neighborEdges = new float[WaterManager.flowDirMax];
         flowEdges = new float[WaterManager.flowDirMax];
@@ -278,7 +274,7 @@ public class WaterColumn : MonoBehaviour
     {
         if (frozen)
         {
-            for (int i = 0; i < TankManager.flowDirMax; i++)
+            for (int i = 0; i < WaterManager.flowDirMax; i++)
             {
                 outFlow[i] = 0;
             }
@@ -286,7 +282,7 @@ public class WaterColumn : MonoBehaviour
         float topOfWater = GlobalFill();
         bool overFlow = false;
         frameFlowOut = 0;
-        for (int i = 0; i < TankManager.flowDirMax; i++)
+        for (int i = 0; i < WaterManager.flowDirMax; i++)
         {
             WaterColumn neighbor = neighbors[i];
             if (null == neighbor)
@@ -308,7 +304,7 @@ public class WaterColumn : MonoBehaviour
                         {
                             neighbor.isActive = true;
                             neighbor.LoadNeighbors();
-                            for (int j = 0; j < TankManager.flowDirMax; j++)
+                            for (int j = 0; j < WaterManager.flowDirMax; j++)
                             {
                                 WaterColumn n = neighbor.neighbors[j];
                                 if (null != n)
@@ -407,7 +403,7 @@ public class WaterColumn : MonoBehaviour
     public void Flow()
     {
         startFill = fillAmount;
-        for (int i = 0; i < TankManager.flowDirMax; i++)
+        for (int i = 0; i < WaterManager.flowDirMax; i++)
         {
             int inverseDir = GridData.Inverse(i);
             WaterColumn icn = neighbors[inverseDir];

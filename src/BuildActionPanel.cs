@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BuildActionPanel {
+	public void ClearAlerts() { }
+	public void Hide() { }
+	public void OnSelectPressed() { }
+	public void SetBuildItem(CursorAction primaryAction) { }
+	public void Show() { }
+	public void TestAlerts() { }
+	public ActionStatusBar /*invented*/ actionStatusBar;
+	public bool isStale;
+	public StatusBarBounceEffect /*invented*/ statusBarBounceEffect;
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ChargeProgressItem : GridItem {
+	public void LoadProgress(ProgressValue p) { }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CursorPreview {
+	public void UpdatePreview() { }
+	public bool isStale;
+	public List<GridPos> previewPath;
+}

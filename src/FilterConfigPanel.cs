@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FilterConfigPanel {
+	public void Hide() { }
+	public void ShowFiltersForGridItem(ConfigurableProperty configurableProperty) { }
+}

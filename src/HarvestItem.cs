@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HarvestItem : PickUpItem {
+	public void ConfigureHarvest(ItemType itemType, NavData initialHarvestNode) { }
+	public void ConfigureHarvestFromUnspecified(List<ItemType> harvestTypes, GridPos position) { }
+}

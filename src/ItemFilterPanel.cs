@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemFilterPanel {
+	public void Hide() { }
+	public void ShowFromProperty(ConfigurableItem configurableItem) { }
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemPickerPanel {
+	public void ShowList(List<object> options, System.Action<object> /*unknown delegate type*/ onSelected) { }
+}

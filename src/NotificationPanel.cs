@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NotificationPanel {
+	public void PlayOrQueueNotification(Notification notification) { }
+	public void Reset() { }
+}

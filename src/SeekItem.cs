@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SeekItem : Behavior {
+	public List<ItemType> validItemTypes;
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TerrainRevealTrigger : MonoBehaviour {
+	public void OnHighlightStateChanged(bool flag) { }
+	public void Reveal() { }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace InControl {
+	public enum Key {
+		A,
+		B,
+		Backquote,
+		C,
+		D,
+		Delete,
+		E,
+		Escape,
+		F,
+		F1,
+		F10,
+		F11,
+		F2,
+		F3,
+		F4,
+		F5,
+		G,
+		H,
+		Key1,
+		Key2,
+		Key3,
+		Key4,
+		Key5,
+		Key6,
+		Key7,
+		Key8,
+		LeftShift,
+		M,
+		Period,
+		Q,
+		R,
+		Return,
+		S,
+		Space,
+		T,
+		Tab,
+		W,
+		X,
+		Z,
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace InControl {
+	public class KeyBindingSource : BindingSource {
+		public KeyBindingSource(Key key) { }
+	}
+}

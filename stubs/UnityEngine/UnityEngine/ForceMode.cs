@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public enum ForceMode {
+		Impulse,
+	}
+}

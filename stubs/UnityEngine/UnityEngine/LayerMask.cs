@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public struct LayerMask {
+	}
+}

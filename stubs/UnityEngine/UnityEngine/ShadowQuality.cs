@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public enum ShadowQuality {
+		All,
+		Disable,
+		HardOnly,
+	}
+}

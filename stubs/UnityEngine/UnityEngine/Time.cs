@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public static class Time {
+		public static float deltaTime { get; }
+		public static float time { get; }
+	}
+}
