@@ -1,0 +1,4 @@
+using Xunit;
+
+// The game keeps static singletons, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
