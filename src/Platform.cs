@@ -1,7 +1,7 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
-public class Platform {
+/// <summary>
+/// The platform layer StartupManager places at launch; the standalone build adds nothing to it.
+/// </summary>
+public class Platform : MonoBehaviour {
 }
