@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for FullSerializer's fsAotVersionInfo: the version data an AOT converter reports.
 namespace FullSerializer {
 	public struct fsAotVersionInfo {
 	}

@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
+// Stand-in for Unity's standard-assets image effect ScreenSpaceAmbientOcclusion: nothing is drawn.
 using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects {

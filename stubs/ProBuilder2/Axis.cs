@@ -1,9 +1,0 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-namespace ProBuilder2.Common {
-	public enum Axis {
-		Up,
-	}
-}
