@@ -1,8 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's IPointerExitHandler: the stand-in's pointer never hovers UI, so it is not called.
 namespace UnityEngine.EventSystems {
 	public interface IPointerExitHandler {
+		void OnPointerExit(PointerEventData eventData);
 	}
 }

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's PointerEventData: the pointer event passed to UI handlers.
 namespace UnityEngine.EventSystems {
 	public class PointerEventData {
 	}

@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's UI Image: holds the image's state; nothing is drawn.
 namespace UnityEngine.UI {
 	public class Image : Behaviour {
-		public Color color { get; set; }
-		public float fillAmount { get; set; }
-		public Sprite sprite { get; set; }
+		public Sprite sprite;
+		public Color color = Color.white;
+		public float fillAmount = 1f;
 	}
 }

@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's UI LayoutElement: holds the layout sizes; no layout is computed.
 namespace UnityEngine.UI {
 	public class LayoutElement : Behaviour {
-		public float minHeight { get; set; }
-		public float preferredWidth { get; set; }
+		public float minHeight;
+		public float preferredWidth;
 	}
 }

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's UI ScrollRect: nothing scrolls; the list's items are all reachable.
 namespace UnityEngine.UI {
 	public class ScrollRect : Behaviour {
 	}

@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's UI Text: holds the label's state; nothing is drawn.
 namespace UnityEngine.UI {
 	public class Text : Behaviour {
-		public TextAnchor alignment { get; set; }
-		public Color color { get; set; }
-		public string text { get; set; }
+		public string text = "";
+		public Color color = Color.white;
+		public TextAnchor alignment;
 	}
 }

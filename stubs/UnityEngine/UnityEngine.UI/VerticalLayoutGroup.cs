@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for Unity's UI VerticalLayoutGroup: no layout is computed.
 namespace UnityEngine.UI {
 	public class VerticalLayoutGroup : LayoutGroup {
 	}
