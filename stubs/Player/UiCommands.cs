@@ -1,7 +1,99 @@
 // Stand-in for the player's pointer and keyboard on Unity's UI: the input-script commands
 // `press NAME`, `type TEXT` and `screen`.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 public static class UiCommands {
-	public static void Press(string name) { }
-	public static void Type(string text) { }
-	public static void Screen() { }
+	// Clicks the first active, interactable Button (else Toggle) on a GameObject of that name.
+	public static void Press(string name) {
+		List<Behaviour> found = new List<Behaviour>();
+		found.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && IsShown(b) && b.gameObject.name == name));
+		found.AddRange(UnityEngine.Object.FindObjectsOfType<Toggle>().Where(t => t.interactable && IsShown(t) && t.gameObject.name == name));
+		if (found.Count == 0) {
+			Console.WriteLine("press: no active button or toggle named " + name);
+			return;
+		}
+		Behaviour first = InSceneOrder(found).First();
+		EventSystem.isPressingUi = true;
+		try {
+			if (first is Button button) {
+				button.onClick.Invoke();
+			} else {
+				Toggle toggle = (Toggle)first;
+				toggle.isOn = !toggle.isOn;
+			}
+		} finally {
+			EventSystem.isPressingUi = false;
+		}
+	}
+
+	// Types into the focused input field (else the only active one) and presses Enter.
+	public static void Type(string text) {
+		InputField field = InputField.focused;
+		if (field == null || !field.isFocused) {
+			InputField[] shown = UnityEngine.Object.FindObjectsOfType<InputField>().Where(IsShown).ToArray();
+			field = shown.Length == 1 ? shown[0] : null;
+		}
+		if (field == null) {
+			Console.WriteLine("type: no focused input field");
+			return;
+		}
+		field.text = text;
+		field.EndEdit();
+	}
+
+	// Prints every active Text that shows something, with its hierarchy path.
+	public static void Screen() {
+		IEnumerable<Text> texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => IsShown(t) && !string.IsNullOrEmpty(t.text));
+		foreach (Text t in InSceneOrder(texts)) {
+			Console.WriteLine(PathOf(t.transform) + ": " + t.text.Replace("\r", "").Replace('\n', ' '));
+		}
+	}
+
+	static bool IsShown(Behaviour b) {
+		return b.enabled && b.gameObject.activeInHierarchy;
+	}
+
+	static string PathOf(Transform t) {
+		return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
+	}
+
+	// Hierarchy order: by sibling index from the root down; roots keep the order they are found in.
+	static IEnumerable<T> InSceneOrder<T>(IEnumerable<T> items) where T : Component {
+		List<Transform> roots = new List<Transform>();
+		return items.Select(c => new { c, key = OrderKey(c.transform, roots) }).ToList()
+			.OrderBy(x => x.key, Comparer<List<int>>.Create(CompareKeys)).Select(x => x.c);
+	}
+
+	static List<int> OrderKey(Transform t, List<Transform> roots) {
+		List<int> key = new List<int>();
+		for (; t.parent != null; t = t.parent) {
+			int i = 0;
+			foreach (Transform sibling in t.parent) {
+				if (sibling == t) {
+					break;
+				}
+				i++;
+			}
+			key.Insert(0, i);
+		}
+		if (!roots.Contains(t)) {
+			roots.Add(t);
+		}
+		key.Insert(0, roots.IndexOf(t));
+		return key;
+	}
+
+	static int CompareKeys(List<int> a, List<int> b) {
+		for (int i = 0; i < a.Count && i < b.Count; i++) {
+			if (a[i] != b[i]) {
+				return a[i].CompareTo(b[i]);
+			}
+		}
+		return a.Count.CompareTo(b.Count);
+	}
 }
