@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for InControl's InputDevice: the stand-in has no game pads; bindings read the
+// keyboard and mouse and are passed no device.
 namespace InControl {
 	public class InputDevice {
 	}

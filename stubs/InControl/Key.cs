@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for InControl's Key: the keyboard keys the game binds (named as Unity's KeyCode,
+// with Key1..Key8 for Alpha1..Alpha8).
 namespace InControl {
 	public enum Key {
 		A,

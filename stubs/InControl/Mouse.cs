@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+// Stand-in for InControl's Mouse: the mouse controls the game binds.
 namespace InControl {
 	public enum Mouse {
 		LeftButton,
