@@ -1,8 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Saved chunk coordinate.
+/// </summary>
 public class CoordData {
 	public int x;
 	public int z;

@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Power entry of a block (Block.powerStructure); no member is read yet.
+/// </summary>
 public class PowerStructure {
 }

@@ -1,7 +1,13 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
+/// <summary>
+/// Saved structure state: what to recreate where, plus the subclass settings as properties.
+/// </summary>
 public class StructureData : PropertyList {
+	[XmlAttribute("t")]
+	public StructureType type;
+	[XmlAttribute("p")]
+	public string position;
+	[XmlAttribute("d")]
+	public int facingDir;
 }

@@ -1,11 +1,17 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// Per-type structure metadata as written to the game definition file.
+/// </summary>
 public class StructureDef {
-	public StructureDef(StructureType type, ScriptableStructureDef scriptableDef) { }
-	public StructureDef() { }
-	public List<int> internalAnchorPoints;
 	public StructureType type;
+	public List<int> internalAnchorPoints;
+
+	public StructureDef() {
+	}
+
+	public StructureDef(StructureType type, ScriptableStructureDef scriptableDef) {
+		this.type = type;
+		internalAnchorPoints = Data.AnchorsForPattern(scriptableDef.anchorPattern);
+	}
 }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class Utility {
-	public static UnityEngine.Quaternion RandomRotation() { return default; }
+	// A random turn about the vertical axis.
+	public static Quaternion RandomRotation() {
+		return Quaternion.Euler(0f, Random.Range(0f, 360f), 0f);
+	}
 }
