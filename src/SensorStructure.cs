@@ -14,6 +14,11 @@ public class SensorStructure : LogicStructure {
 		isQueuedForSend = true;
 	}
 
+	// A player's activation (ctrl-click) flips the sensor.
+	public override void Activate() {
+		Toggle();
+	}
+
 	// Points the sensor at a world position, stored relative to its own block.
 	public void SetOffsetFromWorld(GridPos actionPosition) {
 		GridPos p = block.Position;
