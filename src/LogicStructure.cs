@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// A node of a logic circuit. Links run from this structure to linkedStructures, which list it
