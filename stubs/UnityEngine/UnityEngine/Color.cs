@@ -1,24 +1,36 @@
-using System;
-using System.Collections.Generic;
+// Stand-in for Unity's engine: Color.
+using System.Globalization;
 
 namespace UnityEngine {
 	public struct Color {
-		public Color(float r, float g, float b, float a) { }
-		public Color(float r, float g, float b) { }
-		public static Color Lerp(Color a, Color b, float t) { return default; }
-		public float b;
-		public static Color black { get; }
-		public static Color blue { get; }
-		public static Color cyan { get; }
-		public float g;
-		public static Color gray { get; }
-		public static Color green { get; }
-		public static Color grey { get; }
-		public static Color magenta { get; }
-		public static Color operator *(Color a, float b) { return default; }
 		public float r;
-		public static Color red { get; }
-		public static Color white { get; }
-		public static Color yellow { get; }
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) : this(r, g, b, 1) { }
+
+		public static Color black { get { return new Color(0, 0, 0, 1); } }
+		public static Color white { get { return new Color(1, 1, 1, 1); } }
+		public static Color red { get { return new Color(1, 0, 0, 1); } }
+		public static Color green { get { return new Color(0, 1, 0, 1); } }
+		public static Color blue { get { return new Color(0, 0, 1, 1); } }
+		public static Color cyan { get { return new Color(0, 1, 1, 1); } }
+		public static Color magenta { get { return new Color(1, 0, 1, 1); } }
+		public static Color yellow { get { return new Color(1, 0.921568632f, 0.0156862754f, 1); } }
+		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+
+		public static Color Lerp(Color a, Color b, float t) {
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+
+		public static Color operator *(Color a, float b) { return new Color(a.r * b, a.g * b, a.b * b, a.a * b); }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
 	}
 }

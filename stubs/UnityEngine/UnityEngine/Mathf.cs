@@ -1,30 +1,82 @@
+// Stand-in for Unity's engine: Mathf, with Perlin gradient noise.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
 	public static class Mathf {
-		public static float Abs(float f) { return default; }
-		public static int Abs(int value) { return default; }
-		public static int CeilToInt(float f) { return default; }
-		public static float Clamp(float value, float min, float max) { return default; }
-		public static int Clamp(int value, int min, int max) { return default; }
-		public static float Clamp01(float value) { return default; }
-		public static float Cos(float f) { return default; }
-		public static int FloorToInt(float f) { return default; }
-		public const float Infinity = float.PositiveInfinity;
-		public static float InverseLerp(float a, float b, float value) { return default; }
-		public static float Lerp(float a, float b, float t) { return default; }
-		public static float Max(float a, float b) { return default; }
-		public static int Max(int a, int b) { return default; }
-		public static float Min(float a, float b) { return default; }
-		public static int Min(int a, int b) { return default; }
-		public static float Min(params float[] values) { return default; }
 		public const float PI = 3.14159274F;
-		public static float PerlinNoise(float x, float y) { return default; }
-		public static float Pow(float f, float p) { return default; }
-		public static float Round(float f) { return default; }
-		public static int RoundToInt(float f) { return default; }
-		public static float Sin(float f) { return default; }
-		public static float SmoothStep(float from, float to, float t) { return default; }
+		public const float Infinity = float.PositiveInfinity;
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int value) { return Math.Abs(value); }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Min(params float[] values) {
+			if (values.Length == 0) return 0;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+			return m;
+		}
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		// Halves round to even, as in Unity.
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return value < 0 ? 0 : value > 1 ? 1 : value; }
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0; }
+		public static float SmoothStep(float from, float to, float t) {
+			t = Clamp01(t);
+			t = -2 * t * t * t + 3 * t * t;
+			return to * t + from * (1 - t);
+		}
+
+		// Improved Perlin noise in two dimensions, mapped to about [0, 1]; 0.5 on whole coordinates.
+		public static float PerlinNoise(float x, float y) {
+			int xi = (int)Math.Floor(x) & 255, yi = (int)Math.Floor(y) & 255;
+			float xf = x - (float)Math.Floor(x), yf = y - (float)Math.Floor(y);
+			float u = Fade(xf), v = Fade(yf);
+			int a = perm[xi] + yi, b = perm[xi + 1] + yi;
+			float n = Lerp0(Lerp0(Grad(perm[a], xf, yf), Grad(perm[b], xf - 1, yf), u),
+				Lerp0(Grad(perm[a + 1], xf, yf - 1), Grad(perm[b + 1], xf - 1, yf - 1), u), v);
+			return Clamp01(0.5f + n * 0.5f);
+		}
+
+		static float Fade(float t) { return t * t * t * (t * (t * 6 - 15) + 10); }
+		static float Lerp0(float a, float b, float t) { return a + (b - a) * t; }
+		static float Grad(int hash, float x, float y) {
+			switch (hash & 7) {
+				case 0: return x + y;
+				case 1: return -x + y;
+				case 2: return x - y;
+				case 3: return -x - y;
+				case 4: return x;
+				case 5: return -x;
+				case 6: return y;
+				default: return -y;
+			}
+		}
+
+		static readonly int[] perm = MakePermutation();
+		static int[] MakePermutation() {
+			int[] p = {151,160,137,91,90,15,131,13,201,95,96,53,194,233,7,225,140,36,103,30,69,142,8,99,37,240,21,10,23,
+				190,6,148,247,120,234,75,0,26,197,62,94,252,219,203,117,35,11,32,57,177,33,88,237,149,56,87,174,20,125,136,171,168,
+				68,175,74,165,71,134,139,48,27,166,77,146,158,231,83,111,229,122,60,211,133,230,220,105,92,41,55,46,245,40,244,
+				102,143,54,65,25,63,161,1,216,80,73,209,76,132,187,208,89,18,169,200,196,135,130,116,188,159,86,164,100,109,198,173,186,
+				3,64,52,217,226,250,124,123,5,202,38,147,118,126,255,82,85,212,207,206,59,227,47,16,58,17,182,189,28,42,
+				223,183,170,213,119,248,152,2,44,154,163,70,221,153,101,155,167,43,172,9,129,22,39,253,19,98,108,110,79,113,224,232,
+				178,185,112,104,218,246,97,228,251,34,242,193,238,210,144,12,191,179,162,241,81,51,145,235,249,14,239,107,
+				49,192,214,31,181,199,106,157,184,84,204,176,115,121,50,45,127,4,150,254,138,236,205,93,222,114,67,29,24,72,243,141,128,195,78,66,215,61,156,180};
+			int[] r = new int[512];
+			for (int i = 0; i < 512; i++) r[i] = p[i & 255];
+			return r;
+		}
 	}
 }

@@ -1,9 +1,50 @@
+// Stand-in for Unity's engine: Time, Random and Debug. A frame is a fixed 1/60 s scaled by timeScale; logs go to standard output.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
 	public static class Time {
-		public static float deltaTime { get; }
-		public static float time { get; }
+		internal const float step = 1f / 60f;
+
+		public static float timeScale { get; set; } = 1;
+		public static float deltaTime { get; private set; }
+		public static float time { get; private set; }
+		public static int frameCount { get; private set; }
+
+		internal static void Advance() {
+			frameCount++;
+			deltaTime = step * timeScale;
+			time += deltaTime;
+		}
+
+		internal static void Reset() {
+			timeScale = 1;
+			deltaTime = 0;
+			time = 0;
+			frameCount = 0;
+		}
+	}
+
+	public static class Random {
+		static System.Random random = new System.Random(0);
+
+		public static float Range(float minInclusive, float maxInclusive) {
+			return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
+		}
+
+		public static int Range(int minInclusive, int maxExclusive) {
+			return maxExclusive > minInclusive ? random.Next(minInclusive, maxExclusive) : minInclusive;
+		}
+
+		internal static void Reset() { random = new System.Random(0); }
+	}
+
+	public static class Debug {
+		public static void Log(object message) { Console.WriteLine(Text(message)); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + Text(message)); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + Text(message)); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+
+		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 	}
 }

@@ -1,7 +1,0 @@
-using System;
-using System.Collections.Generic;
-
-namespace UnityEngine {
-	public class AnimationCurve {
-	}
-}

@@ -1,9 +1,0 @@
-using System;
-using System.Collections.Generic;
-
-namespace UnityEngine {
-	public class BoxCollider : Collider {
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; }
-	}
-}

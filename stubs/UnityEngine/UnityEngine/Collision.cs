@@ -1,8 +1,0 @@
-using System;
-using System.Collections.Generic;
-
-namespace UnityEngine {
-	public class Collision {
-		public GameObject gameObject { get; }
-	}
-}
