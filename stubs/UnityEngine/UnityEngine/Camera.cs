@@ -11,8 +11,8 @@ namespace UnityEngine {
 		public static Camera main {
 			get {
 				foreach (GameObject go in PlayerLoop.objects) {
-					if (go.destroyed || !go.activeInHierarchy) continue;
-					foreach (Component c in go.components) if (c is Camera cam && cam.enabled && !cam.destroyed) return cam;
+					if (go.destroyed) continue;
+					foreach (Component c in go.components) if (c is Camera cam && cam.enabled && !cam.destroyed && go.activeInHierarchy) return cam;
 				}
 				return null;
 			}

@@ -34,17 +34,9 @@ namespace UnityEngine {
 
 		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (Coroutine c in PlayerLoop.coroutines) if (c.routine == routine) c.done = true;
-		}
-		public void StopAllCoroutines() {
-			foreach (Coroutine c in PlayerLoop.coroutines) if (c.owner == this) c.done = true;
-		}
 	}
 
 	public class YieldInstruction { }

@@ -28,9 +28,9 @@ namespace UnityEngine {
 			float best = maxDistance;
 			bool found = false;
 			foreach (GameObject go in PlayerLoop.objects) {
-				if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
+				if (go.destroyed || (layerMask & (1 << go.layer)) == 0) continue;
 				foreach (Component c in go.components) {
-					if (c is Collider col && col.enabled && !col.destroyed && col.Hit(ray, out float d, out Vector3 n) && d <= best) {
+					if (c is Collider col && col.enabled && !col.destroyed && go.activeInHierarchy && col.Hit(ray, out float d, out Vector3 n) && d <= best) {
 						best = d;
 						found = true;
 						hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = col };

@@ -7,19 +7,20 @@ namespace UnityEngine {
 
 		public static float timeScale { get; set; } = 1;
 		public static float deltaTime { get; private set; }
-		public static float time { get; private set; }
+		public static float time { get { return (float)elapsed; } }
 		public static int frameCount { get; private set; }
+		static double elapsed;
 
 		internal static void Advance() {
 			frameCount++;
 			deltaTime = step * timeScale;
-			time += deltaTime;
+			elapsed += (double)timeScale / 60;
 		}
 
 		internal static void Reset() {
 			timeScale = 1;
 			deltaTime = 0;
-			time = 0;
+			elapsed = 0;
 			frameCount = 0;
 		}
 	}
