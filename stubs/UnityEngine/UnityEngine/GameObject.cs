@@ -60,7 +60,7 @@ namespace UnityEngine {
 			c.gameObject = this;
 			if (c is Transform rect) {
 				rect.TakeOver(t);
-				components[components.IndexOf(t)] = rect;
+				components[0] = rect;
 				t = rect;
 				return rect;
 			}

@@ -115,7 +115,7 @@ namespace UnityEngine {
 			if (go.activeInHierarchy) ActiveChanged(go, false);
 			DestroyTree(go);
 			Transform parent = go.transform.parentTransform;
-			if (parent != null) parent.children.Remove(go.transform);
+			if (parent != null) parent.RemoveChild(go.transform);
 		}
 
 		static void DestroyTree(GameObject go) {
@@ -134,7 +134,7 @@ namespace UnityEngine {
 				if (b.awoken) Call(b, b.messages.onDestroy);
 			}
 			c.destroyed = true;
-			c.gameObject.components.Remove(c);
+			c.gameObject.components.RemoveAll(x => ReferenceEquals(x, c));
 		}
 
 		static bool Alive(MonoBehaviour b) {

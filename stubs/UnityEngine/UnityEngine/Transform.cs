@@ -84,7 +84,7 @@ namespace UnityEngine {
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
 			bool wasActive = gameObject.activeInHierarchy;
-			if (parentTransform != null) parentTransform.children.Remove(this);
+			if (parentTransform != null) parentTransform.RemoveChild(this);
 			parentTransform = parent;
 			if (parent != null) parent.children.Add(this);
 			if (worldPositionStays) {
@@ -116,9 +116,12 @@ namespace UnityEngine {
 
 		public void SetAsFirstSibling() {
 			if (parentTransform == null) return;
-			parentTransform.children.Remove(this);
+			parentTransform.RemoveChild(this);
 			parentTransform.children.Insert(0, this);
 		}
+
+		// By reference: a destroyed child compares equal to any other destroyed object.
+		internal void RemoveChild(Transform child) { children.RemoveAll(c => ReferenceEquals(c, child)); }
 
 		// Over a copy of the child list, so children may be moved or destroyed meanwhile.
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -129,7 +132,7 @@ namespace UnityEngine {
 			localRot = old.localRot;
 			localScl = old.localScl;
 			parentTransform = old.parentTransform;
-			if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+			if (parentTransform != null) parentTransform.children[parentTransform.children.FindIndex(c => ReferenceEquals(c, old))] = this;
 			children.AddRange(old.children);
 			foreach (Transform child in children) child.parentTransform = this;
 			old.destroyed = true;
