@@ -32,11 +32,11 @@ namespace InControl {
 		static bool IsHeld(KeyCode code) { return Input.GetKey(code) || Input.GetKeyDown(code); }
 		static bool WasHeld(KeyCode code) { return !Input.GetKeyDown(code) && (Input.GetKey(code) || Input.GetKeyUp(code)); }
 
-		// Key1..Key8 are Unity's Alpha1..Alpha8; every other key has the KeyCode of the same name.
+		// Key1..Key8 are Unity's Alpha1..Alpha8; every other key has the KeyCode of the same name, letter case aside.
 		static bool Test(Key key, Func<KeyCode, bool> test) {
 			string name = key.ToString();
 			KeyCode code;
-			return Enum.TryParse(name.StartsWith("Key") ? "Alpha" + name.Substring(3) : name, out code) && test(code);
+			return Enum.TryParse(name.StartsWith("Key") ? "Alpha" + name.Substring(3) : name, true, out code) && test(code);
 		}
 	}
 }

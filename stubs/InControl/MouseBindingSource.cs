@@ -46,6 +46,6 @@ namespace InControl {
 
 		int Button() { return control == Mouse.LeftButton ? 0 : control == Mouse.RightButton ? 1 : 2; }
 
-		static float Scroll() { return 0f; }
+		static float Scroll() { return Input.mouseScrollDelta.y; }
 	}
 }

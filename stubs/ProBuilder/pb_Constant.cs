@@ -6,7 +6,7 @@ namespace ProBuilder2.Common {
 		static Material defaultMaterial;
 
 		public static Material DefaultMaterial {
-			get { return defaultMaterial ?? (defaultMaterial = new Material((Material)null)); }
+			get { return defaultMaterial ?? (defaultMaterial = new Material((Shader)null)); }
 		}
 	}
 }
