@@ -1,9 +1,24 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// A resource source that grows, such as a tree or grain. It holds and offers its items only once
+/// complete.
+/// </summary>
 public class Growable : ItemSource {
-	public void SetComplete() { }
+
 	public float growProgress;
+
+	protected override void Awake() {
+		base.Awake();
+		isGrowable = true;
+	}
+
+	/// <summary>
+	/// Fully grown: the inventory is filled and the source is registered for harvesting.
+	/// </summary>
+	public void SetComplete() {
+		growProgress = 1f;
+		inventory.FillDesignatedSlotsToCapacity();
+		BuildingManager.Instance.AddItemSource(this);
+	}
 }

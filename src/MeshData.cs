@@ -1,8 +1,15 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// A mesh with its vertex array, kept so vertex heights can be changed in place.
+/// </summary>
 public class MeshData {
-	public MeshData(UnityEngine.Mesh mesh) { }
+
+	public Mesh mesh;
+	public Vector3[] vertices;
+
+	public MeshData(Mesh mesh) {
+		this.mesh = mesh;
+		vertices = mesh.vertices;
+	}
 }

@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Holder of a generated mesh; MeshTester only declares one.
+/// </summary>
 public class MeshParent {
 }

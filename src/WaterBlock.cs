@@ -1,13 +1,17 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// The older finite water cell: a fill level on a block, drawn as a box scaled to the fill.
+/// </summary>
 public class WaterBlock : MonoBehaviour {
-	public void UpdateRender() { }
+
 	public Block block;
 	public float fill;
 	public float fillThisUpdate;
 	public bool isAtRest;
 	public bool isSource;
+
+	public void UpdateRender() {
+		transform.localScale = new Vector3(1f, fill * GridPos.blockHeight, 1f);
+	}
 }
