@@ -1,8 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
 public class TerrainGenFunctionConstant : TerrainGenFunction {
 	public float constantValue;
+
+	public override float Calculate(float x, float z, float value) {
+		return constantValue;
+	}
 }
