@@ -1,10 +1,19 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
+/// <summary>
+/// One key/value entry of a PropertyList, written as a Property element with two attributes.
+/// </summary>
 public class BehaviorProperty {
-	public BehaviorProperty(string key, string value) { }
+	[XmlAttribute("key")]
 	public string key;
+	[XmlAttribute("value")]
 	public string value;
+
+	public BehaviorProperty() {
+	}
+
+	public BehaviorProperty(string key, string value) {
+		this.key = key;
+		this.value = value;
+	}
 }

@@ -1,18 +1,30 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
+/// <summary>
+/// Saved building state. currentlyProducedRecipe and productionProgress are only read from old
+/// saves; they stay null, and unwritten, in new ones.
+/// </summary>
 public class BuildingData : PropertyList {
-	public string activeRecipe;
-	public object /*unknown*/ currentlyProducedRecipe;
-	public int facingDir;
-	public List<ItemSlot> inventory;
-	public string isConstruction;
-	public object /*unknown*/ productionProgress;
-	public string productionState;
-	public RecipeInstanceData recipeInstance;
+	[XmlAttribute("id")]
 	public uint targetID;
+	[XmlAttribute("t")]
 	public BuildingType type;
+	[XmlAttribute("lv")]
 	public int upgradeLevel;
+	[XmlAttribute("c")]
+	public string isConstruction;
+	[XmlAttribute("dir")]
+	public int facingDir;
+	[XmlAttribute("r")]
+	public string activeRecipe;
+	[XmlAttribute("ps")]
+	public string productionState;
+
+	public RecipeInstanceData recipeInstance;
+
+	public List<ItemSlot> inventory;
+
+	public string currentlyProducedRecipe;
+	public string productionProgress;
 }

@@ -1,8 +1,9 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
+/// <summary>
+/// A saved hotbar; its slots are the properties slot1..slot8.
+/// </summary>
 public class HotbarConfigData : PropertyList {
+	[XmlAttribute("assignedSlot")]
 	public int assignedSlot;
 }

@@ -1,10 +1,11 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
 public class ItemSourceData {
-	public List<ItemSlot> inventory;
-	public ItemType item;
+	[XmlAttribute("id")]
 	public uint targetID;
+	[XmlAttribute("t")]
+	public ItemType item;
+
+	public List<ItemSlot> inventory;
 }

@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Saved state of a behaviour requirement; the requirements present keep none.
+/// </summary>
 public class RequirementData {
 }

@@ -1,12 +1,17 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using System.Xml.Serialization;
 
+/// <summary>
+/// A saved behaviour target: a node position, a structure at that node, or a target ID.
+/// </summary>
 public class TargetSavedData {
-	public bool isSpecified;
-	public bool isTargetingStructure;
-	public string itemType;
-	public string nodeString;
+	[XmlAttribute("id")]
 	public uint targetID;
+	[XmlAttribute("n")]
+	public string nodeString;
+	[XmlAttribute("st")]
+	public bool isTargetingStructure;
+	[XmlAttribute("sp")]
+	public bool isSpecified;
+	[XmlAttribute("i")]
+	public string itemType;
 }
