@@ -4,7 +4,7 @@ using Xunit;
 
 public class InventoryTests {
 	static Inventory NewInventory() {
-		Inventory inventory = new Inventory();
+		Inventory inventory = new GameObject().AddComponent<Inventory>();
 		inventory.Init();
 		inventory.canExpand = false;
 		return inventory;

@@ -16,7 +16,10 @@ public class SaveDataTests {
 		ItemSlot wood = new ItemSlot(SlotType.Input, ItemType.Wood, 8);
 		wood.SetFillTypeAndCapacity(ItemType.Wood);
 		wood.itemCount = 5;
-		data.inventory = new List<ItemSlot> { wood };
+		ItemSlot package = new ItemSlot(SlotType.Storage, ItemType.None, 4);
+		package.SetFillTypeAndCapacity(Item.PackedItem(ItemType.Plank));
+		package.itemCount = 1;
+		data.inventory = new List<ItemSlot> { wood, package };
 		data.recipeInstance = new RecipeInstanceData();
 		data.recipeInstance.type = RecipeType.SawPlank;
 		data.recipeInstance.progress = 0.5f;
@@ -37,13 +40,15 @@ public class SaveDataTests {
 		Assert.Null(loaded.isConstruction);
 		Assert.Null(loaded.currentlyProducedRecipe);
 		Assert.Equal(3, loaded.IntProperty("workersAssigned"));
-		Assert.Single(loaded.inventory);
+		Assert.Equal(2, loaded.inventory.Count);
 		Assert.Equal(ItemType.Wood, loaded.inventory[0].filledItemType);
 		Assert.Equal(5, loaded.inventory[0].itemCount);
 		Assert.Equal(8, loaded.inventory[0].rawCapacity);
 		Assert.Equal(SlotType.Input, loaded.inventory[0].type);
+		Assert.Equal(Item.PackedItem(ItemType.Plank), loaded.inventory[1].filledItemType);
 		Assert.Equal(RecipeType.SawPlank, loaded.recipeInstance.type);
-		Assert.Equal(0.5f, loaded.recipeInstance.progress);
-		Assert.Equal(ItemType.Plank, loaded.recipeInstance.outputs[0].itemType);
+		RecipeInstance restored = loaded.recipeInstance.ToScriptableObject();
+		Assert.Equal(0.5f, restored.progress);
+		Assert.Equal(ItemType.Plank, restored.outputs[0].itemType);
 	}
 }
