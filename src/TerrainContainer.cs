@@ -56,7 +56,6 @@ public class TerrainContainer {
 		g.transform.position = new Vector3(minGridPosCoord.x - 0.5f, MinHeight, minGridPosCoord.z - 0.5f);
 		g.transform.SetParent(GameManager.Instance.terrainParent, true);
 		terrain = g.GetComponent<Terrain>();
-		terrain.terrainData = data;
 
 		Vector3 center = new Vector3(minGridPosCoord.x + size * 0.5f - 0.5f, GridPos.logicHeight, minGridPosCoord.z + size * 0.5f - 0.5f);
 		logicPlane = Object.Instantiate(prefabs.logicPlanePrefab, center, Quaternion.identity);
