@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
-public class BeltSurface {
+/// <summary>
+/// The moving surface inside a belt's path render; the belt finds it there and hands its renderer
+/// to MaterialManager.
+/// </summary>
+public class BeltSurface : MonoBehaviour {
 	public ConveyorBelt parentBelt;
-	public UnityEngine.MeshRenderer r;
+	public MeshRenderer r;
 }

@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Overlay on a rail; AutoMover gives movers on its node full speed.
+/// </summary>
 public class PoweredRail : Structure {
 }

@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
-public class RailControlsButton {
+/// <summary>
+/// Selection panel button that belongs to one rail cart.
+/// </summary>
+public class RailControlsButton : MonoBehaviour {
 	public RailCart cart;
 }

@@ -1,8 +1,23 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
-public class Spawner {
-	protected virtual void TrySpawn() { }
+/// <summary>
+/// Calls TrySpawn once every interval of unpaused game time; subclasses decide what appears.
+/// </summary>
+public class Spawner : MonoBehaviour {
+	public float interval = 1f;
+	float spawnCountdown;
+
+	protected virtual void Update() {
+		if (TimeManager.isPaused) {
+			return;
+		}
+		spawnCountdown -= TimeManager.deltaGameTime;
+		if (spawnCountdown <= 0f) {
+			spawnCountdown += interval;
+			TrySpawn();
+		}
+	}
+
+	protected virtual void TrySpawn() {
+	}
 }
