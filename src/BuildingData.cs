@@ -8,6 +8,8 @@ using System.Xml.Serialization;
 public class BuildingData : PropertyList {
 	[XmlAttribute("id")]
 	public uint targetID;
+	[XmlAttribute("p")]
+	public string position;
 	[XmlAttribute("t")]
 	public BuildingType type;
 	[XmlAttribute("lv")]

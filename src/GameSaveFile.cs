@@ -1,14 +1,279 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// A saved game, written whole as XML to persistentDataPath/name.xml. CameraManager also uses an
+/// instance as a plain holder for the camera state.
+/// </summary>
 public class GameSaveFile {
-	public static void AutoSave() { }
-	public static LoadResult Load(string fileName) { return default; }
+	public static bool isSaving;
+
+	public float version;
+	public float mapCreateVersion;
+	public bool creativeMode;
+	public int teleportations;
+	public int chunksPurchased;
+	public ItemType activeResearchType;
+
 	public float cameraElevation;
 	public float cameraRotation;
-	public TransformData cameraTransform;
 	public float cameraZoom;
-	public static bool isSaving;
+	public TransformData cameraTransform;
+
+	// Saves from before chunk lists have none; their chunks are derived from the columns.
+	public List<CoordData> chunks;
+	public List<TerrainSaveData> terrain;
+	public List<WaterData> water;
+	public List<ItemSourceData> itemSources;
+	public List<BuildingData> buildings;
+	public List<StructureData> structures;
+	public List<AgentData> agents;
+
+	public List<ItemSlot> playerInventory;
+	public List<ItemCount> researchInventory;
+	public List<HotbarConfigData> hotbars;
+	public TutorialManager tutorial;
+
+	public GameSaveFile() {
+	}
+
+	public static string PathForName(string fileName) {
+		return Path.Combine(Application.persistentDataPath, fileName + ".xml");
+	}
+
+	/// <summary>
+	/// The file is read in full before the world is touched, so a missing or unreadable file leaves
+	/// the current game as it is.
+	/// </summary>
+	public static LoadResult Load(string fileName) {
+		string path = PathForName(fileName);
+		if (!File.Exists(path)) {
+			Debug.LogWarning("No save file at " + path);
+			return LoadResult.NoSaveFileFound;
+		}
+		GameSaveFile file;
+		try {
+			using (FileStream stream = File.OpenRead(path)) {
+				file = (GameSaveFile)new XmlSerializer(typeof(GameSaveFile)).Deserialize(stream);
+			}
+		} catch (Exception e) {
+			Debug.LogError("Unable to read save file " + path + ": " + e.Message);
+			return LoadResult.Error;
+		}
+		Debug.Log("Loading " + path);
+		file.LoadGame();
+		return LoadResult.OK;
+	}
+
+	// The file menu and quick-save; the name becomes the game's current file.
+	public static void Save(string fileName) {
+		Write(fileName);
+		GameManager.Instance.currentFileName = fileName;
+		PlayerPrefs.SetString("LastSavedGame", fileName);
+	}
+
+	public static void AutoSave() {
+		Write(Data.AutosaveName);
+	}
+
+	static void Write(string fileName) {
+		isSaving = true;
+		GameSaveFile file = new GameSaveFile();
+		file.ReadGame();
+		string path = PathForName(fileName);
+		using (FileStream stream = File.Create(path)) {
+			new XmlSerializer(typeof(GameSaveFile)).Serialize(stream, file);
+		}
+		isSaving = false;
+
+		GameManager.Instance.lastSavedVersion = file.version;
+		GameManager.Instance.isSaveFileStale = false;
+		TimeManager.timeSinceAutosave = 0f;
+		Debug.Log("Saved " + path);
+	}
+
+	void ReadGame() {
+		GameManager gm = GameManager.Instance;
+		version = StartupManager.GameVersionFloat;
+		mapCreateVersion = gm.mapCreateVersion;
+		creativeMode = gm.creativeMode;
+		teleportations = gm.teleportations;
+		chunksPurchased = TerrainManager.Instance.chunksPurchased;
+		activeResearchType = gm.activeResearchType;
+		CameraManager.Instance.SaveCameraState(this);
+
+		chunks = new List<CoordData>();
+		foreach (Coord c in TerrainManager.Instance.terrainDictionary.Keys) {
+			CoordData d = new CoordData();
+			d.x = c.x;
+			d.z = c.z;
+			chunks.Add(d);
+		}
+		terrain = new List<TerrainSaveData>();
+		foreach (TerrainColumn c in BlockManager.Instance.terrainColumns.Values) {
+			terrain.Add(new TerrainSaveData(c));
+		}
+		water = new List<WaterData>();
+		foreach (WaterColumn w in WaterManager.Instance.waterColumnList) {
+			WaterData d = new WaterData(w);
+			d.AddPosition("p", w.Position);
+			water.Add(d);
+		}
+		// Taken from the blocks, since growing sources are not listed in BuildingManager.
+		itemSources = new List<ItemSourceData>();
+		foreach (Block b in BlockManager.Instance.blockList) {
+			if (null != b.itemSource) {
+				ItemSourceData d = b.itemSource.GetData();
+				d.position = PositionData.Write(b.Position);
+				itemSources.Add(d);
+			}
+		}
+		buildings = new List<BuildingData>();
+		foreach (Building b in BuildingManager.Instance.buildings.GetAllItems()) {
+			BuildingData d = b.GetData();
+			d.position = PositionData.Write(b.block.Position);
+			buildings.Add(d);
+		}
+		structures = new List<StructureData>();
+		foreach (Structure s in BuildingManager.Instance.structures.GetAllItems()) {
+			structures.Add(s.GetData());
+		}
+		agents = new List<AgentData>();
+		foreach (ItemAgent a in AgentManager.Instance.agents) {
+			agents.Add(a.GetData());
+		}
+		foreach (AutoMover m in AgentManager.Instance.conveyors) {
+			agents.Add(m.GetData());
+		}
+
+		playerInventory = gm._playerInventory.itemSlotList.itemSlots;
+		researchInventory = gm.researchInventory.ItemCountList();
+		hotbars = new List<HotbarConfigData>();
+		foreach (HotbarConfigRecord r in gm.hotbarConfigRecords) {
+			hotbars.Add(r.GetData());
+		}
+		tutorial = gm.tutorialManager;
+	}
+
+	/// <summary>
+	/// Rebuilds the world as a new game builds it: terrain and its entities first, then one
+	/// metadata and nav pass (which also links the access points skipped while loading), then the
+	/// agents that stand on the nav, then the passes that need everything in place.
+	/// </summary>
+	void LoadGame() {
+		GameManager gm = GameManager.Instance;
+		BlockManager bm = BlockManager.Instance;
+		BuildingManager bum = BuildingManager.Instance;
+		GameManager.ClearMap();
+		gm.isLoading = true;
+		TargetManager.Instance.isLoading = true;
+
+		gm.lastSavedVersion = version;
+		gm.mapCreateVersion = mapCreateVersion;
+		gm.creativeMode = creativeMode;
+		gm.teleportations = teleportations;
+		TerrainManager.Instance.chunksPurchased = chunksPurchased;
+		gm.activeResearchType = activeResearchType;
+		gm.tutorialManager = null != tutorial ? tutorial : new TutorialManager();
+		// Costs are frozen here, so creative mode must be set first.
+		Crafting.InitializeForGame();
+		gm._playerInventory.InitializeFromSlots(playerInventory);
+		gm.researchInventory.AddList(researchInventory);
+
+		if (null == chunks) {
+			BackwardsCompatibility.InitTerrainContainersFromHeightmap(terrain);
+		} else {
+			bm.InitChunks(chunks);
+		}
+		foreach (TerrainSaveData t in terrain) {
+			t.RestoreTerrain();
+		}
+		TerrainManager.ApplyTerrainModification();
+		gm.isMapDisplayed = true;
+
+		foreach (ItemSourceData d in itemSources) {
+			ItemSource s = bm.CreateItemSource(d.item, ReadPos(d.position), d.targetID, false);
+			s.inventory.InitializeFromSlots(d.inventory);
+			s.CreateRandomRender();
+			s.LoadFromData(d);
+		}
+		foreach (BuildingData d in buildings) {
+			// A construction pit is saved as the type it will become.
+			bool isConstruction = d.isConstruction == "1";
+			Building b = bm.CreateBuilding(isConstruction ? BuildingType.Construction : d.type, ReadPos(d.position), d.facingDir, d.targetID, false);
+			if (isConstruction) {
+				((Construction)b).AssignConstructionType(d.type);
+				d.type = BuildingType.Construction;
+			}
+			b.LoadFromData(d);
+		}
+		foreach (StructureData d in structures) {
+			Structure s = bm.CreateStructure(d.type, ReadPos(d.position), d.facingDir, false);
+			s.LoadFromData(d);
+		}
+		foreach (WaterData d in water) {
+			WaterColumn w = WaterManager.Instance.CreateOverflowWater(d.PosForProperty("p"));
+			w.fillAmount = d.fill;
+			w.isActive = d.activeFlag == "y";
+			w.isSource = d.sourceFlag == "y";
+		}
+
+		bm.CalculateAllMetadataAndMeshes();
+		TerrainManager.Instance.CreateRevealTriggersForMissingTerrain();
+
+		// Behaviours may point at any target, so they load once every agent exists.
+		foreach (AgentData d in agents) {
+			d.CreateAgent();
+		}
+		foreach (AgentData d in agents) {
+			d.LoadBehavior();
+		}
+		TargetManager.Instance.isLoading = false;
+		TargetManager.Instance.CalcIndex();
+
+		foreach (LogicStructure s in bum.structureFinalizeQueue) {
+			s.FinalizeLoadFromData();
+		}
+		bum.structureFinalizeQueue.Clear();
+		foreach (Structure s in bum.structures.GetAllItems()) {
+			s.CalcMetadata();
+		}
+		foreach (Building b in bum.buildings.GetAllItems()) {
+			b.CalcMetadata();
+			if (Building.LinkOnlyToClosest(b.type)) {
+				bum.LoadBuildingConnected(b.type);
+			} else {
+				bum.LoadBuildingConnected(b);
+			}
+			b.FinalizeLoad();
+		}
+		bm.ScanAllConduits();
+		bm.ScanAllChutes();
+		bm.ScanAllManaPipes();
+		bm.ScanAllOneWayModifiers();
+
+		foreach (HotbarConfigData d in hotbars) {
+			HotbarConfigRecord r = new HotbarConfigRecord();
+			r.LoadFromData(d);
+			gm.hotbarConfigRecords.Add(r);
+		}
+		if (gm.hotbarConfigRecords.Count == 0) {
+			gm.InitDefaultHotbar();
+		} else {
+			Menu.Instance.hotbarPanel.LoadConfigRecord(gm.hotbarConfigRecords[0]);
+		}
+		Menu.Instance.hotbarPanel.Show();
+
+		CameraManager.Instance.RestoreCameraState(this);
+		gm.OnGameObjectsLoaded();
+	}
+
+	static GridPos ReadPos(string s) {
+		GridPos p;
+		PositionData.ReadPosition(s, out p);
+		return p;
+	}
 }

@@ -4,6 +4,8 @@ using System.Xml.Serialization;
 public class ItemSourceData {
 	[XmlAttribute("id")]
 	public uint targetID;
+	[XmlAttribute("p")]
+	public string position;
 	[XmlAttribute("t")]
 	public ItemType item;
 
