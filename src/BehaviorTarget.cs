@@ -171,6 +171,9 @@ public class BehaviorTarget : MonoBehaviour {
 		} else if (null == entityAlert) {
 			entityAlert = Menu.GetAlert<WorldspaceAlert>(Menu.Instance.entityAlertPrefab);
 		}
+		if (null != entityAlert) {
+			entityAlert.Load(transform, alertType);
+		}
 	}
 
 	void RemoveEntityAlert() {
