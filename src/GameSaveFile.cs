@@ -205,10 +205,14 @@ public class GameSaveFile {
 			bool isConstruction = d.isConstruction == "1";
 			Building b = bm.CreateBuilding(isConstruction ? BuildingType.Construction : d.type, ReadPos(d.position), d.facingDir, d.targetID, false);
 			if (isConstruction) {
-				((Construction)b).AssignConstructionType(d.type);
+				// Set directly: AssignConstructionType would charge the gold a second time.
+				((Construction)b).pendingBuildingType = d.type;
 				d.type = BuildingType.Construction;
 			}
 			b.LoadFromData(d);
+			if (b.type == BuildingType.Base) {
+				gm.SetDisplayBase(b);
+			}
 		}
 		foreach (StructureData d in structures) {
 			Structure s = bm.CreateStructure(d.type, ReadPos(d.position), d.facingDir, false);
