@@ -177,7 +177,7 @@ public class GameSaveFile {
 		gm.teleportations = teleportations;
 		TerrainManager.Instance.chunksPurchased = chunksPurchased;
 		gm.activeResearchType = activeResearchType;
-		gm.tutorialManager = null != tutorial ? tutorial : new TutorialManager();
+		gm.tutorialManager = tutorial;
 		// Costs are frozen here, so creative mode must be set first.
 		Crafting.InitializeForGame();
 		gm._playerInventory.InitializeFromSlots(playerInventory);
@@ -264,11 +264,7 @@ public class GameSaveFile {
 			r.LoadFromData(d);
 			gm.hotbarConfigRecords.Add(r);
 		}
-		if (gm.hotbarConfigRecords.Count == 0) {
-			gm.InitDefaultHotbar();
-		} else {
-			Menu.Instance.hotbarPanel.LoadConfigRecord(gm.hotbarConfigRecords[0]);
-		}
+		Menu.Instance.hotbarPanel.LoadConfigRecord(gm.hotbarConfigRecords[0]);
 		Menu.Instance.hotbarPanel.Show();
 
 		CameraManager.Instance.RestoreCameraState(this);
