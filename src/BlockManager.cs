@@ -1716,13 +1716,16 @@ public class BlockManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every parent network is reset before any flood, so a conduit still pointing at a stale
-    /// network would not be skipped.
+    /// Every parent network is dissolved before any flood, so no conduit is skipped and no
+    /// consumer stays counted in a stale network.
     /// </summary>
     public void ScanConduitsInList(List<PowerConduit> conduits) {
 
         foreach (PowerConduit c in conduits) {
-            c.parentPowerNetwork = null;
+            if (null != c.parentPowerNetwork) {
+                GameManager.Instance.powerNetworks.Remove(c.parentPowerNetwork);
+                c.parentPowerNetwork.RemoveFromChildPowerComponents();
+            }
         }
 
         foreach (PowerConduit c in conduits) {

@@ -1,8 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public class ManaDiffuser : Structure {
-	public Building linkedBuilding;
+/// <summary>
+/// Stops mana packets on its cell and starts its linked building's production (ManaPipeItem).
+/// </summary>
+public class ManaDiffuser : ManaPipeStructure {
 }
