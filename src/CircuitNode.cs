@@ -129,7 +129,7 @@ public class CircuitNode : MonoBehaviour {
 	}
 
 	public bool IsFilterGate() {
-		return producedColor != ColorType.Black && producedSignal == SignalType.None && consumedSignal == SignalType.None;
+		return !IsOrigin() && producedColor != ColorType.Black && producedSignal == SignalType.None && consumedSignal == SignalType.None;
 	}
 
 	public bool IsSignalConsumer() {

@@ -2,5 +2,5 @@
 public static class Scene {
 	public static void BuildMain() { }
 
-	public static void BuildCircuit() { }
+	public static void BuildCircuit() { CircuitScene.Build(); }
 }
