@@ -6,6 +6,7 @@ using UnityEngine;
 /// Block coordinate. x and z are world units, y counts blocks of blockHeight. Directions follow
 /// GridData: 0-3 N(+z) E(+x) S W clockwise, 4-7 the diagonals NE SE SW NW, 8 up, 9 down.
 /// </summary>
+[Serializable]
 public struct GridPos : IEquatable<GridPos> {
 	public static GridPos Zero = new GridPos(0, 0, 0);
 

@@ -361,8 +361,8 @@ public class NavData : MonoBehaviour {
             if( null == subNodes ) {
                 // Sub-nodes are created once; any agent pathing through this tile must repath to
                 // pick them up.
-                subNodes = new NavData[GridData.dirMax];
-                for (int subNodeIndex = 0; subNodeIndex < GridData.dirMax; subNodeIndex++) {
+                subNodes = new NavData[GridData.cardinalMax];
+                for (int subNodeIndex = 0; subNodeIndex < GridData.cardinalMax; subNodeIndex++) {
                     CreateSubNode(subNodeIndex);
                 }
                 QueuePathRecalcIfInAgentPath();
@@ -370,7 +370,7 @@ public class NavData : MonoBehaviour {
         } else if( null != subNodes ) {
             // cleanup
             if(subNodes.Length > 0) {
-                for (int i = 0; i < GridData.dirMax; i++) {
+                for (int i = 0; i < GridData.cardinalMax; i++) {
                     NavData node = subNodes[i];
                     if(null == node) {
                         continue;
@@ -465,7 +465,7 @@ public class NavData : MonoBehaviour {
 
             // one way subnodes wil connect to the lower level graph as outlets
             // so we don't to worry about adding them as inlets
-            if (null == subNodes && null != agentNeighbor && null != agentNeighbor.subNodes) {
+            if (null == subNodes && dir < GridData.cardinalMax && null != agentNeighbor && null != agentNeighbor.subNodes) {
                 subNodeNeighbors[dir] = agentNeighbor.subNodes[ExternalSubNodeInlet(dir)];
             } else {
                 subNodeNeighbors[dir] = null;
@@ -514,7 +514,7 @@ public class NavData : MonoBehaviour {
         // subnodes always match
         bool attemptTieIn = true;
         if( null != subNodes ) {
-            for (int i = 0; i < GridData.dirMax; i++) {
+            for (int i = 0; i < GridData.cardinalMax; i++) {
                 // inward connections in this tile
                 NavData subNode = subNodes[i];
                 // Ring inside the tile: sub-node i exits to i-1, and 0 wraps to 3, so 1→0, 0→3,
