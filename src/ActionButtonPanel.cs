@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ActionButtonPanel {
+public class ActionButtonPanel : MenuPanel {
 	public void Redraw() { }
 	public void Refresh() { }
 	public void Show(CursorTarget selectedTarget) { }

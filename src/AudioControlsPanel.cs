@@ -3,5 +3,5 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class AudioControlsPanel {
+public class AudioControlsPanel : MenuPanel {
 }

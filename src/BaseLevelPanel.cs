@@ -3,6 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BaseLevelPanel {
+public class BaseLevelPanel : MenuPanel {
 	public void UpdateProgress() { }
 }

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BuildActionPanel {
+public class BuildActionPanel : MenuPanel {
 	public void ClearAlerts() { }
-	public void Hide() { }
 	public void OnSelectPressed() { }
 	public void SetBuildItem(CursorAction primaryAction) { }
-	public void Show() { }
 	public void TestAlerts() { }
 	public ActionStatusBar /*invented*/ actionStatusBar;
 	public bool isStale;

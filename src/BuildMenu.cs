@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BuildMenu : MonoBehaviour {
-	public void Hide() { }
-	public bool IsVisible() { return default; }
+public class BuildMenu : MenuPanel {
 	public void TestAlerts() { }
 	public void UpdateBuildAffordability() { }
 }

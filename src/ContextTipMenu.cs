@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ContextTipMenu {
-	public void Hide() { }
+public class ContextTipMenu : MenuPanel {
 	public void ShowForCurrentCursor() { }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class CursorPreview {
+public class CursorPreview : MonoBehaviour {
 	public void UpdatePreview() { }
 	public bool isStale;
 	public List<GridPos> previewPath;

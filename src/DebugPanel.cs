@@ -3,8 +3,5 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class DebugPanel {
-	public void Hide() { }
-	public void Show() { }
-	public void Toggle() { }
+public class DebugPanel : MenuPanel {
 }

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class FileMenu {
-	public void Hide() { }
-	public bool IsVisible() { return default; }
+public class FileMenu : MenuPanel {
+	public void ShowMenu(MenuFunction menuFunction) { Show(); }
+	public void QuickSave() { }
+	public void TakeScreenshot() { }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class FilterConfigPanel {
-	public void Hide() { }
+public class FilterConfigPanel : MenuPanel {
 	public void ShowFiltersForGridItem(ConfigurableProperty configurableProperty) { }
 }

@@ -1,9 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public class GuideMenu {
-	public void Hide() { }
-	public bool IsVisible() { return default; }
+/// <summary>
+/// The help guide. It pauses the game while open (Menu.AssessMenuPauseState) and closes on Escape.
+/// </summary>
+public class GuideMenu : MenuPanel {
+	public override MenuClassification IsModal() {
+		return MenuClassification.ModalDismissable;
+	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class HighlightAnimator {
+public class HighlightAnimator : MonoBehaviour {
 	public float highlightProgress;
 	public bool isHighlighted;
 }

@@ -1,8 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public class HomePanel {
-	public void Hide() { }
+/// <summary>
+/// The welcome screen's backdrop around the main menu; shown with it and hidden when a game begins.
+/// </summary>
+public class HomePanel : MenuPanel {
 }

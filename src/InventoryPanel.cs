@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class InventoryPanel {
-	public void Hide() { }
-	public void Show() { }
+public class InventoryPanel : MenuPanel {
 	public bool isStale;
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ItemFilterPanel {
-	public void Hide() { }
+public class ItemFilterPanel : MenuPanel {
 	public void ShowFromProperty(ConfigurableItem configurableItem) { }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ItemTooltipPanel {
-	public void Hide() { }
+public class ItemTooltipPanel : MenuPanel {
 	public void ShowItem(ItemType itemType) { }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class NotificationPanel {
+public class NotificationPanel : MenuPanel {
 	public void PlayOrQueueNotification(Notification notification) { }
 	public void Reset() { }
 }

@@ -3,6 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class NumberInputPanel {
+public class NumberInputPanel : MenuPanel {
 	public void ShowProperty(ConfigurableFloat configurableFloat) { }
 }

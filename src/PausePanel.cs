@@ -1,9 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public class PausePanel {
-	public void Hide() { }
-	public void Show() { }
+/// <summary>
+/// The "Paused" notice, shown while the game is paused (Menu.DisplayPause).
+/// </summary>
+public class PausePanel : MenuPanel {
 }

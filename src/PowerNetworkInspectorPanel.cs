@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PowerNetworkInspectorPanel {
-	public void Hide() { }
+public class PowerNetworkInspectorPanel : MenuPanel {
 	public void ShowNetwork(PowerNetwork parentPowerNetwork) { }
 }

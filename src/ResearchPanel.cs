@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ResearchPanel : MonoBehaviour {
-	public void Hide() { }
-	public bool IsVisible() { return default; }
+public class ResearchPanel : MenuPanel {
 	public void Refresh() { }
 }

@@ -3,6 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class VideoPreferencesMenu {
-	public bool IsVisible() { return default; }
+public class VideoPreferencesMenu : MenuPanel {
+	public void ShowMenu(MenuFunction menuFunction) { Show(); }
 }

@@ -35,8 +35,9 @@ public static class Player {
 	// statics are left as they are.
 	public static void Reset() { PlayerLoop.Reset(); }
 
+	// Stops early once the game has called Application.Quit.
 	public static void RunFrames(int n) {
-		for (int i = 0; i < n; i++) PlayerLoop.Frame();
+		for (int i = 0; i < n && !Application.quitRequested; i++) PlayerLoop.Frame();
 	}
 
 	// The last exception a game script threw (and the player logged), for tests.
@@ -50,7 +51,7 @@ public static class Player {
 		return go;
 	}
 
-	// Runs one input-script command; false for "quit". Each input command is followed by one frame.
+	// Runs one input-script command; false for "quit" or once the game has quit. Each input command is followed by one frame.
 	public static bool Execute(string line) {
 		line = line.Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return true;
@@ -65,12 +66,12 @@ public static class Player {
 					return false;
 				case "frames":
 					RunFrames(int.Parse(a[0]));
-					return true;
+					return !Application.quitRequested;
 				case "wait":
 					float seconds = Float(a[0]);
 					float scale = Time.timeScale > 0 ? Time.timeScale : 1;
 					RunFrames((int)Math.Ceiling(seconds / (Time.step * scale) - 1E-3));
-					return true;
+					return !Application.quitRequested;
 				case "key":
 					Input.SetKey(Key(a[0]), true);
 					PlayerLoop.Frame();
@@ -125,7 +126,7 @@ public static class Player {
 			return true;
 		}
 		PlayerLoop.Frame();
-		return true;
+		return !Application.quitRequested;
 	}
 
 	// The game's code behind a UI event may throw; it is logged as a script's exception.

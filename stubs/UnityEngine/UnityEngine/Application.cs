@@ -16,6 +16,11 @@ namespace UnityEngine {
 		}
 		public static string dataPath { get { return persistentDataPath; } }
 		public static int targetFrameRate { get; set; } = -1;
+
+		// Set by Quit; the Player stops after the current frame.
+		internal static bool quitRequested;
+
+		public static void Quit() { quitRequested = true; }
 	}
 
 	public struct Resolution {

@@ -240,6 +240,7 @@ namespace UnityEngine {
 			coroutines.Clear();
 			invokes.Clear();
 			lastException = null;
+			Application.quitRequested = false;
 			Time.Reset();
 			Input.Reset();
 			Random.Reset();
