@@ -14,6 +14,7 @@ public class BasicMenu : MenuListPanel {
 	public MenuFunction queuedMenuFunction;
 
 	public void ShowMenu(MenuFunction menuFunction) {
+		Menu.Instance.audioControlsPanel.Hide();
 		Show();
 		ClearListItems();
 		titleText.text = TextDisplay.GetLabel(menuFunction);
@@ -47,6 +48,12 @@ public class BasicMenu : MenuListPanel {
 		foreach (MenuFunction f in functions) {
 			entries.Add(new ButtonFunction(TextDisplay.GetLabel(f), f));
 		}
+	}
+
+	// The audio controls open beside the options and close with them.
+	public override void Hide() {
+		Menu.Instance.audioControlsPanel.Hide();
+		base.Hide();
 	}
 
 	public override void OnSelectedItem(ListButton selectedItem) {

@@ -7,4 +7,8 @@ public class FileMenu : MenuPanel {
 	public void ShowMenu(MenuFunction menuFunction) { Show(); }
 	public void QuickSave() { }
 	public void TakeScreenshot() { }
+
+	public override MenuClassification IsModal() {
+		return MenuClassification.ModalDismissable;
+	}
 }

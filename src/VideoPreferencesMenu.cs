@@ -5,4 +5,8 @@ using UnityEngine.UI;
 
 public class VideoPreferencesMenu : MenuPanel {
 	public void ShowMenu(MenuFunction menuFunction) { Show(); }
+
+	public override MenuClassification IsModal() {
+		return MenuClassification.ModalDismissable;
+	}
 }

@@ -73,16 +73,19 @@ public static partial class Scene {
 		m.numberInputPanel = Panel<NumberInputPanel>(root, "Number Input Panel");
 		m.powerNetworkInspectorPanel = Panel<PowerNetworkInspectorPanel>(root, "Power Network Inspector Panel");
 		m.fileMenu = Panel<FileMenu>(root, "File Menu");
+		Label(m.fileMenu.gameObject, "Title", "Save and Load");
 		m.itemFilterPanel = Panel<ItemFilterPanel>(root, "Item Filter Panel");
 		m.debugPanel = Panel<DebugPanel>(root, "Debug Panel");
 		m.tutorialPanel = Panel<TutorialPanel>(root, "Tutorial Panel");
 		m.victoryPanel = Panel<VictoryPanel>(root, "Victory Panel");
 		m.itemPickerPanel = Panel<ItemPickerPanel>(root, "Item Picker Panel");
 		m.videoPreferencesMenu = Panel<VideoPreferencesMenu>(root, "Video Preferences Menu");
+		Label(m.videoPreferencesMenu.gameObject, "Title", "Video and Interface");
 		m.contextTipMenu = Panel<ContextTipMenu>(root, "Context Tip Menu");
 		m.itemTooltipPanel = Panel<ItemTooltipPanel>(root, "Item Tooltip Panel");
 		m.hotbarPanel = Panel<HotbarPanel>(root, "Hotbar Panel");
 		m.audioControlsPanel = Panel<AudioControlsPanel>(root, "Audio Controls Panel");
+		Label(m.audioControlsPanel.gameObject, "Title", "Audio");
 
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");

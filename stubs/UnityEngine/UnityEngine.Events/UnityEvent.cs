@@ -2,6 +2,7 @@
 // wired (target and method name kept as data, so that Instantiate points them at the copies).
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
@@ -15,7 +16,12 @@ namespace UnityEngine.Events {
 			if (target == null) return;
 			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
 				if (m.Name == methodName && m.GetParameters().Length <= args.Length) {
-					m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+					// The listener's own exception goes on up, as from a listener added in code.
+					try {
+						m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+					} catch (TargetInvocationException e) {
+						ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					}
 					return;
 				}
 			}
