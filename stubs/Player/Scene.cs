@@ -52,7 +52,7 @@ public static partial class Scene {
 		foreach (GameObject go in awakeOrder) go.SetActive(true);
 	}
 
-	public static void BuildCircuit() { }
+	public static void BuildCircuit() { CircuitScene.Build(); }
 
 	// The camera rig CameraManager turns and zooms: the manager's object, a vertical rotator, the main camera.
 	static GameObject CameraRig() {
