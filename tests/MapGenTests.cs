@@ -1,7 +1,61 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MapGenTests {
+	static float[] Generate(BiomeType biome, int seed) {
+		GameManager.Instance.rng = new System.Random(seed);
+		BlockManager.Instance.GenerateRandomMap(biome, MapSizeType.Medium);
+		return BlockManager.Instance.terrainColumns.Values.OrderBy(c => c.position.x).ThenBy(c => c.position.z)
+			.SelectMany(c => c.globalCorners).ToArray();
+	}
+
+	[Fact]
+	public void SeedAndBiomeDecideTheHeights() {
+		GameScene.Boot();
+		BlockManager bm = BlockManager.Instance;
+		bm.generateMapWithBaseRegion = true;
+		float[] plains = Generate(BiomeType.PlainsRivers, 5);
+
+		Assert.Equal(128 * 128, bm.terrainColumns.Count);
+		Assert.Equal(4, TerrainManager.Instance.terrainDictionary.Count);
+		Assert.Equal(plains, Generate(BiomeType.PlainsRivers, 5));
+		Assert.NotEqual(plains, Generate(BiomeType.MountainLakes, 5));
+
+		// The base region is flat, and the engine terrain under the cursor has the columns' heights.
+		TerrainColumn origin = bm.GetTerrain(bm.baseOrigin);
+		for (int i = 0; i < 8; i++) {
+			Assert.Equal(origin.globalCorners, bm.GetTerrain(bm.baseOrigin.Offset(i)).globalCorners);
+		}
+		Terrain t = TerrainManager.Instance.TerrainForCoord(TerrainManager.ChunkCoordForPos(bm.baseOrigin)).terrain;
+		Assert.Equal(origin.globalMax, t.SampleHeight(bm.baseOrigin.WorldVector) + t.transform.position.y, 3);
+	}
+
+	[Fact]
+	public void CreatingTheGameGivesABaseWorkersAndStock() {
+		GameScene.Boot();
+		foreach (string line in new[] { "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create" }) {
+			Player.Execute(line);
+		}
+		GameManager gm = GameManager.Instance;
+		Assert.Equal(GameState.InGame, gm.gameState);
+		Assert.Single(BuildingManager.Instance.buildings.GetList(BuildingType.Base));
+		Assert.NotEmpty(BuildingManager.Instance.structures.GetList(StructureType.FootPath));
+		Assert.Equal(4, AgentManager.Instance.agents.Count);
+		Assert.Equal(10, gm.sharedInventory.Count(ItemType.Wood));
+		Assert.Equal(50, gm.playerGold);
+		Assert.NotEmpty(BuildingManager.Instance.itemSources);
+
+		// Buying a chunk beside the map generates it and moves the triggers outward.
+		TerrainManager tm = TerrainManager.Instance;
+		Assert.Equal(8, tm.revealTriggers.Count);
+		tm.revealTriggers[new Coord(1, 0)].Reveal();
+		Assert.Equal(5, tm.terrainDictionary.Count);
+		Assert.Equal(9, tm.revealTriggers.Count);
+		TerrainColumn c = BlockManager.Instance.GetTerrain(new GridPos(100, 0, 10));
+		Assert.NotNull(NavManager.Instance.GetData(c.TerrainTopPos()));
+	}
+
 	// Corners run NE, SE, SW, NW; a side holds its two corners, and the floor block holds the lowest.
 	[Fact]
 	public void ColumnCornersShapeTheFloorAndTheCost() {

@@ -23,7 +23,7 @@ public static class Placeholders {
 		"CustomCursor.debugHighlightedItemSource",
 		"GameManager.baseToDisplay", "GameManager.waterPlane", "GameManager._playerInventory", "GameManager.terrainParent",
 		"GameManager.nodeParent", "GameManager.itemSourceParent", "GameManager.structureParent",
-		"BlockManager.debugTerrainDetails",
+		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
 		"TerrainPurchasePanel.parentTrigger",
 	};

@@ -18,6 +18,7 @@ public static partial class Scene {
 	public const int UniversalSelectionMask = StaticSelectionMask | (1 << AgentLayer);
 
 	public static void BuildMain() {
+		ResourceFiles.Install();
 		GameObject eventSystem = SceneObject("EventSystem", typeof(EventSystem));
 
 		GameObject startup = SceneObject("Startup Manager", typeof(StartupManager));
@@ -30,13 +31,14 @@ public static partial class Scene {
 		s.soundManagerPrefab = Prefab("Sound Manager", typeof(SoundManager));
 		s.musicPlayerPrefab = Prefab("Music Player", typeof(MusicPlayer));
 		s.timeManagerPrefab = Prefab("Time Manager", typeof(TimeManager));
-		s.terrainManagerPrefab = Prefab("Terrain Manager", typeof(TerrainManager), typeof(WaterManager), typeof(MeshManager));
+		s.terrainManagerPrefab = TerrainManagerPrefab();
 		s.platformStandalonePrefab = Prefab("Platform Standalone", typeof(PlatformStandalone));
 		// No Steam platform code exists; its prefab is a blank placeholder.
 		s.platformSteamPrefab = Player.Prefab("Platform Steam");
 
 		GameObject gameManager = SceneObject("Game Manager", typeof(GameManager));
 		GameObject blockManager = SceneObject("Block Manager", typeof(BlockManager));
+		ResourceNoise(blockManager.GetComponent<BlockManager>());
 		GameObject buildingManager = SceneObject("Building Manager", typeof(BuildingManager));
 		GameObject agentManager = SceneObject("Agent Manager", typeof(AgentManager));
 		GameObject targetManager = SceneObject("Target Manager", typeof(TargetManager));

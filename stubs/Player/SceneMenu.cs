@@ -57,7 +57,7 @@ public static partial class Scene {
 		Button(m.createGameMenu.gameObject, "Edit Map", m.createGameMenu, "OnMapEditPressed");
 		Button(m.createGameMenu.gameObject, "Back", m.createGameMenu, "OnBackPressed");
 
-		m.terrainGenMenu = ListPanel<TerrainGenMenu>(root, "Terrain Gen Menu", RowPrefab<TerrainGenUIParameter>("Terrain Gen Parameter"));
+		m.terrainGenMenu = ListPanel<TerrainGenMenu>(root, "Terrain Gen Menu", TerrainGenParameterRow());
 		CategoryList(m.terrainGenMenu, RowPrefab<TerrainGenUIFunction>("Terrain Gen Function"));
 		m.terrainGenMenu.backButton = Button(m.terrainGenMenu.gameObject, "Back", m.terrainGenMenu, "OnBackPressed");
 
@@ -103,7 +103,7 @@ public static partial class Scene {
 
 	static T ListPanel<T>(GameObject root, string name, GameObject rowPrefab) where T : MenuListPanel {
 		T panel = Panel<T>(root, name);
-		panel.listItemGrid = Child(panel.gameObject, "List", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
+		panel.listItemGrid = Child(panel.gameObject, "List", typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
 		panel.listItemPrefab = rowPrefab;
 		return panel;
 	}

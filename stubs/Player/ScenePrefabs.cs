@@ -22,6 +22,7 @@ public static partial class Scene {
 		m.buildTerrainPreview = Prefab("Build Terrain Preview", typeof(PreviewTile));
 		m.movePreviewPrefab = Prefab("Move Preview", typeof(VolumeHighlight));
 		m.previewLinePrefab = Prefab("Preview Line", typeof(PreviewLine));
+		TerrainPrefabs(m);
 		Placeholders.Fill(m);
 		return go;
 	}

@@ -1,0 +1,61 @@
+// Stand-in for Unity's Resources folder: an asset the code loads by name is a plain text file,
+// Resources/<path>.txt under the project root, with one "field value" line per field set. Enums, numbers,
+// flags and text are parsed; "prefab" names the component its prefab holds (with a box for the cursor).
+// Sprite fields get blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class ResourceFiles {
+	static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+	static string root;
+
+	public static void Install() { Resources.loader = Load; }
+
+	static Object Load(string path, Type type) {
+		if (loaded.TryGetValue(path, out Object found)) return found;
+		string file = Path.Combine(Root(), "Resources", path + ".txt");
+		if (!File.Exists(file) || !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
+		Object asset = (Object)Activator.CreateInstance(type, true);
+		asset.name = Path.GetFileName(path);
+		foreach (FieldInfo f in type.GetFields()) {
+			if (f.FieldType == typeof(Sprite)) f.SetValue(asset, new Sprite { name = f.Name });
+		}
+		foreach (string line in File.ReadAllLines(file)) {
+			string[] entry = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (entry.Length < 2) continue;
+			FieldInfo f = type.GetField(entry[0]);
+			f.SetValue(asset, Value(f.FieldType, entry[1].Trim()));
+		}
+		loaded[path] = asset;
+		return asset;
+	}
+
+	static object Value(Type type, string text) {
+		if (type == typeof(GameObject)) return Prefab(text);
+		if (type.IsEnum) return Enum.Parse(type, text);
+		if (type == typeof(string)) return text;
+		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+	}
+
+	static GameObject Prefab(string componentName) {
+		GameObject go = Player.Prefab(componentName);
+		go.AddComponent(typeof(ResourceFiles).Assembly.GetType(componentName));
+		go.AddComponent<BoxCollider>();
+		Placeholders.FillAll(go);
+		return go;
+	}
+
+	// The folder holding Game.csproj, above the running program's.
+	static string Root() {
+		if (root != null) return root;
+		DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+		while (d != null && !File.Exists(Path.Combine(d.FullName, "Game.csproj"))) d = d.Parent;
+		root = d == null ? Directory.GetCurrentDirectory() : d.FullName;
+		return root;
+	}
+}
