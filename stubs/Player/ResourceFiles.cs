@@ -14,7 +14,11 @@ public static class ResourceFiles {
 	static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 	static string root;
 
-	public static void Install() { Resources.loader = Load; }
+	// Each boot loads afresh: the last scene's prefabs went with it.
+	public static void Install() {
+		loaded.Clear();
+		Resources.loader = Load;
+	}
 
 	static Object Load(string path, Type type) {
 		if (loaded.TryGetValue(path, out Object found)) return found;
