@@ -25,7 +25,7 @@ public static class Placeholders {
 		"GameManager.nodeParent", "GameManager.itemSourceParent", "GameManager.structureParent",
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
-		"TerrainPurchasePanel.parentTrigger",
+		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe",
 	};
 
 	// Concrete stand-ins for abstract field types.

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Resources folder: an asset the code loads by name is a plain text file,
 // Resources/<path>.txt under the project root, with one "field value" line per field set. Enums, numbers,
-// flags and text are parsed; "prefab" names the component its prefab holds (with a box for the cursor).
-// Sprite fields get blank placeholders.
+// flags and text are parsed; "prefab" names the component its prefab holds (with a box for the cursor),
+// then any "field=value" the editor set on it. Sprite fields get blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,9 +46,15 @@ public static class ResourceFiles {
 		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 
-	static GameObject Prefab(string componentName) {
-		GameObject go = Player.Prefab(componentName);
-		go.AddComponent(typeof(ResourceFiles).Assembly.GetType(componentName));
+	static GameObject Prefab(string text) {
+		string[] parts = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		GameObject go = Player.Prefab(parts[0]);
+		Component c = go.AddComponent(typeof(ResourceFiles).Assembly.GetType(parts[0]));
+		for (int i = 1; i < parts.Length; i++) {
+			string[] set = parts[i].Split('=', 2);
+			FieldInfo f = c.GetType().GetField(set[0]);
+			f.SetValue(c, Value(f.FieldType, set[1]));
+		}
 		go.AddComponent<BoxCollider>();
 		Placeholders.FillAll(go);
 		return go;

@@ -23,6 +23,7 @@ public static partial class Scene {
 		m.movePreviewPrefab = Prefab("Move Preview", typeof(VolumeHighlight));
 		m.previewLinePrefab = Prefab("Preview Line", typeof(PreviewLine));
 		TerrainPrefabs(m);
+		BuildingPrefabs(m);
 		Placeholders.Fill(m);
 		return go;
 	}
