@@ -65,6 +65,7 @@ public static partial class Scene {
 		m.actionButtonPanel = Panel<ActionButtonPanel>(root, "Action Button Panel");
 		m.buildActionPanel = Panel<BuildActionPanel>(root, "Build Action Panel");
 		m.buildMenu = Panel<BuildMenu>(root, "Build Menu");
+		BuildPanels(m);
 		m.inventoryPanel = Panel<InventoryPanel>(root, "Inventory Panel");
 		m.baseLevelPanel = Panel<BaseLevelPanel>(root, "Base Level Panel");
 		m.researchPanel = Panel<ResearchPanel>(root, "Research Panel");

@@ -1,6 +1,7 @@
 // Stand-in for Unity's prefab files, continued: the building prefabs Building.PrefabForBuilding hands out, each
 // its Building subclass with its inventory and a box over its footprint, and the structures' render pieces
-// (path, rail, chute and belt pieces, pipe renders) the structures instantiate, which hold no collider.
+// (rail, chute and belt pieces, pipe renders) the structures instantiate, and the cursor's build marker, which
+// hold no collider.
 using System;
 using UnityEngine;
 
@@ -62,6 +63,7 @@ public static partial class Scene {
 		}
 		m.manaPipePathStraight = RenderPrefab("Mana Pipe Path Straight");
 		m.steamPipeRender = RenderPrefab("Steam Pipe Render");
+		m.cursorPreviewPrefab = RenderPrefab("Cursor Preview");
 	}
 
 	// A 3x3 building four blocks high, or one cell across.
