@@ -57,6 +57,7 @@ public static class ResourceFiles {
 		}
 		go.AddComponent<BoxCollider>();
 		Placeholders.FillAll(go);
+		Scene.BlankMaterials(go);
 		return go;
 	}
 

@@ -68,7 +68,18 @@ public static partial class Scene {
 
 	// A 3x3 building four blocks high, or one cell across.
 	static GameObject BuildingPrefab(string name, Type type, int width = 3) {
-		return TargetPrefab(name, type, new Vector3(width, 2f, width));
+		GameObject go = TargetPrefab(name, type, new Vector3(width, 2f, width));
+		BlankMaterials(go);
+		return go;
+	}
+
+	// Every renderer of a prefab has its material, as the editor gives it.
+	public static void BlankMaterials(GameObject go) {
+		foreach (MeshRenderer r in go.GetComponentsInChildren<MeshRenderer>(true)) {
+			if (null == r.sharedMaterial) {
+				r.sharedMaterial = new Material((Shader)null) { name = r.gameObject.name };
+			}
+		}
 	}
 
 	static GameObject RenderPrefab(string name) {
