@@ -1,8 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// A row of the controls menu: the action's name, and the key bound to it in keyLabel.
+/// </summary>
 public class ControlsListItem : ListButton {
-	public Text /*guess*/ keyLabel;
+	public Text keyLabel;
 }

@@ -11,18 +11,21 @@ public static class GameScene {
 	static Dictionary<FieldInfo, object> firstValues;
 	static string dataFolder;
 
-	public static void Boot(int frames = 3) {
+	// A restart (keepData) boots again with the last boot's data folder, so its PlayerPrefs and saves stay.
+	public static void Boot(int frames = 3, bool keepData = false) {
 		if (firstValues == null) {
 			firstValues = GameStatics().ToDictionary(f => f, f => f.GetValue(null));
 		}
 		foreach (KeyValuePair<FieldInfo, object> entry in firstValues) {
 			entry.Key.SetValue(null, entry.Value is UnityEngine.Object ? null : entry.Value);
 		}
-		if (dataFolder != null && Directory.Exists(dataFolder)) {
-			Directory.Delete(dataFolder, true);
+		if (!keepData) {
+			if (dataFolder != null && Directory.Exists(dataFolder)) {
+				Directory.Delete(dataFolder, true);
+			}
+			dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
 		}
-		dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataFolder);
 		Player.Boot();
 		Player.RunFrames(frames);
 	}

@@ -1,5 +1,5 @@
-// Stand-in for InControl's Key: the keyboard keys the game binds (named as Unity's KeyCode,
-// with Key1..Key8 for Alpha1..Alpha8).
+// Stand-in for InControl's Key: the keyboard keys the game binds, and the other letters a player
+// may bind by listening (named as Unity's KeyCode, with Key1..Key8 for Alpha1..Alpha8).
 namespace InControl {
 	public enum Key {
 		A,
@@ -20,6 +20,9 @@ namespace InControl {
 		F5,
 		G,
 		H,
+		I,
+		J,
+		K,
 		Key1,
 		Key2,
 		Key3,
@@ -28,8 +31,12 @@ namespace InControl {
 		Key6,
 		Key7,
 		Key8,
+		L,
 		LeftShift,
 		M,
+		N,
+		O,
+		P,
 		Period,
 		Q,
 		R,
@@ -38,8 +45,11 @@ namespace InControl {
 		Space,
 		T,
 		Tab,
+		U,
+		V,
 		W,
 		X,
+		Y,
 		Z,
 	}
 }
