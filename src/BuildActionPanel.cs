@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class BuildActionPanel : MenuPanel {
 	public void ClearAlerts() { }
-	public void OnSelectPressed() { }
+	public void OnSelectPressed() { c.RevertToSelect(); }
 	public void SetBuildItem(CursorAction primaryAction) { }
 	public void TestAlerts() { }
 	public ActionStatusBar /*invented*/ actionStatusBar;

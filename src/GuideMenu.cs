@@ -45,6 +45,21 @@ public class GuideMenu : MenuCategoryListPanel {
 		}
 	}
 
+	// Outside a game the guide was opened from the launch menu, which comes back.
+	public void OnClosePressed() {
+		Hide();
+		if (GameState.InGame != GameManager.Instance.gameState) {
+			Menu.BackToRoot();
+		}
+	}
+
+	// The help key that opened the guide closes it.
+	public override void CheckModalHotkeys() {
+		if (c.userInput.gameActionSet.Help.WasPressed) {
+			Hide();
+		}
+	}
+
 	public void ShowCategory(GuideCategory category) {
 		currentCategory = category;
 		SelectCategoryWithObject(category);

@@ -37,7 +37,7 @@ public static partial class Scene {
 		Button(m.modalMessagePanel.gameObject, "OK", m.modalMessagePanel, "OnOKPressed");
 		m.guideMenu = Panel<GuideMenu>(root, "Guide Menu");
 		Label(m.guideMenu.gameObject, "Title", "Help");
-		Button(m.guideMenu.gameObject, "Close", m.guideMenu, "Hide");
+		Button(m.guideMenu.gameObject, "Close", m.guideMenu, "OnClosePressed");
 
 		GameObject controlsRow = RowPrefab<ControlsListItem>("Control");
 		controlsRow.GetComponent<ControlsListItem>().keyLabel = Label(controlsRow, "Key", "");
