@@ -55,4 +55,25 @@ public class PreferencesTests {
 		Player.Execute("key Space");
 		Assert.True(TimeManager.isManuallyPaused);
 	}
+
+	[Fact]
+	public void TheTutorialMovesOnWhenTheBaseHasWoodForAHouse() {
+		GameScene.Boot();
+		foreach (string line in new[] { "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create", "wait 2.5" }) {
+			Player.Execute(line);
+		}
+		TutorialManager tutorial = GameManager.Instance.tutorialManager;
+		Assert.True(tutorial.hasBuiltBase);
+		Assert.Equal(TutorialState.GatherWood, tutorial.currentState);
+		Assert.Equal("Gather Wood", Menu.Instance.tutorialPanel.headerText.text);
+
+		// Wood for a house arriving at the base moves the tutorial on to building one.
+		Building b = BuildingManager.Instance.buildings.GetList(BuildingType.Base)[0];
+		b.inventory.AddItem(ItemType.Wood, 5);
+		b.OnInventoryChanged();
+		Player.Execute("wait 3");
+		Assert.Equal(TutorialState.BuildHouse, tutorial.currentState);
+		Assert.Equal("Build a House", Menu.Instance.tutorialPanel.headerText.text);
+		Assert.Null(Player.LastException);
+	}
 }
