@@ -25,7 +25,7 @@ public class PreferencesTests {
 		Player.Execute("key F10");
 		Player.Execute("press Options");
 		Player.Execute("press Video");
-		ListButton framerate = ((VideoPreferencesMenu)Menu.Instance.videoPreferencesMenu).CategoryButtonWithObject(Preferences.PrefVideoKeyFramerate);
+		ListButton framerate = Menu.Instance.videoPreferencesMenu.CategoryButtonWithObject(Preferences.PrefVideoKeyFramerate);
 		Assert.Equal("30", ((CreateGameCategoryItem)framerate).valueLabel.text);
 		Assert.Null(Player.LastException);
 	}
