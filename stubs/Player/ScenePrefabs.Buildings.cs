@@ -1,7 +1,7 @@
 // Stand-in for Unity's prefab files, continued: the building prefabs Building.PrefabForBuilding hands out, each
 // its Building subclass with its inventory and a box over its footprint, and the structures' render pieces
 // (rail, chute and belt pieces, pipe renders) the structures instantiate, and the cursor's build marker, which
-// hold no collider.
+// hold no collider; and the wagons, harvesters, rail carts and item movers the build cursor places.
 using System;
 using UnityEngine;
 
@@ -64,6 +64,19 @@ public static partial class Scene {
 		m.manaPipePathStraight = RenderPrefab("Mana Pipe Path Straight");
 		m.steamPipeRender = RenderPrefab("Steam Pipe Render");
 		m.cursorPreviewPrefab = RenderPrefab("Cursor Preview");
+
+		m.wagon = AgentPrefab("Wagon", typeof(ItemAgent), ItemType.Wagon);
+		m.harvester = AgentPrefab("Harvester", typeof(Harvester), ItemType.Harvester);
+		m.railCart = AgentPrefab("Rail Cart", typeof(RailCart), ItemType.RailCart);
+		m.physicalItemMover = AgentPrefab("Physical Item Mover", typeof(PhysicalItemMover), ItemType.PhysicalItemMover);
+	}
+
+	// An agent or conveyor the build cursor places, on the agents' layer.
+	static GameObject AgentPrefab(string name, Type type, ItemType itemType) {
+		GameObject go = TargetPrefab(name, type, new Vector3(0.5f, 1f, 0.5f));
+		go.layer = AgentLayer;
+		go.GetComponent<ItemConveyor>().type = itemType;
+		return go;
 	}
 
 	// A 3x3 building four blocks high, or one cell across.
