@@ -1,0 +1,67 @@
+using UnityEngine;
+using Xunit;
+
+// Building through the cursor in a new game on the flat Empty map: the base at (0,0,0) with its footpath
+// ring, 10 wood and 50 gold. Ground cells are aimed at with "point x 0 z".
+public class BuildTests {
+	static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
+		}
+	}
+
+	static void NewGame() {
+		GameScene.Boot();
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+	}
+
+	static Block At(int x, int y, int z) { return BlockManager.Instance.GetBlock(new GridPos(x, y, z)); }
+
+	static int Wood { get { return GameManager.Instance.sharedInventory.Count(ItemType.Wood); } }
+
+	[Fact]
+	public void PickingFromTheBuildMenuAndDraggingPlacesAPathLineAndCharges() {
+		NewGame();
+		Run("key B", "press Path", "press Foot Path");
+		Assert.False(Menu.Instance.buildMenu.IsVisible());
+		Assert.Equal("Foot Path", Menu.Instance.buildActionPanel.headerText.text);
+		Run("point -6 0 3", "down", "point -6 0 4", "point -6 0 5", "up");
+		for (int z = 3; z <= 5; z++) {
+			Assert.Equal(StructureType.FootPath, At(-6, 0, z).pathStructure.type);
+		}
+		Assert.Equal(7, Wood);
+		Assert.NotNull(NavManager.Instance.GetData(new GridPos(-6, 0, 4)));
+		Assert.Equal(NavPathType.FootPath, NavManager.Instance.GetData(new GridPos(-6, 0, 4)).navPathType);
+
+		// A lodge costs 15 wood: refused with the missing item named.
+		Run("key B", "press Building", "press Lodge", "point 6 0 6", "click");
+		Assert.Null(At(6, 0, 6));
+		Assert.Equal("Not enough Wood", Menu.Instance.playerMessagePanel.messageText.text);
+		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.Wood, 10)));
+		Run("frames 1", "click");
+		Assert.Equal(BuildingType.Lodge, At(6, 0, 6).building.type);
+		Assert.Equal(2, Wood);
+		Assert.Null(Player.LastException);
+	}
+
+	[Fact]
+	public void RemovingGivesTheCostBack() {
+		NewGame();
+		Research.DebugSetCompleted(ItemType.KnowledgeLogicBasic);
+		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.IronPlate, 1), new ItemCount(ItemType.Plank, 1)));
+		CustomCursor.Instance.TrySetCursor(StructureType.PathGate);
+		Run("point 2 0 1", "click");
+		Assert.Equal(StructureType.PathGate, At(2, 0, 1).overlayStructure.type);
+		Assert.Equal(0, GameManager.Instance.sharedInventory.Count(ItemType.Plank));
+
+		// Delete takes the selected gate away, X (remove block) the footpath of the base's ring under it.
+		Run("press Select", "point 2 0.5 1", "click", "key Delete");
+		Assert.Null(At(2, 0, 1).overlayStructure);
+		Assert.Equal(1, GameManager.Instance.sharedInventory.Count(ItemType.Plank));
+		Assert.Equal(1, GameManager.Instance.sharedInventory.Count(ItemType.IronPlate));
+		Run("key X", "point 2 0 1", "click");
+		Assert.Null(At(2, 0, 1));
+		Assert.Equal(11, Wood);
+		Assert.Null(Player.LastException);
+	}
+}
