@@ -1,7 +1,7 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// A pooled box the tile highlights place and scale around a building.
+/// </summary>
 public class VolumeHighlight : MonoBehaviour {
 }
