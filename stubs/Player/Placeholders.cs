@@ -26,6 +26,9 @@ public static class Placeholders {
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
 		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe",
+		"ItemConveyor.terrainNode", "ItemConveyor.occupiedNode", "ItemConveyor.lastPathNode", "ItemConveyor.nextPathNode",
+		"ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
+		"ItemAgent.targetTransformEnd", "Person.carriedItem", "PhysicalItemMover.renderObject",
 	};
 
 	// Concrete stand-ins for abstract field types.
