@@ -3,6 +3,8 @@
 /// to a roost.
 /// </summary>
 public class MoveToPosition : Behavior {
+	NavSearchCondition searched;
+
 	public MoveToPosition() {
 		type = BehaviorType.MoveToPosition;
 		category = BehaviorCategory.Command;
@@ -28,6 +30,22 @@ public class MoveToPosition : Behavior {
 
 	public override void OnReachedTarget() {
 		OnCompleted();
+	}
+
+	public override NavSearchCondition PathSearchCondition() {
+		searched = base.PathSearchCondition();
+		return searched;
+	}
+
+	/// <summary>
+	/// A move no path reaches is given up; one only blocked by other agents waits.
+	/// </summary>
+	public override void TryAlternateTarget() {
+		if (itemAgent.pathState == PathfindState.Error && null != searched && !searched.excludeOccupied) {
+			Invalidate(InvalidBehaviorReason.PermanentFailure);
+			return;
+		}
+		base.TryAlternateTarget();
 	}
 
 	public override void ReplaceTargetNode(NavData oldNode, NavData newNode) {

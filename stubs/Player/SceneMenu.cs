@@ -89,6 +89,7 @@ public static partial class Scene {
 		Label(m.audioControlsPanel.gameObject, "Title", "Audio");
 
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
+		TargetPanelPrefabs(m);
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
 		PreferencePanels(m);
 
