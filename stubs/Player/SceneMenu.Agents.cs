@@ -17,6 +17,7 @@ public static partial class Scene {
 		TargetItemIcon i = icon.AddComponent<TargetItemIcon>();
 		i.itemIcon = icon.AddComponent<Image>();
 		i.highlightAnimator = icon.AddComponent<HighlightAnimator>();
+		Placeholders.Fill(i.highlightAnimator);
 		m.targetItemIconPrefab = icon;
 	}
 }
