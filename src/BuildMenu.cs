@@ -136,6 +136,14 @@ public class BuildMenu : MenuCategoryListPanel {
 				}
 			}
 		}
+		// Natural resources are placed only where item creation is open (creative or world editor mode).
+		if (BuildCategoryType.Resources == category) {
+			foreach (ItemType t in Data.Instance.naturalResources) {
+				if (!Item.IsFilter(t) && Research.IsItemCreationAvailable(t)) {
+					objects.Add(t);
+				}
+			}
+		}
 		return objects;
 	}
 
