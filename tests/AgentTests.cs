@@ -3,6 +3,51 @@ using UnityEngine;
 using Xunit;
 
 public class AgentTests {
+	static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
+		}
+	}
+
+	// A new game on the flat Empty map with stock and research enough for a lodge (room for one more
+	// worker), a lumber mill at (6,0,4) and a workshop at (6,0,-4), placed by the cursor.
+	static Building Place(BuildingType type, int x, int z) {
+		CustomCursor.Instance.TrySetCursor(type);
+		Run("point " + x + " 0 " + z, "click", "frames 1", "key Escape");
+		return BlockManager.Instance.GetBlock(new GridPos(x, 0, z)).building;
+	}
+
+	static void NewGame() {
+		GameScene.Boot();
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.Wood, 60), new ItemCount(ItemType.Stone, 40),
+			new ItemCount(ItemType.Plank, 20), new ItemCount(ItemType.Gold, 200), new ItemCount(ItemType.ConveyorBelt, 5)));
+		Research.DebugSetCompleted(ItemType.KnowledgeMachinery);
+		Research.DebugSetCompleted(ItemType.KnowledgeWoodwork);
+		Place(BuildingType.Lodge, -6, 6);
+	}
+
+	// A belt from the lumber mill's output to the workshop: planks ride it as item movers and go in.
+	[Fact]
+	public void ABeltCarriesABuildingsOutputIntoTheNext() {
+		NewGame();
+		CustomCursor.Instance.TrySetCursor(StructureType.ConveyorBelt);
+		Run("key R", "key R", "point 6 0 2", "down", "point 6 0 1", "point 6 0 0", "point 6 0 -1", "point 6 0 -2", "frames 1", "up", "frames 1", "key Escape");
+		Building mill = Place(BuildingType.LumberMill, 6, 4);
+		Building workshop = Place(BuildingType.Workshop, 6, -4);
+		mill.inventory.AddItem(ItemType.Wood, 4);
+		mill.OnInventoryChanged();
+		ItemConveyor mover = null;
+		for (int i = 0; i < 600 && null == mover; i++) {
+			Run("frames 1");
+			mover = AgentManager.Instance.conveyors.Find(c => c.type == ItemType.PhysicalItemMover);
+		}
+		Assert.Equal(NavPathType.ConveyorBelt, mover.occupiedNode.navPathType);
+		Run("wait 30");
+		Assert.Equal(2, workshop.inventory.Count(ItemType.Plank) + 2 * workshop.inventory.Count(ItemType.WoodWheel));
+		Assert.Empty(AgentManager.Instance.conveyors);
+	}
+
 	static NavData Node(NavPathType pathType) {
 		NavData n = new GameObject().AddComponent<NavData>();
 		n.navPathType = pathType;
