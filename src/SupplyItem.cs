@@ -55,6 +55,8 @@ public class SupplyItem : CompoundBehavior {
 			}
 			sub.itemAgent = itemAgent;
 			sub.category = BehaviorCategory.SubBehavior;
+			// Checked like a behaviour the agent takes up: a new one counts as unassigned.
+			sub.invalidReason = InvalidBehaviorReason.None;
 			return sub;
 		}
 		return null;
