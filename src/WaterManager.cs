@@ -28,7 +28,10 @@ public class WaterManager : MonoBehaviour {
 	/// Puts a water column filled by fill above the floor block of the terrain column.
 	/// </summary>
 	public WaterColumn CreateWaterColumn(TerrainColumn terrain, float fill, bool isSource) {
-		GridPos pos = terrain.TerrainTopPos();
+		return CreateWaterColumn(terrain, terrain.TerrainTopPos(), fill, isSource);
+	}
+
+	WaterColumn CreateWaterColumn(TerrainColumn terrain, GridPos pos, float fill, bool isSource) {
 		Block b = BlockManager.Instance.GetBlock(pos);
 		if (null == b) {
 			b = BlockManager.Instance.CreateEmptyBlock(pos);
@@ -67,9 +70,11 @@ public class WaterManager : MonoBehaviour {
 		BlockManager.Instance.ProcessMetadataQueue();
 	}
 
+	// Runs once everything is loaded, so the surfaces of loaded water are drawn here too.
 	public void LoadAllNeighbors() {
 		for (int i = 0; i < waterColumnList.Count; i++) {
 			waterColumnList[i].LoadNeighbors();
+			UpdateMeshFromCorners(waterColumnList[i]);
 		}
 	}
 
@@ -100,15 +105,19 @@ public class WaterManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The rim of a cell without water is its terrain's edge on the given side. Off the map there
-	/// is no rim to cross.
+	/// The rim of a cell without water is its terrain's edge on the given side, or the top of the
+	/// cell where a closed dam or a solid structure fills it. Off the map there is no rim to cross.
 	/// </summary>
 	public float HighestNeighborEdge(GridPos neighborPos, int value) {
 		TerrainColumn t = BlockManager.Instance.GetTerrain(neighborPos);
 		if (null == t) {
 			return WaterColumn.upperHeight;
 		}
-		return t.GlobalEdgeHeight(value);
+		float edge = t.GlobalEdgeHeight(value);
+		if (!BlockManager.Instance.CanContainWater(neighborPos)) {
+			edge = Mathf.Max(edge, (neighborPos.y + 1) * GridPos.blockHeight);
+		}
+		return edge;
 	}
 
 	/// <summary>
@@ -138,18 +147,23 @@ public class WaterManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// An empty column on the floor of the terrain at pos, or the water already there.
+	/// An empty column on the floor of the terrain at pos, or on top of the dam or wall standing
+	/// there, or the water already there.
 	/// </summary>
 	public WaterColumn CreateOverflowWater(GridPos pos) {
 		TerrainColumn t = BlockManager.Instance.GetTerrain(pos);
 		if (null == t) {
 			return null;
 		}
+		GridPos p = t.TerrainTopPos();
+		while (!BlockManager.Instance.CanContainWater(p)) {
+			p = p.Up;
+		}
 		WaterColumn w;
-		if (waterColumnDict.TryGetValue(t.TerrainTopPos(), out w) && null != w) {
+		if (waterColumnDict.TryGetValue(p, out w) && null != w) {
 			return w;
 		}
-		w = CreateWaterColumn(t, 0f, false);
+		w = CreateWaterColumn(t, p, 0f, false);
 		BlockManager.Instance.TryQueueMetadata(w.Position);
 		return w;
 	}

@@ -89,6 +89,7 @@ public static partial class Scene {
 
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
+		TerrainPurchasePanelParts(m);
 
 		Placeholders.FillAll(root);
 		return root;
