@@ -19,23 +19,29 @@ public class TerrainToolTests {
 	}
 
 	[Fact]
-	public void RaisingACellCostsFiveGoldPerBlock() {
-		BeginFlatGame(12);
+	public void RaisingAndFlatteningCostFiveGoldPerBlockOfChange() {
+		BeginFlatGame(22);
 		TerrainColumn c = BlockManager.Instance.GetTerrain(new GridPos(3, 0, 3));
 		TerrainColumn east = BlockManager.Instance.GetTerrain(new GridPos(4, 0, 3));
 		CustomCursor.Instance.TrySetCursor(CursorTool.BlockUp);
 
 		ClickOn(3, 0, 3);
 		Assert.Equal("0.5,0.5,0.5,0.5", c.DataString());
-		Assert.Equal(7, GameManager.Instance.playerGold);
-		// The east neighbour's west side rises to meet it.
-		Assert.Equal("0,0,0.5,0.5", east.DataString());
-
+		Assert.Equal(17, GameManager.Instance.playerGold);
 		ClickOn(3, 0.5f, 3);
 		Assert.Equal(1f, c.globalMin);
+		Assert.Equal(12, GameManager.Instance.playerGold);
+		// The east neighbour's west side rose with it.
+		Assert.Equal("0,0,1,1", east.DataString());
+
+		// Flattening the slope up to its top is two blocks of change.
+		CustomCursor.Instance.TrySetCursor(CursorTool.FlattenUp);
+		ClickOn(4, 0.5f, 3);
+		Assert.Equal("1,1,1,1", east.DataString());
 		Assert.Equal(2, GameManager.Instance.playerGold);
 
 		// Too little gold for another block: nothing changes.
+		CustomCursor.Instance.TrySetCursor(CursorTool.BlockUp);
 		ClickOn(3, 1f, 3);
 		Assert.Equal(1f, c.globalMax);
 		Assert.Equal(2, GameManager.Instance.playerGold);
@@ -67,6 +73,28 @@ public class TerrainToolTests {
 		Assert.All(wm.waterColumnList, w => Assert.False(w.isActive));
 		float[] surfaces = wm.waterColumnList.Select(w => w.GlobalFill()).ToArray();
 		Assert.True(surfaces.Max() - surfaces.Min() < 0.02f);
+	}
+
+	// Admin mode places a tree for free; out of it, removing the tree costs 20 gold.
+	[Fact]
+	public void AdminModePlacesATreeAndRemovingItCostsTwentyGold() {
+		BeginFlatGame(30);
+		Player.Execute("key BackQuote");
+		Player.Execute("type admin");
+		CustomCursor.Instance.TrySetCursor(ItemType.Wood);
+		ClickOn(3, 0, 3);
+		ItemSource tree = BlockManager.Instance.GetBlock(new GridPos(3, 0, 3)).itemSource;
+		Assert.Equal(ItemType.Wood, tree.item);
+		Assert.Contains(tree, BuildingManager.Instance.itemSources);
+		Player.Execute("key BackQuote");
+		Player.Execute("type admin off");
+
+		CustomCursor.Instance.TrySetCursor(CursorTool.RemoveResource);
+		ClickOn(3, 0.5f, 3);
+		Player.Execute("frames 1");
+		Assert.True(tree == null);
+		Assert.Empty(BuildingManager.Instance.itemSources);
+		Assert.Equal(10, GameManager.Instance.playerGold);
 	}
 
 	[Fact]
