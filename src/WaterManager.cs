@@ -55,7 +55,8 @@ public class WaterManager : MonoBehaviour {
 
 	/// <summary>
 	/// One flow step of the moving water: every CalcFlowOut runs before any Flow, and water that
-	/// spilled into new cells gets its metadata afterwards.
+	/// spilled into new cells gets its metadata afterwards. Water still moving wakes resting water
+	/// standing higher beside it, so a cell that drained is refilled from upstream.
 	/// </summary>
 	void Update() {
 		if (TimeManager.isPaused) { return; }
@@ -63,9 +64,18 @@ public class WaterManager : MonoBehaviour {
 		foreach (WaterColumn w in active) {
 			w.CalcFlowOut(TimeManager.deltaGameTime);
 		}
-		foreach (WaterColumn w in waterColumnList.FindAll(w => w.isActive)) {
+		active = waterColumnList.FindAll(w => w.isActive);
+		foreach (WaterColumn w in active) {
 			w.Flow();
 			UpdateMeshFromCorners(w);
+		}
+		foreach (WaterColumn w in active) {
+			for (int i = 0; w.isActive && i < flowDirMax; i++) {
+				WaterColumn n = w.neighbors[i];
+				if (null != n && !n.isActive && n.GlobalFill() - w.GlobalFill() >= 0.02f && n.GlobalFill() > w.flowEdges[i]) {
+					n.isActive = true;
+				}
+			}
 		}
 		BlockManager.Instance.ProcessMetadataQueue();
 	}
@@ -121,14 +131,23 @@ public class WaterManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The surface is flat at the water's height, laid over the column's cell.
+	/// Each corner of the surface is the mean height of the water meeting there: this column's and
+	/// that of the side and diagonal neighbours it flows with.
 	/// </summary>
 	public void UpdateMeshFromCorners(WaterColumn waterColumn) {
-		float top = waterColumn.GlobalFill();
 		float y = waterColumn.transform.position.y;
 		for (int i = 0; i < 4; i++) {
-			waterColumn.globalCorners[i] = top;
-			waterColumn.localCorners[i] = top - y;
+			float sum = waterColumn.GlobalFill();
+			int count = 1;
+			foreach (int dir in new int[] { i, (i + 1) % 4, i + 4 }) {
+				WaterColumn n = waterColumn.ActiveFlowNeighbor(dir);
+				if (null != n) {
+					sum += n.GlobalFill();
+					count++;
+				}
+			}
+			waterColumn.globalCorners[i] = sum / count;
+			waterColumn.localCorners[i] = sum / count - y;
 		}
 		MeshManager.AssignQuadHeights(waterColumn.meshData, waterColumn.localCorners);
 	}

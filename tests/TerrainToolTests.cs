@@ -73,6 +73,12 @@ public class TerrainToolTests {
 		Assert.All(wm.waterColumnList, w => Assert.False(w.isActive));
 		float[] surfaces = wm.waterColumnList.Select(w => w.GlobalFill()).ToArray();
 		Assert.True(surfaces.Max() - surfaces.Min() < 0.02f);
+
+		// A deeper hole dug at one end drains the far end of the trench too.
+		BlockManager.Instance.ClampOrFillTerrainToWorldHeight(new GridPos(6, 0, 3), -3 * GridPos.blockHeight, 9);
+		Player.Execute("wait 10");
+		Assert.True(wm.waterColumnDict[new GridPos(3, -1, 3)].fillAmount < 0.01f);
+		Assert.Equal(poured, wm.waterColumnList.Sum(w => w.fillAmount), 2);
 	}
 
 	// Admin mode places a tree for free; out of it, removing the tree costs 20 gold.
