@@ -2,12 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Names the entity that is highlighted, selected or targeted. Menu keeps three of these (and
-/// debug ones, which refresh every frame) and decides which are shown.
+/// Names the entity that is highlighted, selected or targeted, with its state below the name, and
+/// floats over it on screen. Menu keeps three of these (and debug ones, which refresh every frame)
+/// and decides which are shown.
 /// </summary>
 public class EntityHighlightPanel : MonoBehaviour {
 	public Image highlightImage;
 	public Text titleText;
+	public Text detailText;
 	public BehaviorTarget behaviorTarget;
 	public bool debug;
 
@@ -16,6 +18,12 @@ public class EntityHighlightPanel : MonoBehaviour {
 	void Update() {
 		if (debug) {
 			Refresh();
+		}
+	}
+
+	void LateUpdate() {
+		if (shownTarget.isAssigned && null != shownTarget.gameObject) {
+			transform.localPosition = Menu.GetScreenPosition(shownTarget.ArrowTargetPosition() + Vector3.up);
 		}
 	}
 
@@ -37,8 +45,12 @@ public class EntityHighlightPanel : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
+	// The state line (level, speed, inactive) shows only when the target has one.
 	public void Refresh() {
 		titleText.text = shownTarget.Title();
+		string detail = (null != behaviorTarget) ? behaviorTarget.DetailText() : null;
+		detailText.text = detail ?? string.Empty;
+		detailText.gameObject.SetActive(!string.IsNullOrEmpty(detail));
 	}
 
 	public bool IsShowingTarget(CursorTarget target) {

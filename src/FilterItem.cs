@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public class FilterItem {
+/// <summary>
+/// One choice in a filter list: it holds the value it stands for in the field of its kind.
+/// </summary>
+public class FilterItem : ListButton {
 	public AccessType accessType;
 	public ItemType loadedItem;
 	public LogicGateType logicGateType;

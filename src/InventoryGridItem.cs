@@ -1,9 +1,19 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// One inventory slot as a row: the item (or the type the slot is kept for) and its count out of
+/// the slot's capacity.
+/// </summary>
 public class InventoryGridItem : GridItem {
-	public void LoadItemSlot(ItemSlot itemSlot) { }
-	public BehaviorTarget /*guess: assigned Building and Market*/ parentBuilding;
+	public Text countText;
+	public BehaviorTarget parentBuilding;
+
+	public void LoadItemSlot(ItemSlot itemSlot) {
+		ItemType shownType = (itemSlot.filledItemType == ItemType.None) ? itemSlot.designatedItemType : itemSlot.filledItemType;
+		buttonText.text = TextDisplay.LabelForItem(shownType);
+		iconImage.sprite = IconManager.SpriteForItem(shownType);
+		iconImage.enabled = (shownType != ItemType.None);
+		countText.text = itemSlot.itemCount + "/" + itemSlot.itemCapacity;
+	}
 }

@@ -1,7 +1,16 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PlayerInventoryHeaderItem {
+/// <summary>
+/// A line at the top of the player's inventory: a label and its value (gold, population).
+/// </summary>
+public class PlayerInventoryHeaderItem : MonoBehaviour {
+	public Text labelText;
+	public Text valueText;
+
+	public void Load(string label, string value) {
+		name = label;
+		labelText.text = label;
+		valueText.text = value;
+	}
 }

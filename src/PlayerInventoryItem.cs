@@ -1,10 +1,34 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PlayerInventoryItem {
-	public void LoadEmpty() { }
-	public void LoadEmptyDesignatedItem(ItemType designatedItemType) { }
-	public void LoadItem(ItemType filledItemType, int itemCount) { }
+/// <summary>
+/// An item icon with its count, in the player's inventory or an icon grid. The object is named
+/// after the item it shows.
+/// </summary>
+public class PlayerInventoryItem : MonoBehaviour {
+	public Image icon;
+	public Text countText;
+
+	public void LoadEmpty() {
+		name = "Empty";
+		icon.enabled = false;
+		countText.text = string.Empty;
+	}
+
+	// A slot kept for an item that holds none: the icon without a count.
+	public void LoadEmptyDesignatedItem(ItemType designatedItemType) {
+		LoadItem(designatedItemType, 0);
+		countText.text = string.Empty;
+	}
+
+	public void LoadItem(ItemType filledItemType, int itemCount) {
+		if (filledItemType == ItemType.None) {
+			LoadEmpty();
+			return;
+		}
+		name = TextDisplay.LabelForItem(filledItemType);
+		icon.enabled = true;
+		icon.sprite = IconManager.SpriteForItem(filledItemType);
+		countText.text = TextDisplay.CompressedNumber(itemCount);
+	}
 }

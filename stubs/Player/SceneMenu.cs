@@ -90,6 +90,7 @@ public static partial class Scene {
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
 
+		SelectionPrefabs(m);
 		Placeholders.FillAll(root);
 		return root;
 	}
