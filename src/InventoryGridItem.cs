@@ -11,7 +11,7 @@ public class InventoryGridItem : GridItem {
 
 	public void LoadItemSlot(ItemSlot itemSlot) {
 		ItemType shownType = (itemSlot.filledItemType == ItemType.None) ? itemSlot.designatedItemType : itemSlot.filledItemType;
-		buttonText.text = TextDisplay.LabelForItem(shownType);
+		buttonText.text = (shownType == ItemType.None) ? TextDisplay.Text("Empty") : TextDisplay.LabelForItem(shownType);
 		iconImage.sprite = IconManager.SpriteForItem(shownType);
 		iconImage.enabled = (shownType != ItemType.None);
 		countText.text = itemSlot.itemCount + "/" + itemSlot.itemCapacity;

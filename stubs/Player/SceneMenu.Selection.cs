@@ -1,7 +1,7 @@
 // Stand-in for the selection parts of Unity's menu prefab: the selection panel with its status groups and grid
 // cells, the action buttons (craft buttons, worker buttons, switch, status bars), the player's inventory, the
 // filter, item and number panels, and the item prefabs Menu instantiates. Cells, rows and craft buttons carry
-// their label as their name, so `press` finds them; the worker buttons are "Add Worker" and "Remove Worker".
+// their label as their name, so `press` finds them (a setting cell's Button calls its OnClick); the worker buttons are "Add Worker" and "Remove Worker".
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,6 +14,7 @@ public static partial class Scene {
 		s.statusGroupPrefab = StatusGroupPrefab("Status Group", typeof(VerticalLayoutGroup));
 		s.statusGroupGridPrefab = StatusGroupPrefab("Status Group Grid", typeof(GridLayoutGroup));
 		s.triggerTypeGridItemPrefab = GridItemPrefab<TriggerTypeGridItem>("Setting");
+		Wire(s.triggerTypeGridItemPrefab.AddComponent<Button>().onClick, s.triggerTypeGridItemPrefab.GetComponent<GridItem>(), "OnClick");
 		GameObject slot = GridItemPrefab<InventoryGridItem>("Inventory Slot");
 		slot.GetComponent<InventoryGridItem>().countText = Label(slot, "Count", "");
 		s.inventoryGridItemPrefab = slot;
@@ -67,14 +68,12 @@ public static partial class Scene {
 		return go;
 	}
 
-	// A grid cell: a Button on the cell wired to its OnClick, its label and its icon.
+	// A grid cell: its label and its icon.
 	static GameObject GridItemPrefab<T>(string name) where T : GridItem {
 		GameObject go = Player.Prefab(name);
-		Button b = go.AddComponent<Button>();
 		T cell = go.AddComponent<T>();
 		cell.buttonText = Label(go, "Label", "");
 		cell.iconImage = Child(go, "Icon", typeof(Image)).GetComponent<Image>();
-		Wire(b.onClick, cell, "OnClick");
 		return go;
 	}
 
