@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One cell of a selection panel grid: a label and an icon. Its Button calls OnClick; the cell's
-/// object carries its label as its name.
+/// One cell of a selection panel grid: a label and an icon. A setting cell's Button calls
+/// OnClick; the cell's object carries its label as its name.
 /// </summary>
 public class GridItem : MonoBehaviour {
 	public Text buttonText;
