@@ -40,7 +40,6 @@ public static partial class Scene {
 		Wire(n.inputField.onEndEdit, n, "OnInputSubmit");
 
 		m.craftButtonPrefab = RowPrefab<CraftButton>("Craft Button");
-		m.costIconPrefab = Prefab("Cost Icon", typeof(CostIcon));
 		GameObject item = Prefab("Inventory Item", typeof(PlayerInventoryItem));
 		item.GetComponent<PlayerInventoryItem>().countText = Label(item, "Count", "");
 		m.playerInventoryItemPrefab = item;
