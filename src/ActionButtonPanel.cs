@@ -78,10 +78,10 @@ public class ActionButtonPanel : MenuPanel {
 		ModifyWorkers(-1);
 	}
 
+	// The selected building's panels (this one included) show the new count and state.
 	void ModifyWorkers(int difference) {
 		Building b = target.building;
 		b.ModifyAssignedWorkers(difference);
 		Menu.Instance.TestForStateDisplayChange(b);
-		Refresh();
 	}
 }
