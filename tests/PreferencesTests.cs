@@ -74,5 +74,6 @@ public class PreferencesTests {
 		Player.Execute("wait 3");
 		Assert.Equal(TutorialState.BuildHouse, tutorial.currentState);
 		Assert.Equal("Build a House", Menu.Instance.tutorialPanel.headerText.text);
+		Assert.Null(Player.LastException);
 	}
 }
