@@ -81,6 +81,27 @@ public class TerrainToolTests {
 		Assert.Equal(poured, wm.waterColumnList.Sum(w => w.fillAmount), 2);
 	}
 
+	// A closed dam in the trench is a rim the water does not cross.
+	[Fact]
+	public void AClosedDamHoldsTheWaterBack() {
+		BeginFlatGame(100);
+		for (int x = 3; x <= 7; x++) {
+			BlockManager.Instance.ClampOrFillTerrainToWorldHeight(new GridPos(x, 0, 3), -GridPos.blockHeight, 9);
+		}
+		Player.Execute("key BackQuote");
+		Player.Execute("type admin");
+		CustomCursor.Instance.TrySetCursor(StructureType.Dam);
+		ClickOn(5, -0.5f, 3);
+		Assert.NotNull(BlockManager.Instance.GetBlock(new GridPos(5, -1, 3)).structure);
+		WaterManager wm = WaterManager.Instance;
+		for (int i = 0; i < 3; i++) {
+			wm.AddWater(new GridPos(3, -1, 3));
+		}
+		Player.Execute("wait 10");
+		Assert.True(wm.waterColumnDict[new GridPos(4, -1, 3)].fillAmount > 0.1f);
+		Assert.DoesNotContain(wm.waterColumnList, w => w.Position.x >= 5);
+	}
+
 	// Admin mode places a tree for free; out of it, removing the tree costs 20 gold.
 	[Fact]
 	public void AdminModePlacesATreeAndRemovingItCostsTwentyGold() {
