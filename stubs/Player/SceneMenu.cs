@@ -91,6 +91,7 @@ public static partial class Scene {
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
 		PreferencePanels(m);
+		PowerPanels(m);
 
 		Placeholders.FillAll(root);
 		return root;

@@ -130,7 +130,8 @@ namespace UnityEngine {
 	}
 
 	public class LineRenderer : Renderer {
-		Vector3[] positions = new Vector3[0];
+		// A new line has two points, as in Unity.
+		Vector3[] positions = new Vector3[2];
 
 		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
 		public Color startColor { get; set; } = Color.white;
