@@ -1717,6 +1717,12 @@ public class Building : BehaviorTarget
 
             block.OnComponentRemoved();
 
+            // The overlays linked to this building (steam connector, mana overlay) go with it.
+            foreach (Structure s in linkedOverlayStructures.ToArray())
+            {
+                s.RemoveFromGame(true);
+            }
+
             // Only one network is recalculated, and the consumer takes precedence.
             if(this.powerConsumer != null)
             {
