@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,54 +11,105 @@ public class PowerTests {
 		return b;
 	}
 
-	static ManaPipe SteamPipe(BlockManager bm, GridPos p, Building linked) {
-		ManaPipe pipe = new GameObject().AddComponent<ManaPipe>();
-		pipe.type = StructureType.SteamPipe;
-		pipe.Initialize();
-		pipe.block = bm.CreateEmptyBlock(p);
-		pipe.block.pathStructure = pipe;
-		SteamConnector c = new GameObject().AddComponent<SteamConnector>();
-		c.block = pipe.block;
-		pipe.block.overlayStructure = c;
-		c.LinkBuilding(linked);
-		return pipe;
+	static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
+		}
 	}
 
-	// A plant and a workshop joined by two steam pipes: the plant's output is shared by both
-	// consumers, and a rescan leaves each counted in one network.
+	// A new game on the flat Empty map (base at 0,0,0, a worker at 2,0,0), building for free.
+	static void NewGame() {
+		GameScene.Boot();
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		GameManager.Instance.creativeMode = true;
+	}
+
+	static Block At(int x, int y, int z) { return BlockManager.Instance.GetBlock(new GridPos(x, y, z)); }
+
+	static Block PlaceAt(int x, int z) {
+		Run("point " + x + " 0 " + z, "click", "point 0 0 -8", "key Escape");
+		return At(x, 0, z);
+	}
+
+	static Building Build(BuildingType type, int x, int z) {
+		CustomCursor.Instance.TrySetCursor(type);
+		return PlaceAt(x, z).building;
+	}
+
+	static LogicStructure Place(StructureType type, int x, int z) {
+		CustomCursor.Instance.TrySetCursor(type);
+		return PlaceAt(x, z).GetLogicStructure();
+	}
+
+	// A steam pipe run from a producing plant to a lumber mill sawing planks: the plant's 400 meets
+	// the two requests of 100 and the mill works a whole 100% faster. Removing the plant takes its
+	// steam connector with it, and the mill's request goes unmet.
 	[Fact]
-	public void SteamNetworkSharesThePlantsOutput() {
-		GameManager gm = new GameManager();
-		gm.powerNetworks = new List<PowerNetwork>();
-		typeof(GameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, gm);
-		BlockManager bm = new GameObject().AddComponent<BlockManager>();
-		BuildingManager bum = new GameObject().AddComponent<BuildingManager>();
+	public void SteamPipeRunPowersTheMill() {
+		NewGame();
+		Building plant = Build(BuildingType.SteamPowerPlant, 8, 0);
+		Building mill = Build(BuildingType.LumberMill, 8, 6);
+		plant.inventory.AddItem(ItemType.Coal, 2, SlotFilter.InputOnly);
+		plant.inventory.AddItem(ItemType.Water, 4, SlotFilter.InputOnly);
+		plant.OnInventoryChanged();
+		mill.inventory.AddItem(ItemType.Wood, 6, SlotFilter.InputOnly);
+		mill.OnInventoryChanged();
+		float unpowered = mill.ProductionSpeed();
 
-		Building plant = NewBuilding(BuildingType.SteamPowerPlant);
-		plant.powerProducer = new PowerProducer { potentialOutput = 150 };
-		plant.powerConsumer = new PowerConsumer();
-		Building workshop = NewBuilding(BuildingType.Workshop);
-		workshop.powerConsumer = new PowerConsumer();
-		bum.AddBuilding(plant);
-		bum.AddBuilding(workshop);
-		ManaPipe a = SteamPipe(bm, new GridPos(0, GridPos.steamLayer, 0), plant);
-		ManaPipe b = SteamPipe(bm, new GridPos(1, GridPos.steamLayer, 0), workshop);
-		a.CalcMetadata();
-		b.CalcMetadata();
-		Assert.NotNull(plant.progressValueSteam);
-
-		List<PowerConduit> conduits = new List<PowerConduit> { a.powerConduit, b.powerConduit };
-		bm.ScanConduitsInList(conduits);
-		bm.ScanConduitsInList(conduits);
-		foreach (PowerNetwork n in gm.powerNetworks) {
-			n.CalcOutput();
-		}
-
-		PowerNetwork network = Assert.Single(gm.powerNetworks);
+		CustomCursor.Instance.TrySetCursor(StructureType.SteamPipe);
+		Run("frames 30", "point 8 22 0", "down", "point 8 22 1", "point 8 22 6", "up", "frames 2");
+		PowerNetwork network = Assert.Single(GameManager.Instance.powerNetworks);
+		Assert.Equal(400f, network.totalPowerProduced);
 		Assert.Equal(200f, network.totalPowerRequested);
-		Assert.Equal(0.75f, workshop.powerConsumer.FinalFulfillment());
-		workshop.RecalcBonusProductionRate();
-		Assert.Equal(0.75f, workshop.currentBonusProductionRate, 4);
+		Assert.Equal(1f, network.fulfillmentPercent);
+		Assert.Equal(unpowered + 1f / 3f, mill.ProductionSpeed(), 4);
+
+		plant.RemoveFromGame(true);
+		Run("frames 2");
+		Assert.Null(At(8, GridPos.steamLayer, 0).overlayStructure);
+		network = Assert.Single(GameManager.Instance.powerNetworks);
+		Assert.Equal(0f, network.totalPowerProduced);
+		Assert.Equal(0f, mill.powerConsumer.FinalFulfillment());
+		Assert.Null(Player.LastException);
+	}
+
+	// A worker stepping onto an agent trigger sends 1 through an Or gate to a lamp, which lights and
+	// passes it to a timer; a second later a counter counts it. Activating (ctrl+click) flips the
+	// trigger to 0 and the lamp goes out; once unlinked, flipping it no longer reaches the gate.
+	[Fact]
+	public void TriggerSignalPassesThroughAGateToALamp() {
+		NewGame();
+		LogicStructure trigger = Place(StructureType.AgentTrigger, 3, 0);
+		LogicStructure gate = Place(StructureType.LogicGate, 5, 2);
+		LogicLamp lamp = (LogicLamp)Place(StructureType.LogicLamp, 6, 2);
+		LogicStructure timer = Place(StructureType.LogicFunctionTimer, 5, -2);
+		LogicStructure counter = Place(StructureType.LogicFunctionCounter, 6, -2);
+		trigger.ToggleLink(gate);
+		gate.ToggleLink(lamp);
+		lamp.ToggleLink(timer);
+		timer.ToggleLink(counter);
+
+		ItemAgent worker = AgentManager.Instance.agents.Find(a => a.occupiedNode.position.Matches(new GridPos(2, 0, 0)));
+		worker.AssignAndRunMove(new GridPos(3, 0, 0));
+		Run("wait 0.5");
+		Assert.Equal(1f, gate.currentValue);
+		Assert.True(lamp.lampLight.enabled);
+		Assert.Equal(0f, counter.currentValue);
+		Run("wait 1");
+		Assert.Equal(1f, counter.currentValue);
+
+		trigger.Activate();
+		Run("frames 3");
+		Assert.False(trigger.currentBoolValue);
+		Assert.False(lamp.lampLight.enabled);
+
+		trigger.ToggleLink(gate);
+		Assert.Empty(gate.parentStructures);
+		trigger.Activate();
+		Run("frames 3");
+		Assert.True(trigger.currentBoolValue);
+		Assert.False(lamp.lampLight.enabled);
+		Assert.Null(Player.LastException);
 	}
 
 	// A fire consumer drains a packet at the transfer rate into the building's fire value, only
@@ -93,51 +143,27 @@ public class PowerTests {
 		TimeManager.deltaGameTime = oldDelta;
 	}
 
-	static ManaPipe ManaPipeAt(BlockManager bm, int x, int z, StructureType overlay) {
-		ManaPipe pipe = new GameObject().AddComponent<ManaPipe>();
-		pipe.type = StructureType.ManaPipe;
-		pipe.block = bm.CreateEmptyBlock(new GridPos(x, GridPos.logicLayer, z));
-		pipe.block.pathStructure = pipe;
-		if (overlay != StructureType.None) {
-			pipe.block.overlayStructure = new GameObject().AddComponent<ManaPipeStructure>();
-			pipe.block.overlayStructure.type = overlay;
-		}
-		NavData node = new GameObject().AddComponent<NavData>();
-		node.position = pipe.block.Position;
-		node.parentBlock = pipe.block;
-		node.navPathType = NavPathType.ManaPipe;
-		var cache = (Dictionary<GridPos, NavData>)typeof(NavManager).GetField("navDataCache", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(NavManager.Instance);
-		cache[node.position] = node;
-		return pipe;
+	static void DragPipe(string from, string next, string to) {
+		Run("point " + from, "down", "point " + next, "point " + to, "up");
 	}
 
-	static void Lay(ManaPipe from, ManaPipe to, int dir) {
-		from.AddPipeDir(dir, true);
-		to.AddPipeDir(GridData.Inverse(dir), false);
-		from.ThisNode.navNeighbors[dir] = to.ThisNode;
-		from.matchingNeighborStructures[dir] = to;
-	}
-
-	// From a producer, one run leads east to a diffuser and one north to a dead end: the trace
-	// numbers the way to the diffuser, and packets try that outlet first.
+	// An extractor's mana producer with a run east to a diffuser and one north to a dead end: the
+	// trace numbers the way to the diffuser, and packets try that outlet first.
 	[Fact]
 	public void ManaPipesSendPacketsTowardTheDiffuser() {
-		BlockManager bm = new GameObject().AddComponent<BlockManager>();
-		ManaPipe producer = ManaPipeAt(bm, 0, 0, StructureType.ManaProducer);
-		ManaPipe middle = ManaPipeAt(bm, 1, 0, StructureType.None);
-		ManaPipe diffuser = ManaPipeAt(bm, 2, 0, StructureType.ManaDiffuser);
-		ManaPipe deadEnd = ManaPipeAt(bm, 0, 1, StructureType.None);
-		Lay(producer, deadEnd, GridData.dirN);
-		Lay(producer, middle, GridData.dirE);
-		Lay(middle, diffuser, GridData.dirE);
-
-		bm.ScanAllPipesInList(new List<ManaPipe> { producer, middle, diffuser, deadEnd });
-		Assert.Equal(2, producer.distanceFromDiffuser);
-		Assert.Equal(1, middle.distanceFromDiffuser);
+		NewGame();
+		Build(BuildingType.Extractor, -10, 0);
+		Build(BuildingType.Diffuser, -6, 0);
+		CustomCursor.Instance.TrySetCursor(StructureType.ManaPipe);
+		Run("frames 30");
+		DragPipe("-10 20 0", "-9 20 0", "-6 20 0");
+		DragPipe("-10 20 0", "-10 20 1", "-10 20 2");
+		ManaPipe producer = (ManaPipe)At(-10, GridPos.logicLayer, 0).pathStructure;
+		ManaPipe deadEnd = (ManaPipe)At(-10, GridPos.logicLayer, 2).pathStructure;
+		Assert.Equal(StructureType.ManaProducer, producer.block.overlayStructure.type);
+		Assert.Equal(4, producer.distanceFromDiffuser);
 		Assert.Equal(0, deadEnd.distanceFromDiffuser);
 		Assert.Equal(new List<int> { GridData.dirE, GridData.dirN }, producer.sortedOutlets);
-		Assert.Equal(new List<int> { GridData.dirE }, middle.sortedOutlets);
-		Assert.True(producer.ThisNode.IsNavigableDirectionOut(GridData.dirN));
-		Assert.False(middle.ThisNode.IsNavigableDirectionIn(GridData.dirW));
+		Assert.Null(Player.LastException);
 	}
 }
