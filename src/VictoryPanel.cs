@@ -1,7 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>
+/// Shown when a teleportation completes (GameManager.OnCompletedTeleportation); the game stays paused while it shows.
+/// </summary>
 public class VictoryPanel : MenuPanel {
 }

@@ -79,6 +79,7 @@ public static partial class Scene {
 		m.debugPanel = Panel<DebugPanel>(root, "Debug Panel");
 		m.tutorialPanel = Panel<TutorialPanel>(root, "Tutorial Panel");
 		m.victoryPanel = Panel<VictoryPanel>(root, "Victory Panel");
+		AdminPanels(m);
 		m.itemPickerPanel = Panel<ItemPickerPanel>(root, "Item Picker Panel");
 		m.videoPreferencesMenu = Panel<VideoPreferencesMenu>(root, "Video Preferences Menu");
 		Label(m.videoPreferencesMenu.gameObject, "Title", "Video and Interface");

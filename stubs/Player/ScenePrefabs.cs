@@ -24,6 +24,7 @@ public static partial class Scene {
 		m.previewLinePrefab = Prefab("Preview Line", typeof(PreviewLine));
 		TerrainPrefabs(m);
 		BuildingPrefabs(m);
+		AdminPrefabs(m);
 		Placeholders.Fill(m);
 		return go;
 	}
