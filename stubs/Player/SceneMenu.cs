@@ -93,6 +93,7 @@ public static partial class Scene {
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
 		PreferencePanels(m);
 
+		SelectionPrefabs(m);
 		Placeholders.FillAll(root);
 		return root;
 	}
