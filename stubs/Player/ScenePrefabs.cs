@@ -25,6 +25,7 @@ public static partial class Scene {
 		TerrainPrefabs(m);
 		BuildingPrefabs(m);
 		LogicPrefabs(m);
+		AdminPrefabs(m);
 		Placeholders.Fill(m);
 		return go;
 	}
