@@ -130,6 +130,7 @@ namespace UnityEngine {
 	}
 
 	public class LineRenderer : Renderer {
+		// A new line has two points, as in Unity.
 		Vector3[] positions = new Vector3[2];
 
 		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
