@@ -27,6 +27,22 @@ public class AgentTests {
 		Place(BuildingType.Lodge, -6, 6);
 	}
 
+	// The worker at (2,0,0) is ordered to carry from the base to the lumber mill (the cursor's drag from
+	// one building to the other): it carries wood there trip after trip.
+	[Fact]
+	public void AWorkerCarriesFromTheBaseToABuilding() {
+		NewGame();
+		Building mill = Place(BuildingType.LumberMill, 6, 4);
+		Building home = GameManager.Instance.baseToDisplay;
+		int wood = home.inventory.Count(ItemType.Wood);
+		ItemAgent worker = (ItemAgent)NavManager.Instance.GetData(new GridPos(2, 0, 0)).occupyingAgent;
+		worker.AssignAndRunDistribute(new TargetData(home), new TargetData(mill));
+		Run("wait 30");
+		Assert.Equal(BehaviorType.PickUpItem, worker.commandBehaviors[1].type);
+		Assert.True(mill.inventory.Count(ItemType.Wood) + 2 * mill.inventory.Count(ItemType.Plank) >= 2);
+		Assert.True(home.inventory.Count(ItemType.Wood) <= wood - 2);
+	}
+
 	// A belt from the lumber mill's output to the workshop: planks ride it as item movers and go in.
 	[Fact]
 	public void ABeltCarriesABuildingsOutputIntoTheNext() {
