@@ -16,6 +16,6 @@ public class Notification {
     }
 
     public bool IsComplete() {
-        return durationRemaining > 0;
+        return durationRemaining <= 0;
     }
 }

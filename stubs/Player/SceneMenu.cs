@@ -70,6 +70,7 @@ public static partial class Scene {
 		m.baseLevelPanel = Panel<BaseLevelPanel>(root, "Base Level Panel");
 		m.researchPanel = Panel<ResearchPanel>(root, "Research Panel");
 		m.notificationPanel = Panel<NotificationPanel>(root, "Notification Panel");
+		EconomyPanels(m);
 		m.filterConfigPanel = Panel<FilterConfigPanel>(root, "Filter Config Panel");
 		m.numberInputPanel = Panel<NumberInputPanel>(root, "Number Input Panel");
 		m.powerNetworkInspectorPanel = Panel<PowerNetworkInspectorPanel>(root, "Power Network Inspector Panel");
