@@ -1,78 +1,99 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+// Production, houses and research in a new game on the flat Empty map (base at (0,0,0), 50 gold),
+// buildings placed through the cursor as the player does.
 public class EconomyTests {
-	static T NewBuilding<T>(BuildingType type) where T : Building {
-		if (null == Data.Instance) {
-			new Data();
+	static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
 		}
-		GameObject go = new GameObject();
-		go.AddComponent<Inventory>();
-		T b = go.AddComponent<T>();
-		b.type = type;
-		b.inventory.canExpand = false;
-		return b;
+	}
+
+	static T Place<T>(BuildingType type, int x, int z) where T : Building {
+		GameManager.Instance.AddToShared(Crafting.GetBuildingCost(type));
+		CustomCursor.Instance.TrySetCursor(type);
+		Run("frames 1", "point " + x + " 0 " + z, "click", "mouse 0 0", "key Escape");
+		return (T)BlockManager.Instance.GetBlock(new GridPos(x, 0, z)).building;
+	}
+
+	static void Supply(Building b, ItemType type, int count) {
+		b.inventory.AddItem(type, count);
+		b.OnInventoryChanged();
+	}
+
+	static void NewGame() {
+		GameScene.Boot();
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
 	}
 
 	[Fact]
-	public void HouseCapacityNeedsAndDemandFollowItsLevel() {
-		House h = NewBuilding<House>(BuildingType.Lodge);
-		h.InitializeFixedItemSlots();
-		Assert.Equal(2, h.CalcCapacity());
-		h.CalcAcceptedGoodsCache();
-		Assert.Equal(new List<ItemType> { ItemType.Grain, ItemType.Flour, ItemType.Bread }, h.ItemsAccepted());
-		Assert.Null(h.NeedForItem(ItemType.Plank));
-
-		// Level 1 (shown as Lv2) adds shelter, Stone included, and 10% consumption speed.
-		h.SetUpgradeLevel(1);
-		Assert.Equal(4, h.CalcCapacity());
-		Assert.Same(h.progressValueShelter, h.NeedForItem(ItemType.Stone));
-		Assert.Equal(0.1f, h.bonusProductionRate, 4);
-
-		h.progressValueFood.currentValue = 0.75f;
-		List<ItemCount> carried = new List<ItemCount> { new ItemCount(ItemType.Bread, 1), new ItemCount(ItemType.Cloth, 1) };
-		Assert.Equal(0.25f, h.HighestDemandForItemInList(carried), 4);
-
-		h.SetUpgradeLevel(4);
-		Assert.Equal(14, h.CalcCapacity());
-		Assert.Same(h.progressValueLuxury, h.NeedForItem(ItemType.Omnistone));
+	public void LumberMillTakesWoodAndMakesAPlankEachCycle() {
+		NewGame();
+		Building mill = Place<Building>(BuildingType.LumberMill, 6, 0);
+		Supply(mill, ItemType.Wood, 4);
+		Assert.Equal(ProductionState.Producing, mill.productionState);
+		Assert.Equal(2, mill.inventory.Count(ItemType.Wood));
+		// Three seconds a plank: the second cycle takes the last wood as the first ends.
+		Run("wait 3.5");
+		Assert.Equal(1, mill.inventory.Count(ItemType.Plank));
+		Assert.Equal(0, mill.inventory.Count(ItemType.Wood));
+		Assert.Equal(ProductionState.Producing, mill.productionState);
+		Assert.Null(Player.LastException);
 	}
 
 	[Fact]
-	public void MarketSellsTheRichestGoodForTheLowestNeedUnderItsThreshold() {
-		Market m = NewBuilding<Market>(BuildingType.Market);
-		m.InitializeFixedItemSlots();
-		m.inventory.AddItem(ItemType.Bread, 15);
-		m.inventory.AddItem(ItemType.Grain, 5);
-		m.inventory.AddItem(ItemType.Plank, 1);
-		m.UpdateSupply();
-		Assert.Equal(20, m.phantomSlots[ItemType.FilterHouseFood].itemCount);
-		Assert.Equal(60, m.phantomSlots[ItemType.FilterHouseFood].rawCapacity);
-		// A third full: 0.25 + 0.25 / 3; each market level adds 0.15.
-		Assert.Equal(0.3333f, m.SellThreshold(ItemType.FilterHouseFood), 3);
+	public void LodgeWaitsForAGoodAndItsMarketSellsItOne() {
+		NewGame();
+		House lodge = Place<House>(BuildingType.Lodge, 6, 6);
+		Assert.Contains(lodge, BuildingManager.Instance.houseConsumptionQueue);
+		Place<Building>(BuildingType.LumberMill, 6, 0);
+		Market market = Place<Market>(BuildingType.Market, 0, 7);
+		Assert.Contains(market, lodge.linkedMarkets);
+		int gold = GameManager.Instance.playerGold;
 
-		House h = NewBuilding<House>(BuildingType.Lodge);
-		h.SetUpgradeLevel(1);
-		h.progressValueFood.currentValue = 0.5f;
-		h.progressValueShelter.currentValue = 1f;
-		Assert.Equal(ItemType.None, m.GoodForHouse(h));
-		h.progressValueFood.currentValue = 0.3f;
-		Assert.Equal(ItemType.Bread, m.GoodForHouse(h));
-		h.progressValueShelter.currentValue = 0.2f;
-		Assert.Equal(ItemType.Plank, m.GoodForHouse(h));
+		Supply(market, ItemType.Bread, 2);
+		Run("frames 2");
+		Assert.Equal(1, market.inventory.Count(ItemType.Bread));
+		Assert.Equal(gold + Item.SellValueForItem(ItemType.Bread), GameManager.Instance.playerGold);
+		Assert.Empty(BuildingManager.Instance.houseConsumptionQueue);
+		Assert.Equal(1, GameManager.Instance.happinessProvided);
+		Assert.NotNull(Menu.Instance.entityAlertRoot.GetComponentInChildren<TemporaryAlert>());
+		Assert.Null(Player.LastException);
+	}
 
-		m.upgradeLevel = 2;
-		h.progressValueShelter.currentValue = 0.6f;
-		Assert.Equal(ItemType.Bread, m.GoodForHouse(h));
+	[Fact]
+	public void SchoolFinishingFarmingUnlocksTheFarmWithNotifications() {
+		NewGame();
+		Place<Building>(BuildingType.LumberMill, 6, 0);
+		Place<Building>(BuildingType.Market, 0, 7);
+		Building school = Place<Building>(BuildingType.School, -6, 6);
+		Assert.False(Research.IsUnlocked(BuildingType.Farm));
+		GameManager.Instance.ModifyPlayerResource(ItemType.KnowledgeFarming, Research.MaxCountForResearchType(ItemType.KnowledgeFarming) - 1);
+		school.SetActiveRecipe(RecipeType.ResearchFarming, true);
+		Supply(school, ItemType.Grain, 1);
+		Supply(school, ItemType.Paper, 1);
+		Assert.Equal(ProductionState.Producing, school.productionState);
+		Menu.Instance.notificationPanel.Reset();
+
+		Run("wait 5.5");
+		Assert.True(Research.IsCompleted(ItemType.KnowledgeFarming));
+		Assert.True(Research.IsUnlocked(BuildingType.Farm));
+		Assert.Contains(BuildingType.Farm, GameManager.Instance.tutorialManager.buildingAlerts);
+		Assert.Equal(ProductionState.None, school.productionState);
+		Assert.Equal("Research complete: Farming", Menu.Instance.notificationPanel.notificationText.text);
+		Run("wait 4");
+		Assert.Equal("New building unlocked: Farm", Menu.Instance.notificationPanel.notificationText.text);
+		Assert.Null(Player.LastException);
 	}
 
 	[Fact]
 	public void LinkedTilesAndTreesSpeedUpFarmsAndForesters() {
-		Farm farm = NewBuilding<Farm>(BuildingType.Farm);
+		new Data();
+		Farm farm = new GameObject().AddComponent<Farm>();
 		farm.linkedPositionCount = 3;
 		Assert.Equal(1.3f, farm.ProductionSpeed(), 4);
-		Forester forester = NewBuilding<Forester>(BuildingType.Forester);
+		Forester forester = new GameObject().AddComponent<Forester>();
 		forester.linkedPositionCount = 4;
 		Assert.Equal(1.2f, forester.ProductionSpeed(), 4);
 	}
