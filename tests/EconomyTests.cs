@@ -22,9 +22,11 @@ public class EconomyTests {
 		b.OnInventoryChanged();
 	}
 
-	static void NewGame() {
+	// The four workers fill the population cap: a lodge makes room for the buildings' workers.
+	static House NewGame() {
 		GameScene.Boot();
 		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		return Place<House>(BuildingType.Lodge, 6, 6);
 	}
 
 	[Fact]
@@ -44,8 +46,7 @@ public class EconomyTests {
 
 	[Fact]
 	public void LodgeWaitsForAGoodAndItsMarketSellsItOne() {
-		NewGame();
-		House lodge = Place<House>(BuildingType.Lodge, 6, 6);
+		House lodge = NewGame();
 		Assert.Contains(lodge, BuildingManager.Instance.houseConsumptionQueue);
 		Place<Building>(BuildingType.LumberMill, 6, 0);
 		Market market = Place<Market>(BuildingType.Market, 0, 7);
