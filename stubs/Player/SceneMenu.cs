@@ -94,6 +94,7 @@ public static partial class Scene {
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
 		PreferencePanels(m);
 		PowerPanels(m);
+		TerrainPurchasePanelParts(m);
 
 		SelectionPrefabs(m);
 		Placeholders.FillAll(root);
