@@ -1,14 +1,91 @@
 using System;
-using System.Collections.Generic;
+using System.Collections;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class FileMenu : MenuPanel {
-	public void ShowMenu(MenuFunction menuFunction) { Show(); }
-	public void QuickSave() { }
-	public void TakeScreenshot() { }
+/// <summary>
+/// The save and load menu: it lists the save files; a typed name saves the game, a picked file loads
+/// it (in save mode it fills the name field). A save asked for by the save prompt goes on with what
+/// the prompt was for.
+/// </summary>
+public class FileMenu : MenuListPanel {
+	public Text titleText;
+	public InputField fileNameInput;
 
-	public override MenuClassification IsModal() {
-		return MenuClassification.ModalDismissable;
+	FilePanelMode mode;
+
+	public void ShowMenu(MenuFunction menuFunction) {
+		mode = MenuFunction.Load == menuFunction ? FilePanelMode.Load : FilePanelMode.Save;
+		Show();
+		titleText.text = TextDisplay.GetLabel(menuFunction);
+		ClearListItems();
+		foreach (FileMetadata f in FileManager.FileNames()) {
+			ListButton b = GetListItem();
+			b.loadedObject = f;
+			b.buttonText.text = f.name;
+		}
+		fileNameInput.gameObject.SetActive(FilePanelMode.Save == mode);
+		if (FilePanelMode.Save == mode) {
+			fileNameInput.text = GameManager.Instance.currentFileName;
+			fileNameInput.ActivateInputField();
+		}
+	}
+
+	public override void OnSelectedItem(ListButton selectedItem) {
+		base.OnSelectedItem(selectedItem);
+		string fileName = ((FileMetadata)selectedItem.loadedObject).name;
+		if (FilePanelMode.Load == mode) {
+			Hide();
+			LoadResult r = GameManager.TryLoad(fileName);
+			if (LoadResult.OK != r) {
+				Menu.Instance.modalMessagePanel.ShowOKMessage(TextDisplay.LabelForLoadResult(r), MenuFunction.Root);
+			}
+		} else {
+			fileNameInput.text = fileName;
+			fileNameInput.ActivateInputField();
+		}
+	}
+
+	// The name field's end of edit.
+	public void OnFileNameEntered(string fileName) {
+		if (string.IsNullOrEmpty(fileName)) {
+			return;
+		}
+		Hide();
+		if (GameSaveFile.Save(fileName)) {
+			Menu.ShowTimedMessage(TextDisplay.Text("Saved") + " " + fileName);
+			Menu.Instance.basicMenu.ExecuteFunction(Menu.Instance.basicMenu.queuedMenuFunction);
+		}
+	}
+
+	public void OnBackPressed() {
+		Menu.BackToRoot();
+	}
+
+	// F5: saves over the current file; a game not saved yet asks for a name.
+	public void QuickSave() {
+		string fileName = GameManager.Instance.currentFileName;
+		if (null == fileName) {
+			ShowMenu(MenuFunction.Save);
+		} else if (GameSaveFile.Save(fileName)) {
+			Menu.ShowTimedMessage(TextDisplay.Text("Saved") + " " + fileName);
+		}
+	}
+
+	// F11: the menu is hidden for the frame of the shot; then the screenshot folder is opened.
+	public void TakeScreenshot() {
+		Menu.Instance.StartCoroutine(CaptureScreenshot());
+	}
+
+	IEnumerator CaptureScreenshot() {
+		string folder = Path.Combine(Application.persistentDataPath, "Screenshots");
+		Directory.CreateDirectory(folder);
+		Canvas canvas = Menu.Instance.canvas;
+		canvas.enabled = false;
+		ScreenCapture.CaptureScreenshot(Path.Combine(folder, DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".png"));
+		yield return null;
+		canvas.enabled = true;
+		Application.OpenURL("file://" + folder);
 	}
 }

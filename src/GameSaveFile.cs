@@ -18,6 +18,14 @@ public class GameSaveFile {
 	public int chunksPurchased;
 	public ItemType activeResearchType;
 
+	// What a bought chunk is generated from.
+	public BiomeType biome;
+	public int randomSeed;
+	public bool flattenOrigin;
+	public bool generateMapWithBaseRegion;
+	public string baseOrigin;
+	public List<ResourceGenData> resourceNoise;
+
 	public float cameraElevation;
 	public float cameraRotation;
 	public float cameraZoom;
@@ -69,30 +77,40 @@ public class GameSaveFile {
 	}
 
 	// The file menu and quick-save; the name becomes the game's current file.
-	public static void Save(string fileName) {
-		Write(fileName);
+	public static bool Save(string fileName) {
+		if (!Write(fileName)) {
+			return false;
+		}
 		GameManager.Instance.currentFileName = fileName;
 		PlayerPrefs.SetString("LastSavedGame", fileName);
+		return true;
 	}
 
 	public static void AutoSave() {
 		Write(Data.AutosaveName);
 	}
 
-	static void Write(string fileName) {
-		isSaving = true;
-		GameSaveFile file = new GameSaveFile();
-		file.ReadGame();
+	static bool Write(string fileName) {
 		string path = PathForName(fileName);
-		using (FileStream stream = File.Create(path)) {
-			new XmlSerializer(typeof(GameSaveFile)).Serialize(stream, file);
+		isSaving = true;
+		try {
+			GameSaveFile file = new GameSaveFile();
+			file.ReadGame();
+			using (FileStream stream = File.Create(path)) {
+				new XmlSerializer(typeof(GameSaveFile)).Serialize(stream, file);
+			}
+			GameManager.Instance.lastSavedVersion = file.version;
+		} catch (Exception e) {
+			Debug.LogError("Unable to save " + path + ": " + e);
+			Menu.ShowTimedMessage(TextDisplay.Text("Save failed"));
+			return false;
+		} finally {
+			isSaving = false;
 		}
-		isSaving = false;
-
-		GameManager.Instance.lastSavedVersion = file.version;
 		GameManager.Instance.isSaveFileStale = false;
 		TimeManager.timeSinceAutosave = 0f;
 		Debug.Log("Saved " + path);
+		return true;
 	}
 
 	void ReadGame() {
@@ -105,6 +123,14 @@ public class GameSaveFile {
 		activeResearchType = gm.activeResearchType;
 		CameraManager.Instance.SaveCameraState(this);
 
+		BlockManager bm = BlockManager.Instance;
+		biome = bm.currentBiome;
+		randomSeed = bm.randomSeed;
+		flattenOrigin = bm.flattenOrigin;
+		generateMapWithBaseRegion = bm.generateMapWithBaseRegion;
+		baseOrigin = PositionData.Write(bm.baseOrigin);
+		resourceNoise = new List<ResourceGenData>(bm.randomItemOffsets.Values);
+
 		chunks = new List<CoordData>();
 		foreach (Coord c in TerrainManager.Instance.terrainDictionary.Keys) {
 			CoordData d = new CoordData();
@@ -113,7 +139,7 @@ public class GameSaveFile {
 			chunks.Add(d);
 		}
 		terrain = new List<TerrainSaveData>();
-		foreach (TerrainColumn c in BlockManager.Instance.terrainColumns.Values) {
+		foreach (TerrainColumn c in bm.terrainColumns.Values) {
 			terrain.Add(new TerrainSaveData(c));
 		}
 		water = new List<WaterData>();
@@ -124,7 +150,7 @@ public class GameSaveFile {
 		}
 		// Taken from the blocks, since growing sources are not listed in BuildingManager.
 		itemSources = new List<ItemSourceData>();
-		foreach (Block b in BlockManager.Instance.blockList) {
+		foreach (Block b in bm.blockList) {
 			if (null != b.itemSource) {
 				ItemSourceData d = b.itemSource.GetData();
 				d.position = PositionData.Write(b.Position);
@@ -183,6 +209,19 @@ public class GameSaveFile {
 		gm._playerInventory.InitializeFromSlots(playerInventory);
 		gm.researchInventory.AddList(researchInventory);
 
+		// The stack is made again from its biome and seed, as GenerateRandomMap made it.
+		bm.currentBiome = biome;
+		bm.flattenOrigin = flattenOrigin;
+		bm.generateMapWithBaseRegion = generateMapWithBaseRegion;
+		bm.baseOrigin = ReadPos(baseOrigin);
+		bm.InitializeRandomSeed(randomSeed);
+		bm.terrainGenStack = bm.GetGenStackForBiome(biome);
+		bm.terrainGenStack.Initialize();
+		bm.terrainGenStack.CacheCalculations();
+		foreach (ResourceGenData d in resourceNoise) {
+			bm.randomItemOffsets[d.itemType] = d;
+		}
+
 		if (null == chunks) {
 			BackwardsCompatibility.InitTerrainContainersFromHeightmap(terrain);
 		} else {
@@ -219,10 +258,9 @@ public class GameSaveFile {
 			s.LoadFromData(d);
 		}
 		foreach (WaterData d in water) {
-			WaterColumn w = WaterManager.Instance.CreateOverflowWater(d.PosForProperty("p"));
-			w.fillAmount = d.fill;
+			// Water sits on its column's floor, as a new game's sea does.
+			WaterColumn w = WaterManager.Instance.CreateWaterColumn(bm.GetTerrain(d.PosForProperty("p")), d.fill, d.sourceFlag == "y");
 			w.isActive = d.activeFlag == "y";
-			w.isSource = d.sourceFlag == "y";
 		}
 
 		bm.CalculateAllMetadataAndMeshes();

@@ -21,4 +21,13 @@ public class Growable : ItemSource {
 		inventory.FillDesignatedSlotsToCapacity();
 		BuildingManager.Instance.AddItemSource(this);
 	}
+
+	// A loaded source that holds items is grown, and is registered for harvesting again.
+	public override void LoadFromData(ItemSourceData data) {
+		base.LoadFromData(data);
+		if (IsGrown()) {
+			growProgress = 1f;
+			BuildingManager.Instance.AddItemSource(this);
+		}
+	}
 }

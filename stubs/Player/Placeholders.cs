@@ -26,6 +26,7 @@ public static class Placeholders {
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
 		"TerrainPurchasePanel.parentTrigger",
+		"ItemConveyor.terrainNode", "ItemConveyor.occupiedNode", "ItemConveyor.lastPathNode", "ItemConveyor.nextPathNode",
 	};
 
 	// Concrete stand-ins for abstract field types.

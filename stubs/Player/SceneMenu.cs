@@ -74,6 +74,7 @@ public static partial class Scene {
 		m.powerNetworkInspectorPanel = Panel<PowerNetworkInspectorPanel>(root, "Power Network Inspector Panel");
 		m.fileMenu = Panel<FileMenu>(root, "File Menu");
 		Label(m.fileMenu.gameObject, "Title", "Save and Load");
+		FileMenuContents(m.fileMenu);
 		m.itemFilterPanel = Panel<ItemFilterPanel>(root, "Item Filter Panel");
 		m.debugPanel = Panel<DebugPanel>(root, "Debug Panel");
 		m.tutorialPanel = Panel<TutorialPanel>(root, "Tutorial Panel");

@@ -15,6 +15,7 @@ public static partial class Scene {
 		m.baseBuilding = TargetPrefab("Base", typeof(Base), Vector3.one);
 		m.person = TargetPrefab("Person", typeof(Person), new Vector3(0.5f, 1f, 0.5f));
 		m.person.layer = AgentLayer;
+		m.person.GetComponent<Person>().type = ItemType.Worker;
 	}
 
 	// A resource source grows where the Perlin noise at position / scale passes the threshold.

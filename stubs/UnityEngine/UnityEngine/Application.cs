@@ -21,6 +21,8 @@ namespace UnityEngine {
 		internal static bool quitRequested;
 
 		public static void Quit() { quitRequested = true; }
+		// Nothing opens; the request is printed.
+		public static void OpenURL(string url) { Console.WriteLine("Open URL: " + url); }
 	}
 
 	public struct Resolution {
