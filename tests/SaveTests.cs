@@ -1,10 +1,55 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Xml.Serialization;
+using System.Linq;
 using Xunit;
 
 public class SaveTests {
+	static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
+		}
+	}
+
+	// What the player sees of a game: chunks, heights, water, resources, buildings, paths, workers, stock.
+	static string World() {
+		BlockManager bm = BlockManager.Instance;
+		BuildingManager bu = BuildingManager.Instance;
+		GameManager gm = GameManager.Instance;
+		return string.Join(" ", TerrainManager.Instance.terrainDictionary.Count, TerrainManager.Instance.revealTriggers.Count,
+			bm.terrainColumns.Values.Sum(c => c.globalCorners.Sum()), WaterManager.Instance.waterColumnList.Count, bu.itemSources.Count,
+			string.Join(",", bu.buildings.GetAllItems().Select(b => b.type + "@" + b.block.Position)), bu.structures.GetAllItems().Count(),
+			string.Join(",", AgentManager.Instance.agents.Select(a => a.type + "@" + a.occupiedNode.position)),
+			gm.playerGold, gm.sharedInventory.Count(ItemType.Wood), gm.hotbarConfigRecords.Count, gm.creativeMode);
+	}
+
+	[Fact]
+	public void SavedGameComesBackAfterChangesAndFromTheWelcomeScreen() {
+		GameScene.Boot();
+		Run("mouse 640 715", "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create",
+			"key F10", "press Save", "type one");
+		GameManager gm = GameManager.Instance;
+		string saved = World();
+		Assert.Equal("one", gm.currentFileName);
+
+		// Changes: a chunk bought, gold spent, admin mode on. Quitting asks to save; saving goes on to the menu.
+		TerrainManager.Instance.revealTriggers[new Coord(1, 0)].Reveal();
+		GameManager.PlayerInventory.RemoveItem(ItemType.Gold, 20);
+		gm.creativeMode = true;
+		Run("frames 2", "key F10", "press Quit to Main Menu", "press Save", "type two");
+		Assert.Equal(GameState.LaunchMenus, gm.gameState);
+		Assert.Equal(new[] { "one", "two" }, FileManager.FileNames().Select(f => f.name));
+
+		Run("press Load", "press one");
+		Assert.Equal(saved, World());
+		// The map goes on as generated: the chunk bought again comes out as it did.
+		TerrainManager.Instance.revealTriggers[new Coord(1, 0)].Reveal();
+		Assert.Equal(5, TerrainManager.Instance.terrainDictionary.Count);
+
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press Resume Last Game");
+		Assert.Equal(saved, World());
+		Assert.False(gm.isLoading);
+	}
+
 	[Fact]
 	public void LoadReportsMissingAndBrokenFilesBeforeTouchingTheWorld() {
 		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -20,51 +65,5 @@ public class SaveTests {
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", oldDir);
 			Directory.Delete(dir, true);
 		}
-	}
-
-	[Fact]
-	public void SaveFileKeepsWorldAndGameStateThroughXml() {
-		GameSaveFile file = new GameSaveFile();
-		file.creativeMode = true;
-		file.cameraTransform = new TransformData();
-		file.cameraTransform.pX = 4f;
-		CoordData chunk = new CoordData();
-		chunk.z = -1;
-		file.chunks = new List<CoordData> { chunk };
-		WaterData water = new WaterData();
-		water.fill = 0.5f;
-		water.sourceFlag = "y";
-		water.AddPosition("p", new GridPos(1, 0, 2));
-		file.water = new List<WaterData> { water };
-		BuildingData building = new BuildingData();
-		building.position = PositionData.Write(new GridPos(3, 0, 3));
-		building.type = BuildingType.Base;
-		file.buildings = new List<BuildingData> { building };
-		AgentData agent = new AgentData();
-		agent.behaviors = new List<BehaviorData> { new BehaviorData() };
-		agent.behaviors[0].subBehavior = new BehaviorData();
-		file.agents = new List<AgentData> { agent };
-		file.researchInventory = new List<ItemCount> { new ItemCount(ItemType.Gold, 3) };
-		file.tutorial = new TutorialManager();
-		file.tutorial.hasBuiltBase = true;
-		file.tutorial.buildingAlerts.Add(BuildingType.Farm);
-
-		XmlSerializer serializer = new XmlSerializer(typeof(GameSaveFile));
-		StringWriter writer = new StringWriter();
-		serializer.Serialize(writer, file);
-		GameSaveFile loaded = (GameSaveFile)serializer.Deserialize(new StringReader(writer.ToString()));
-
-		Assert.True(loaded.creativeMode);
-		Assert.Equal(4f, loaded.cameraTransform.pX);
-		Assert.Equal(-1, loaded.chunks[0].z);
-		Assert.Equal(new GridPos(1, 0, 2), loaded.water[0].PosForProperty("p"));
-		Assert.Equal("y", loaded.water[0].sourceFlag);
-		GridPos buildingPos;
-		Assert.True(PositionData.ReadPosition(loaded.buildings[0].position, out buildingPos));
-		Assert.Equal(new GridPos(3, 0, 3), buildingPos);
-		Assert.NotNull(loaded.agents[0].behaviors[0].subBehavior);
-		Assert.Equal(3, loaded.researchInventory[0].count);
-		Assert.True(loaded.tutorial.hasBuiltBase);
-		Assert.Equal(BuildingType.Farm, loaded.tutorial.buildingAlerts[0]);
 	}
 }
