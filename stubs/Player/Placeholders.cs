@@ -18,6 +18,7 @@ public static class Placeholders {
 		"Menu.activeModalMenu", "Menu.buildingInventoryTargetPanel", "Menu.terrainPurchasePanel", "Menu.draggedInventoryItem",
 		"Menu.currentDropTarget", "Menu.entityHighlightPanel", "Menu.entitySelectionPanel", "Menu.entityTargetingPanel",
 		"MenuCategoryListPanel.selectedCategoryButton", "ListButton.parentListPanel",
+		"ItemConveyor.terrainNode", "ItemConveyor.occupiedNode", "ItemConveyor.lastPathNode", "ItemConveyor.nextPathNode",
 		"CustomCursor.cursorHitObject", "CustomCursor.cursorHitMenuObject", "CustomCursor.pickedUpAgent", "CustomCursor._selectedEntity",
 		"CustomCursor.debugBehavStartObj", "CustomCursor.debugSelectedObj", "CustomCursor.debugHighlightedStructure",
 		"CustomCursor.debugHighlightedItemSource",
@@ -26,7 +27,6 @@ public static class Placeholders {
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
 		"TerrainPurchasePanel.parentTrigger",
-		"ItemConveyor.terrainNode", "ItemConveyor.occupiedNode", "ItemConveyor.lastPathNode", "ItemConveyor.nextPathNode",
 	};
 
 	// Concrete stand-ins for abstract field types.
