@@ -195,6 +195,7 @@ public class NavManager : MonoBehaviour
         navDataList.Clear();
         navDataCache.Clear();
         modifiedNavPositions.Clear();
+        accessPoints.Clear();
     }
 
     public NavData GetDataNearby(Vector3 vector)
