@@ -73,6 +73,7 @@ public class GameSaveFile {
 		}
 		Debug.Log("Loading " + path);
 		file.LoadGame();
+		Debug.Log("Loaded " + path + ": " + Summary());
 		return LoadResult.OK;
 	}
 
@@ -109,8 +110,18 @@ public class GameSaveFile {
 		}
 		GameManager.Instance.isSaveFileStale = false;
 		TimeManager.timeSinceAutosave = 0f;
-		Debug.Log("Saved " + path);
+		Debug.Log("Saved " + path + ": " + Summary());
 		return true;
+	}
+
+	// What the log tells of a saved or loaded game.
+	static string Summary() {
+		BuildingManager bm = BuildingManager.Instance;
+		Building b = GameManager.Instance.baseToDisplay;
+		return TerrainManager.Instance.terrainDictionary.Count + " chunks, " + bm.buildings.GetAllItems().Count + " buildings, "
+			+ bm.structures.GetAllItems().Count + " structures, " + AgentManager.Instance.agents.Count + " agents, "
+			+ bm.itemSources.Count + " item sources, " + GameManager.Instance.playerGold + " gold"
+			+ (null == b ? "" : ", base at " + b.block.Position);
 	}
 
 	void ReadGame() {
