@@ -14,6 +14,10 @@ public class BasicMenu : MenuListPanel {
 	public MenuFunction queuedMenuFunction;
 
 	public void ShowMenu(MenuFunction menuFunction) {
+		// A prompt left unanswered no longer waits for the next save.
+		if (MenuFunction.SavePrompt != menuFunction) {
+			queuedMenuFunction = MenuFunction.None;
+		}
 		Menu.Instance.audioControlsPanel.Hide();
 		Show();
 		ClearListItems();
