@@ -30,6 +30,10 @@ public class SaveTests {
 		GameManager gm = GameManager.Instance;
 		string saved = World();
 		Assert.Equal("one", gm.currentFileName);
+		// A named game played on for five minutes is autosaved.
+		TimeManager.timeSinceAutosave = 300f;
+		Run("frames 2");
+		Assert.True(File.Exists(GameSaveFile.PathForName(Data.AutosaveName)));
 
 		// Changes: a chunk bought, gold spent, admin mode on. Quitting asks to save; saving goes on to the menu.
 		TerrainManager.Instance.revealTriggers[new Coord(1, 0)].Reveal();
@@ -37,7 +41,7 @@ public class SaveTests {
 		gm.creativeMode = true;
 		Run("frames 2", "key F10", "press Quit to Main Menu", "press Save", "type two");
 		Assert.Equal(GameState.LaunchMenus, gm.gameState);
-		Assert.Equal(new[] { "one", "two" }, FileManager.FileNames().Select(f => f.name));
+		Assert.Equal(new[] { "_Autosave", "one", "two" }, FileManager.FileNames().Select(f => f.name));
 
 		Run("press Load", "press one");
 		Assert.Equal(saved, World());
