@@ -37,7 +37,7 @@ public static partial class Scene {
 		Button(m.modalMessagePanel.gameObject, "OK", m.modalMessagePanel, "OnOKPressed");
 		m.guideMenu = Panel<GuideMenu>(root, "Guide Menu");
 		Label(m.guideMenu.gameObject, "Title", "Help");
-		Button(m.guideMenu.gameObject, "Close", m.guideMenu, "Hide");
+		Button(m.guideMenu.gameObject, "Close", m.guideMenu, "OnClosePressed");
 
 		GameObject controlsRow = RowPrefab<ControlsListItem>("Control");
 		controlsRow.GetComponent<ControlsListItem>().keyLabel = Label(controlsRow, "Key", "");
@@ -65,6 +65,7 @@ public static partial class Scene {
 		m.actionButtonPanel = Panel<ActionButtonPanel>(root, "Action Button Panel");
 		m.buildActionPanel = Panel<BuildActionPanel>(root, "Build Action Panel");
 		m.buildMenu = Panel<BuildMenu>(root, "Build Menu");
+		BuildPanels(m);
 		m.inventoryPanel = Panel<InventoryPanel>(root, "Inventory Panel");
 		m.baseLevelPanel = Panel<BaseLevelPanel>(root, "Base Level Panel");
 		m.researchPanel = Panel<ResearchPanel>(root, "Research Panel");
@@ -90,6 +91,7 @@ public static partial class Scene {
 
 		m.targetInventoryPanelPrefab = Prefab("Target Inventory Panel", typeof(TargetInventoryPanel));
 		m.terrainPurchasePanelPrefab = RowPrefab<TerrainPurchasePanel>("Purchase Terrain");
+		PreferencePanels(m);
 
 		Placeholders.FillAll(root);
 		return root;
