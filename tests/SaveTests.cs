@@ -10,7 +10,8 @@ public class SaveTests {
 		}
 	}
 
-	// What the player sees of a game: chunks, heights, water, resources, buildings, paths, workers, stock.
+	// What the player sees of a game: chunks, heights, water, resources, buildings, paths, workers, stock, and
+	// whether the buildings' access points are the ones the nav finds.
 	static string World() {
 		BlockManager bm = BlockManager.Instance;
 		BuildingManager bu = BuildingManager.Instance;
@@ -19,15 +20,24 @@ public class SaveTests {
 			bm.terrainColumns.Values.Sum(c => c.globalCorners.Sum()), WaterManager.Instance.waterColumnList.Count, bu.itemSources.Count,
 			string.Join(",", bu.buildings.GetAllItems().Select(b => b.type + "@" + b.block.Position)), bu.structures.GetAllItems().Count(),
 			string.Join(",", AgentManager.Instance.agents.Select(a => a.type + "@" + a.occupiedNode.position)),
-			gm.playerGold, gm.sharedInventory.Count(ItemType.Wood), gm.hotbarConfigRecords.Count, gm.creativeMode);
+			gm.playerGold, gm.sharedInventory.Count(ItemType.Wood), gm.hotbarConfigRecords.Count, gm.creativeMode,
+			bu.buildings.GetAllItems().SelectMany(b => b.accessPoints).All(a => NavManager.Instance.GetAccessPoint(a.worldPosition) == a));
+	}
+
+	// Buys the chunk east of the map and gives the sum of its heights.
+	static float BuyEastChunk() {
+		Coord east = new Coord(1, 0);
+		TerrainManager.Instance.revealTriggers[east].Reveal();
+		return TerrainManager.Instance.TerrainForCoord(east).columns.Cast<TerrainColumn>().Sum(c => c.globalCorners.Sum());
 	}
 
 	[Fact]
 	public void SavedGameComesBackAfterChangesAndFromTheWelcomeScreen() {
 		GameScene.Boot();
-		Run("mouse 640 715", "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create",
-			"key F10", "press Save", "type one");
+		Run("mouse 640 5000", "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create");
 		GameManager gm = GameManager.Instance;
+		Building mill = BlockManager.Instance.CreateBuildingFromCursor(BuildingType.LumberMill, BlockManager.Instance.baseOrigin.Offset(new GridPos(5, 0, 0)), 0);
+		Run("wait 1", "key F10", "press Save", "type one");
 		string saved = World();
 		Assert.Equal("one", gm.currentFileName);
 		// A named game played on for five minutes is autosaved.
@@ -35,9 +45,9 @@ public class SaveTests {
 		Run("frames 2");
 		Assert.True(File.Exists(GameSaveFile.PathForName(Data.AutosaveName)));
 
-		// Changes: a chunk bought, gold spent, admin mode on. Quitting asks to save; saving goes on to the menu.
-		TerrainManager.Instance.revealTriggers[new Coord(1, 0)].Reveal();
-		GameManager.PlayerInventory.RemoveItem(ItemType.Gold, 20);
+		// Changes: a chunk bought, the mill removed, admin mode on. Quitting asks to save; saving goes on to the menu.
+		float bought = BuyEastChunk();
+		mill.RemoveFromGame(true);
 		gm.creativeMode = true;
 		Run("frames 2", "key F10", "press Quit to Main Menu", "press Save", "type two");
 		Assert.Equal(GameState.LaunchMenus, gm.gameState);
@@ -46,8 +56,7 @@ public class SaveTests {
 		Run("press Load", "press one");
 		Assert.Equal(saved, World());
 		// The map goes on as generated: the chunk bought again comes out as it did.
-		TerrainManager.Instance.revealTriggers[new Coord(1, 0)].Reveal();
-		Assert.Equal(5, TerrainManager.Instance.terrainDictionary.Count);
+		Assert.Equal(bought, BuyEastChunk());
 
 		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press Resume Last Game");
 		Assert.Equal(saved, World());
