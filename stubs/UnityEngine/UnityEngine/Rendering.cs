@@ -130,7 +130,8 @@ namespace UnityEngine {
 	}
 
 	public class LineRenderer : Renderer {
-		Vector3[] positions = new Vector3[0];
+		// A new line renderer has two positions, as in Unity.
+		Vector3[] positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
 		public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
 		public Color startColor { get; set; } = Color.white;
