@@ -28,7 +28,10 @@ public class WaterManager : MonoBehaviour {
 	/// Puts a water column filled by fill above the floor block of the terrain column.
 	/// </summary>
 	public WaterColumn CreateWaterColumn(TerrainColumn terrain, float fill, bool isSource) {
-		GridPos pos = terrain.TerrainTopPos();
+		return CreateWaterColumn(terrain, terrain.TerrainTopPos(), fill, isSource);
+	}
+
+	WaterColumn CreateWaterColumn(TerrainColumn terrain, GridPos pos, float fill, bool isSource) {
 		Block b = BlockManager.Instance.GetBlock(pos);
 		if (null == b) {
 			b = BlockManager.Instance.CreateEmptyBlock(pos);
@@ -52,7 +55,8 @@ public class WaterManager : MonoBehaviour {
 
 	/// <summary>
 	/// One flow step of the moving water: every CalcFlowOut runs before any Flow, and water that
-	/// spilled into new cells gets its metadata afterwards.
+	/// spilled into new cells gets its metadata afterwards. Water still moving wakes resting water
+	/// standing higher beside it, so a cell that drained is refilled from upstream.
 	/// </summary>
 	void Update() {
 		if (TimeManager.isPaused) { return; }
@@ -60,16 +64,27 @@ public class WaterManager : MonoBehaviour {
 		foreach (WaterColumn w in active) {
 			w.CalcFlowOut(TimeManager.deltaGameTime);
 		}
-		foreach (WaterColumn w in waterColumnList.FindAll(w => w.isActive)) {
+		active = waterColumnList.FindAll(w => w.isActive);
+		foreach (WaterColumn w in active) {
 			w.Flow();
 			UpdateMeshFromCorners(w);
+		}
+		foreach (WaterColumn w in active) {
+			for (int i = 0; w.isActive && i < flowDirMax; i++) {
+				WaterColumn n = w.neighbors[i];
+				if (null != n && !n.isActive && n.GlobalFill() - w.GlobalFill() >= 0.02f && n.GlobalFill() > w.flowEdges[i]) {
+					n.isActive = true;
+				}
+			}
 		}
 		BlockManager.Instance.ProcessMetadataQueue();
 	}
 
+	// Runs once everything is loaded, so the surfaces of loaded water are drawn here too.
 	public void LoadAllNeighbors() {
 		for (int i = 0; i < waterColumnList.Count; i++) {
 			waterColumnList[i].LoadNeighbors();
+			UpdateMeshFromCorners(waterColumnList[i]);
 		}
 	}
 
@@ -100,26 +115,39 @@ public class WaterManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The rim of a cell without water is its terrain's edge on the given side. Off the map there
-	/// is no rim to cross.
+	/// The rim of a cell without water is its terrain's edge on the given side, or the top of the
+	/// cell where a closed dam or a solid structure fills it. Off the map there is no rim to cross.
 	/// </summary>
 	public float HighestNeighborEdge(GridPos neighborPos, int value) {
 		TerrainColumn t = BlockManager.Instance.GetTerrain(neighborPos);
 		if (null == t) {
 			return WaterColumn.upperHeight;
 		}
-		return t.GlobalEdgeHeight(value);
+		float edge = t.GlobalEdgeHeight(value);
+		if (!BlockManager.Instance.CanContainWater(neighborPos)) {
+			edge = Mathf.Max(edge, (neighborPos.y + 1) * GridPos.blockHeight);
+		}
+		return edge;
 	}
 
 	/// <summary>
-	/// The surface is flat at the water's height, laid over the column's cell.
+	/// Each corner of the surface is the mean height of the water meeting there: this column's and
+	/// that of the side and diagonal neighbours it flows with.
 	/// </summary>
 	public void UpdateMeshFromCorners(WaterColumn waterColumn) {
-		float top = waterColumn.GlobalFill();
 		float y = waterColumn.transform.position.y;
 		for (int i = 0; i < 4; i++) {
-			waterColumn.globalCorners[i] = top;
-			waterColumn.localCorners[i] = top - y;
+			float sum = waterColumn.GlobalFill();
+			int count = 1;
+			foreach (int dir in new int[] { i, (i + 1) % 4, i + 4 }) {
+				WaterColumn n = waterColumn.ActiveFlowNeighbor(dir);
+				if (null != n) {
+					sum += n.GlobalFill();
+					count++;
+				}
+			}
+			waterColumn.globalCorners[i] = sum / count;
+			waterColumn.localCorners[i] = sum / count - y;
 		}
 		MeshManager.AssignQuadHeights(waterColumn.meshData, waterColumn.localCorners);
 	}
@@ -138,18 +166,23 @@ public class WaterManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// An empty column on the floor of the terrain at pos, or the water already there.
+	/// An empty column on the floor of the terrain at pos, or on top of the dam or wall standing
+	/// there, or the water already there.
 	/// </summary>
 	public WaterColumn CreateOverflowWater(GridPos pos) {
 		TerrainColumn t = BlockManager.Instance.GetTerrain(pos);
 		if (null == t) {
 			return null;
 		}
+		GridPos p = t.TerrainTopPos();
+		while (!BlockManager.Instance.CanContainWater(p)) {
+			p = p.Up;
+		}
 		WaterColumn w;
-		if (waterColumnDict.TryGetValue(t.TerrainTopPos(), out w) && null != w) {
+		if (waterColumnDict.TryGetValue(p, out w) && null != w) {
 			return w;
 		}
-		w = CreateWaterColumn(t, 0f, false);
+		w = CreateWaterColumn(t, p, 0f, false);
 		BlockManager.Instance.TryQueueMetadata(w.Position);
 		return w;
 	}
