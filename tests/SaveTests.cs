@@ -55,6 +55,7 @@ public class SaveTests {
 
 		Run("press Load", "press one");
 		Assert.Equal(saved, World());
+		Assert.Null(Player.LastException);
 		// The map goes on as generated: the chunk bought again comes out as it did.
 		Assert.Equal(bought, BuyEastChunk());
 
