@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,19 +72,10 @@ public class FileMenu : MenuListPanel {
 		}
 	}
 
-	// F11: the menu is hidden for the frame of the shot; then the screenshot folder is opened.
+	// F11: the engine's screenshot, into the data folder.
 	public void TakeScreenshot() {
-		Menu.Instance.StartCoroutine(CaptureScreenshot());
-	}
-
-	IEnumerator CaptureScreenshot() {
 		string folder = Path.Combine(Application.persistentDataPath, "Screenshots");
 		Directory.CreateDirectory(folder);
-		Canvas canvas = Menu.Instance.canvas;
-		canvas.enabled = false;
 		ScreenCapture.CaptureScreenshot(Path.Combine(folder, DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".png"));
-		yield return null;
-		canvas.enabled = true;
-		Application.OpenURL("file://" + folder);
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine {
 
 		public static void Quit() { quitRequested = true; }
 		// Nothing opens; the request is printed.
-		public static void OpenURL(string url) { Console.WriteLine("Open URL: " + url); }
 	}
 
 	public struct Resolution {
