@@ -70,11 +70,13 @@ public static partial class Scene {
 		m.baseLevelPanel = Panel<BaseLevelPanel>(root, "Base Level Panel");
 		m.researchPanel = Panel<ResearchPanel>(root, "Research Panel");
 		m.notificationPanel = Panel<NotificationPanel>(root, "Notification Panel");
+		EconomyPanels(m);
 		m.filterConfigPanel = Panel<FilterConfigPanel>(root, "Filter Config Panel");
 		m.numberInputPanel = Panel<NumberInputPanel>(root, "Number Input Panel");
 		m.powerNetworkInspectorPanel = Panel<PowerNetworkInspectorPanel>(root, "Power Network Inspector Panel");
 		m.fileMenu = Panel<FileMenu>(root, "File Menu");
 		Label(m.fileMenu.gameObject, "Title", "Save and Load");
+		FileMenuContents(m.fileMenu);
 		m.itemFilterPanel = Panel<ItemFilterPanel>(root, "Item Filter Panel");
 		m.debugPanel = Panel<DebugPanel>(root, "Debug Panel");
 		m.tutorialPanel = Panel<TutorialPanel>(root, "Tutorial Panel");

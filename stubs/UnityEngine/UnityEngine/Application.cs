@@ -21,6 +21,7 @@ namespace UnityEngine {
 		internal static bool quitRequested;
 
 		public static void Quit() { quitRequested = true; }
+		// Nothing opens; the request is printed.
 	}
 
 	public struct Resolution {
