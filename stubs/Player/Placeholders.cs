@@ -26,9 +26,7 @@ public static class Placeholders {
 		"GameManager.nodeParent", "GameManager.itemSourceParent", "GameManager.structureParent",
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
-		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe",
-		"ItemConveyor.terrainNode", "ItemConveyor.occupiedNode", "ItemConveyor.lastPathNode", "ItemConveyor.nextPathNode",
-		"ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
+		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe", "ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
 		"ItemAgent.targetTransformEnd", "Person.carriedItem", "PhysicalItemMover.renderObject",
 	};
 
