@@ -26,7 +26,8 @@ public static class Placeholders {
 		"GameManager.nodeParent", "GameManager.itemSourceParent", "GameManager.structureParent",
 		"BlockManager.debugTerrainDetails", "ItemConveyor.agentDebug",
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
-		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe", "ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
+		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe",
+		"ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
 		"ItemAgent.targetTransformEnd", "Person.carriedItem", "PhysicalItemMover.renderObject",
 	};
 
