@@ -9,14 +9,15 @@ public class AgentTests {
 		}
 	}
 
-	// A new game on the flat Empty map with stock and research enough for a lodge (room for one more
-	// worker), a lumber mill at (6,0,4) and a workshop at (6,0,-4), placed by the cursor.
+	// Places a building with the cursor.
 	static Building Place(BuildingType type, int x, int z) {
 		CustomCursor.Instance.TrySetCursor(type);
-		Run("point " + x + " 0 " + z, "click", "frames 1", "key Escape");
+		Run("point " + x + " 0 " + z, "click", "key Escape");
 		return BlockManager.Instance.GetBlock(new GridPos(x, 0, z)).building;
 	}
 
+	// A new game on the flat Empty map with stock and research for a lumber mill, a workshop and a belt,
+	// and a lodge at (-6,0,6) for their workers.
 	static void NewGame() {
 		GameScene.Boot();
 		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
@@ -27,20 +28,34 @@ public class AgentTests {
 		Place(BuildingType.Lodge, -6, 6);
 	}
 
-	// The worker at (2,0,0) is ordered to carry from the base to the lumber mill (the cursor's drag from
-	// one building to the other): it carries wood there trip after trip.
+	// Selected, the worker at (2,0,0) is dragged from the base to the lumber mill: it carries wood there
+	// trip after trip.
 	[Fact]
 	public void AWorkerCarriesFromTheBaseToABuilding() {
 		NewGame();
 		Building mill = Place(BuildingType.LumberMill, 6, 4);
 		Building home = GameManager.Instance.baseToDisplay;
 		int wood = home.inventory.Count(ItemType.Wood);
+		Run("point 2 0.5 0", "click", "point 0 1 0", "down", "point 3 1 0", "point 6 1 4", "up");
 		ItemAgent worker = (ItemAgent)NavManager.Instance.GetData(new GridPos(2, 0, 0)).occupyingAgent;
-		worker.AssignAndRunDistribute(new TargetData(home), new TargetData(mill));
+		Assert.Equal(BehaviorType.PickUpItem, worker.currentBehavior.type);
 		Run("wait 30");
-		Assert.Equal(BehaviorType.PickUpItem, worker.commandBehaviors[1].type);
 		Assert.True(mill.inventory.Count(ItemType.Wood) + 2 * mill.inventory.Count(ItemType.Plank) >= 2);
 		Assert.True(home.inventory.Count(ItemType.Wood) <= wood - 2);
+		Assert.Null(Player.LastException);
+	}
+
+	// Sent onto the top of a support, which no path reaches, the worker at (0,0,2) gives the move up.
+	[Fact]
+	public void AMoveNoPathReachesIsGivenUp() {
+		NewGame();
+		Place(BuildingType.LumberMill, 6, 4);
+		CustomCursor.Instance.TrySetCursor(StructureType.SupportWalkable);
+		Run("point -4 0 4", "click", "key Escape", "point 0 0.5 2", "click", "point -4 1 4", "click", "wait 3");
+		ItemAgent worker = (ItemAgent)NavManager.Instance.GetData(new GridPos(0, 0, 2)).occupyingAgent;
+		Assert.Equal(BehaviorType.MoveToPosition, worker.commandBehaviors[0].type);
+		Assert.Equal(InvalidBehaviorReason.PermanentFailure, worker.commandBehaviors[0].invalidReason);
+		Assert.Null(worker.currentBehavior);
 	}
 
 	// A belt from the lumber mill's output to the workshop: planks ride it as item movers and go in.
@@ -48,7 +63,7 @@ public class AgentTests {
 	public void ABeltCarriesABuildingsOutputIntoTheNext() {
 		NewGame();
 		CustomCursor.Instance.TrySetCursor(StructureType.ConveyorBelt);
-		Run("key R", "key R", "point 6 0 2", "down", "point 6 0 1", "point 6 0 0", "point 6 0 -1", "point 6 0 -2", "frames 1", "up", "frames 1", "key Escape");
+		Run("key R", "key R", "point 6 0 2", "down", "point 6 0 1", "point 6 0 0", "point 6 0 -1", "point 6 0 -2", "frames 1", "up", "key Escape");
 		Building mill = Place(BuildingType.LumberMill, 6, 4);
 		Building workshop = Place(BuildingType.Workshop, 6, -4);
 		mill.inventory.AddItem(ItemType.Wood, 4);
@@ -62,6 +77,7 @@ public class AgentTests {
 		Run("wait 30");
 		Assert.Equal(2, workshop.inventory.Count(ItemType.Plank) + 2 * workshop.inventory.Count(ItemType.WoodWheel));
 		Assert.Empty(AgentManager.Instance.conveyors);
+		Assert.Null(Player.LastException);
 	}
 
 	static NavData Node(NavPathType pathType) {
