@@ -129,13 +129,15 @@ public static class Player {
 		return !Application.quitRequested;
 	}
 
-	// The game's code behind a UI event may throw; it is logged as a script's exception.
+	// The game's code behind a UI event may throw; it is logged as a script's exception. What the event
+	// destroyed is gone before the next frame, as at the end of the frame Unity handles the event in.
 	static void Ui(Action command) {
 		try {
 			command();
 		} catch (Exception e) {
 			PlayerLoop.LogException(e);
 		}
+		PlayerLoop.DestroyQueued();
 	}
 
 	static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

@@ -159,6 +159,14 @@ namespace UnityEngine {
 				if (b.messages.lateUpdate != null && b.started && Alive(b)) Call(b, b.messages.lateUpdate);
 			}
 			StepCoroutines(true);
+			DestroyQueued();
+			coroutines.RemoveAll(c => c.done);
+			Input.EndFrame();
+		}
+
+		// The end of a frame's destruction; the host also runs it after a UI event, which Unity handles inside
+		// the frame whose end destroys what the event removed.
+		internal static void DestroyQueued() {
 			while (destroyQueue.Count > 0) {
 				Object[] batch = destroyQueue.ToArray();
 				destroyQueue.Clear();
@@ -166,8 +174,6 @@ namespace UnityEngine {
 			}
 			behaviours.RemoveAll(b => b.destroyed);
 			objects.RemoveAll(go => go.destroyed);
-			coroutines.RemoveAll(c => c.done);
-			Input.EndFrame();
 		}
 
 		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeatRate) {
