@@ -7,10 +7,23 @@ using UnityEngine;
 public class Growable : ItemSource {
 
 	public float growProgress;
+	public float growTime = 30f;
 
 	protected override void Awake() {
 		base.Awake();
 		isGrowable = true;
+	}
+
+	// A planted source grows over growTime seconds of game time, then shows and offers its items.
+	void Update() {
+		if (TimeManager.isPaused || growProgress >= 1f) {
+			return;
+		}
+		growProgress += TimeManager.deltaGameTime / growTime;
+		if (growProgress >= 1f) {
+			CreateRandomRender();
+			SetComplete();
+		}
 	}
 
 	/// <summary>
