@@ -1,22 +1,12 @@
 using Xunit;
+using static GameScene;
 
 // The admin console (BackQuote, then a typed line through the input field's wired onEndEdit) and the victory,
 // in a new game on the flat Empty map.
 public class AdminTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
-	static void NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
-	}
-
 	[Fact]
 	public void ConsoleCommandsChangeTheGameAndAMistypedOneDoesNothing() {
-		NewGame();
+		NewEmptyGame();
 		int gold = GameManager.Instance.playerGold;
 		Run("key BackQuote");
 		Assert.True(Menu.Instance.debugInput.gameObject.activeSelf);
@@ -32,7 +22,7 @@ public class AdminTests {
 
 	[Fact]
 	public void ACompletedTeleportationShowsVictoryAndPausesTheGame() {
-		NewGame();
+		NewEmptyGame();
 		Run("key BackQuote", "type admin");
 		CustomCursor.Instance.TrySetCursor(BuildingType.Teleporter);
 		Run("point 8 0 8", "click", "point -8 0 -8");

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 public class AgentTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
 	// Places a building with the cursor.
 	static Building Place(BuildingType type, int x, int z) {
 		CustomCursor.Instance.TrySetCursor(type);
@@ -19,8 +14,7 @@ public class AgentTests {
 	// A new game on the flat Empty map with stock and research for a lumber mill, a workshop and a belt,
 	// and a lodge at (-6,0,6) for their workers.
 	static void NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		NewEmptyGame();
 		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.Wood, 60), new ItemCount(ItemType.Stone, 40),
 			new ItemCount(ItemType.Plank, 20), new ItemCount(ItemType.Gold, 200), new ItemCount(ItemType.ConveyorBelt, 5)));
 		Research.DebugSetCompleted(ItemType.KnowledgeMachinery);
@@ -172,5 +166,17 @@ public class AgentTests {
 		Assert.Equal(dropoff.validItemTypes, dropoff.TransferItemTypes(fallback));
 		dropoff.target.specifiedItem = ItemType.Stone;
 		Assert.Equal(new List<ItemType> { ItemType.Stone }, dropoff.TransferItemTypes(fallback));
+	}
+
+	// A seed planted as PlantItem does grows, then offers its wood for harvesting.
+	[Fact]
+	public void APlantedTreeGrowsIntoAHarvestableSource() {
+		NewEmptyGame();
+		ItemSource tree = BlockManager.Instance.CreateItemSource(ItemType.Wood, new GridPos(6, 0, 6), true);
+		tree.InitializeInventory(ItemType.Wood, Item.CapacityForSeed(ItemType.TreeSeeds));
+		Assert.False(tree.IsGrown());
+		Run("wait 31");
+		Assert.True(tree.IsGrown());
+		Assert.Contains(tree, BuildingManager.Instance.itemSources);
 	}
 }

@@ -1,27 +1,17 @@
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Building through the cursor in a new game on the flat Empty map: the base at (0,0,0) with its footpath
 // ring, 10 wood and 50 gold. Ground cells are aimed at with "point x 0 z".
 public class BuildTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
-	static void NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
-	}
-
 	static Block At(int x, int y, int z) { return BlockManager.Instance.GetBlock(new GridPos(x, y, z)); }
 
 	static int Wood { get { return GameManager.Instance.sharedInventory.Count(ItemType.Wood); } }
 
 	[Fact]
 	public void PickingFromTheBuildMenuAndDraggingPlacesAPathLineAndCharges() {
-		NewGame();
+		NewEmptyGame();
 		Run("key B", "press Path", "press Foot Path");
 		Assert.False(Menu.Instance.buildMenu.IsVisible());
 		Assert.Equal("Foot Path", Menu.Instance.buildActionPanel.headerText.text);
@@ -46,7 +36,7 @@ public class BuildTests {
 
 	[Fact]
 	public void RemovingGivesTheCostBack() {
-		NewGame();
+		NewEmptyGame();
 		Research.DebugSetCompleted(ItemType.KnowledgeLogicBasic);
 		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.IronPlate, 1), new ItemCount(ItemType.Plank, 1)));
 		CustomCursor.Instance.TrySetCursor(StructureType.PathGate);

@@ -1,15 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Production, houses and research in a new game on the flat Empty map (base at (0,0,0), 50 gold),
 // buildings placed through the cursor as the player does.
 public class EconomyTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
 	static T Place<T>(BuildingType type, int x, int z) where T : Building {
 		GameManager.Instance.AddToShared(Crafting.GetBuildingCost(type));
 		CustomCursor.Instance.TrySetCursor(type);
@@ -24,8 +19,7 @@ public class EconomyTests {
 
 	// The four workers fill the population cap: a lodge makes room for the buildings' workers.
 	static House NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		NewEmptyGame();
 		return Place<House>(BuildingType.Lodge, 6, 6);
 	}
 

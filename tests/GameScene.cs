@@ -30,6 +30,18 @@ public static class GameScene {
 		Player.RunFrames(frames);
 	}
 
+	public static void Run(params string[] lines) {
+		foreach (string line in lines) {
+			Player.Execute(line);
+		}
+	}
+
+	// A new game on the flat Empty map: the Base at (0,0,0) with its footpath ring, four workers, 10 wood, 50 gold.
+	public static void NewEmptyGame() {
+		Boot();
+		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+	}
+
 	// Writable static fields of the game's types (global namespace, outside the host program).
 	static IEnumerable<FieldInfo> GameStatics() {
 		Type[] host = { typeof(Player), typeof(Scene), typeof(Placeholders), typeof(UiCommands) };

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 public class PowerTests {
 	static Building NewBuilding(BuildingType type) {
@@ -11,16 +12,9 @@ public class PowerTests {
 		return b;
 	}
 
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
 	// A new game on the flat Empty map (base at 0,0,0, a worker at 2,0,0), building for free.
 	static void NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
+		NewEmptyGame();
 		GameManager.Instance.creativeMode = true;
 	}
 

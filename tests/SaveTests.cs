@@ -2,14 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static GameScene;
 
 public class SaveTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
 	// What the player sees of a game: chunks, heights, water, resources, buildings, paths, workers, stock, and
 	// whether the buildings' access points are the ones the nav finds.
 	static string World() {
@@ -33,7 +28,7 @@ public class SaveTests {
 
 	[Fact]
 	public void SavedGameComesBackAfterChangesAndFromTheWelcomeScreen() {
-		GameScene.Boot();
+		Boot();
 		Run("mouse 640 5000", "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create");
 		GameManager gm = GameManager.Instance;
 		Building mill = BlockManager.Instance.CreateBuildingFromCursor(BuildingType.LumberMill, BlockManager.Instance.baseOrigin.Offset(new GridPos(5, 0, 0)), 0);

@@ -1,23 +1,12 @@
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Selecting a building or a logic structure with the mouse and configuring it through the panels.
 public class SelectionTests {
-	static void Run(params string[] lines) {
-		foreach (string line in lines) {
-			Player.Execute(line);
-		}
-	}
-
-	// A new game on the flat Empty map, whose base stands at the origin.
-	static void NewGame() {
-		GameScene.Boot();
-		Run("key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Biome", "press Empty", "press Create");
-	}
-
 	[Fact]
 	public void SwitchingAWorkshopsRecipeAndWorkers() {
-		NewGame();
+		NewEmptyGame();
 		BlockManager.Instance.CreateBuildingFromCursor(BuildingType.Lodge, new GridPos(-4, 0, 2), 0);
 		Building w = BlockManager.Instance.CreateBuildingFromCursor(BuildingType.Workshop, new GridPos(4, 0, 2), 0);
 		Run("point 4 1 2", "click", "press Make Cloth");
@@ -36,7 +25,7 @@ public class SelectionTests {
 
 	[Fact]
 	public void SettingAMathFunctionsOperatorAndValue() {
-		NewGame();
+		NewEmptyGame();
 		Run("key BackQuote", "type admin", "key B", "press Logic", "press Logic Function Math", "point 4 0 4", "click", "press Select");
 		LogicFunctionMath m = (LogicFunctionMath)BuildingManager.Instance.structures.GetList(StructureType.LogicFunctionMath)[0];
 		Run("point 4 0.5 4", "click", "press +", "press *", "press 1", "type 2.5");
