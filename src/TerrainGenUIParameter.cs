@@ -90,6 +90,7 @@ public class TerrainGenUIParameter : ListItem
 		isLoading = true;
 
 		buttonText.text = labelText;
+		stringProperty = null;
 		button.gameObject.SetActive(false);
 		slider.gameObject.SetActive(true);
 		toggle.gameObject.SetActive(false);

@@ -8,13 +8,15 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class UiCommands {
-	// Clicks the first active, interactable Button (else Toggle) on a GameObject of that name.
+	// Clicks the first active, interactable Button (else Toggle, else InputField, which takes the keyboard) on a
+	// GameObject of that name, or whose hierarchy path ends in "/NAME" (e.g. "H Scale/Input").
 	public static void Press(string name) {
 		List<Behaviour> found = new List<Behaviour>();
-		found.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && IsShown(b) && b.gameObject.name == name));
-		found.AddRange(UnityEngine.Object.FindObjectsOfType<Toggle>().Where(t => t.interactable && IsShown(t) && t.gameObject.name == name));
+		found.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && IsShown(b) && Named(b, name)));
+		found.AddRange(UnityEngine.Object.FindObjectsOfType<Toggle>().Where(t => t.interactable && IsShown(t) && Named(t, name)));
+		found.AddRange(UnityEngine.Object.FindObjectsOfType<InputField>().Where(f => IsShown(f) && Named(f, name)));
 		if (found.Count == 0) {
-			Console.WriteLine("press: no active button or toggle named " + name);
+			Console.WriteLine("press: no active button, toggle or input field named " + name);
 			return;
 		}
 		Behaviour first = InSceneOrder(found).First();
@@ -22,13 +24,18 @@ public static class UiCommands {
 		try {
 			if (first is Button button) {
 				button.onClick.Invoke();
-			} else {
-				Toggle toggle = (Toggle)first;
+			} else if (first is Toggle toggle) {
 				toggle.isOn = !toggle.isOn;
+			} else {
+				((InputField)first).ActivateInputField();
 			}
 		} finally {
 			EventSystem.isPressingUi = false;
 		}
+	}
+
+	static bool Named(Behaviour b, string name) {
+		return b.gameObject.name == name || (name.Contains('/') && PathOf(b.transform).EndsWith("/" + name));
 	}
 
 	// Types into the focused input field (else the only active one) and presses Enter.
