@@ -7,18 +7,18 @@ using UnityEngine;
 public static class CircuitScene {
 	public static void Build() {
 		// Looks straight down on the 26 x 16 grid centred on the origin; screen up is +z.
-		GameObject cam = SceneObject("Main Camera", typeof(Camera));
+		GameObject cam = Scene.SceneObject("Main Camera", typeof(Camera));
 		cam.transform.position = new Vector3(0f, 16f, 0f);
 		cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
-		GameObject materials = SceneObject("Circuit Material Manager", typeof(CircuitMaterialManager));
+		GameObject materials = Scene.SceneObject("Circuit Material Manager", typeof(CircuitMaterialManager));
 		CircuitMaterialManager mm = materials.GetComponent<CircuitMaterialManager>();
 		mm.starSource = Blank("Star Source");
 		mm.starTarget = Blank("Star Target");
 		mm.filledStarSprite = new Sprite { name = "Filled Star" };
 		mm.emptyStarSprite = new Sprite { name = "Empty Star" };
 
-		GameObject prefabs = SceneObject("Circuit Prefab Manager", typeof(CircuitPrefabManager));
+		GameObject prefabs = Scene.SceneObject("Circuit Prefab Manager", typeof(CircuitPrefabManager));
 		CircuitPrefabManager pm = prefabs.GetComponent<CircuitPrefabManager>();
 		pm.emptyBlockPrefab = BlockPrefab();
 		pm.producerPrefab = Prefab("Producer", typeof(MeshRenderer));
@@ -45,7 +45,7 @@ public static class CircuitScene {
 		pm.consumerMaterial = Blank("Consumer");
 		pm.producerMaterial = Blank("Producer");
 
-		GameObject grid = SceneObject("Circuit Grid Manager", typeof(CircuitGridManager));
+		GameObject grid = Scene.SceneObject("Circuit Grid Manager", typeof(CircuitGridManager));
 
 		cam.SetActive(true);
 		materials.SetActive(true);
@@ -63,13 +63,6 @@ public static class CircuitScene {
 		CircuitBlock block = go.AddComponent<CircuitBlock>();
 		block.blockRenderer = go.GetComponent<MeshRenderer>();
 		block.label = text;
-		return go;
-	}
-
-	static GameObject SceneObject(string name, params Type[] components) {
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		foreach (Type t in components) go.AddComponent(t);
 		return go;
 	}
 

@@ -81,7 +81,7 @@ public static partial class Scene {
 	}
 
 	// A scene object: inactive until the scene activates it.
-	static GameObject SceneObject(string name, params Type[] components) {
+	internal static GameObject SceneObject(string name, params Type[] components) {
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		foreach (Type t in components) go.AddComponent(t);
