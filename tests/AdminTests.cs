@@ -10,6 +10,9 @@ public class AdminTests {
 		int gold = GameManager.Instance.playerGold;
 		Run("key BackQuote");
 		Assert.True(Menu.Instance.debugInput.gameObject.activeSelf);
+		// Keys typed into the console are not hotkeys.
+		Run("key F10");
+		Assert.False(Menu.Instance.basicMenu.IsVisible());
 		Run("type a Gold 500");
 		Assert.Equal(gold + 500, GameManager.Instance.playerGold);
 		Assert.False(Menu.Instance.debugInput.gameObject.activeSelf);

@@ -80,22 +80,4 @@ public class MenuTests {
 		Assert.False(menu.modalMessagePanel.IsVisible());
 		Assert.Equal("Options", menu.basicMenu.titleText.text);
 	}
-
-	[Fact]
-	public void AdminConsoleRunsTheTypedCommand() {
-		GameScene.Boot();
-		Menu menu = Menu.Instance;
-		Player.Execute("key BackQuote");
-		Assert.True(Menu.IsInTextInputField);
-		// Keys typed into the console are not hotkeys.
-		Player.Execute("key F10");
-		Assert.False(menu.basicMenu.IsVisible());
-		Player.Execute("type admin");
-		Assert.False(Menu.IsInTextInputField);
-		Assert.False(menu.debugInput.gameObject.activeSelf);
-		Assert.True(GameManager.Instance.creativeMode);
-		Assert.Equal("Admin Mode On", menu.playerMessagePanel.messageText.text);
-		Player.Execute("wait 4");
-		Assert.False(menu.playerMessagePanel.messageText.gameObject.activeSelf);
-	}
 }

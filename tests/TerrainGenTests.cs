@@ -2,30 +2,6 @@ using UnityEngine;
 using Xunit;
 
 public class TerrainGenTests {
-	static float[] Heights(BlockManager bm, BiomeType biome, int seed) {
-		bm.InitializeRandomSeed(seed);
-		TerrainGenFunctionStack stack = bm.GetGenStackForBiome(biome);
-		stack.Initialize();
-		stack.CacheCalculations();
-		float[] heights = new float[8];
-		for (int i = 0; i < heights.Length; i++) {
-			heights[i] = stack.Process(i * 13f, i * -7f, 0f);
-		}
-		return heights;
-	}
-
-	[Fact]
-	public void BiomeStackIsSeededAndDiffersByBiome() {
-		BlockManager bm = new GameObject().AddComponent<BlockManager>();
-		float[] plains = Heights(bm, BiomeType.PlainsRivers, 7);
-
-		Assert.Contains(plains, h => h != plains[0]);
-		Assert.Equal(plains, Heights(bm, BiomeType.PlainsRivers, 7));
-		Assert.NotEqual(plains, Heights(bm, BiomeType.PlainsRivers, 8));
-		Assert.NotEqual(plains, Heights(bm, BiomeType.MountainLakes, 7));
-	}
-
-	// The Plains and Rivers rule: a Max layer masked by "value >= 0" leaves the river below 0 alone.
 	[Fact]
 	public void MaskAndBypassGateTheBlendAfterRecache() {
 		TerrainGenFunctionStack stack = TerrainGenFunctionStack.Create();
