@@ -46,7 +46,6 @@ public class FilterConfigPanel : MenuListPanel {
 	protected FilterItem AddFilterItem(string label) {
 		FilterItem item = (FilterItem)GetListItem();
 		item.buttonText.text = label;
-		item.name = label;
 		return item;
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One cell of a selection panel grid: a label and an icon. A setting cell's Button calls
-/// OnClick; the cell's object carries its label as its name.
+/// OnClick.
 /// </summary>
 public class GridItem : MonoBehaviour {
 	public Text buttonText;
@@ -13,11 +13,5 @@ public class GridItem : MonoBehaviour {
 	}
 
 	public virtual void Refresh() {
-	}
-
-	void LateUpdate() {
-		if (null != buttonText && buttonText.text.Length > 0 && name != buttonText.text) {
-			name = buttonText.text;
-		}
 	}
 }

@@ -19,7 +19,6 @@ public class ItemPickerPanel : MenuListPanel {
 			ListButton item = GetListItem();
 			item.loadedObject = option;
 			item.buttonText.text = TextDisplay.GetLabel(option);
-			item.name = item.buttonText.text;
 		}
 		Show();
 	}

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A row of a MenuListPanel: its Button's OnClick hands the row to its panel, as an item or, for a
-/// category row, as a category. The row's object carries its label as its name.
+/// category row, as a category.
 /// </summary>
 public class ListButton : MonoBehaviour {
 	public Text buttonText;
@@ -36,11 +36,5 @@ public class ListButton : MonoBehaviour {
 	public void SetSelectionState(bool flag) {
 		isSelected = flag;
 		highlightAnimator.isHighlighted = flag;
-	}
-
-	void LateUpdate() {
-		if (null != buttonText && buttonText.text.Length > 0 && name != buttonText.text) {
-			name = buttonText.text;
-		}
 	}
 }

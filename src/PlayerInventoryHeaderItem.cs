@@ -9,7 +9,6 @@ public class PlayerInventoryHeaderItem : MonoBehaviour {
 	public Text valueText;
 
 	public void Load(string label, string value) {
-		name = label;
 		labelText.text = label;
 		valueText.text = value;
 	}

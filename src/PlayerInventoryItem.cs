@@ -2,15 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// An item icon with its count, in the player's inventory or an icon grid. The object is named
-/// after the item it shows.
+/// An item icon with its count, in the player's inventory or an icon grid.
 /// </summary>
 public class PlayerInventoryItem : MonoBehaviour {
 	public Image icon;
 	public Text countText;
 
 	public void LoadEmpty() {
-		name = "Empty";
 		icon.enabled = false;
 		countText.text = string.Empty;
 	}
@@ -26,7 +24,6 @@ public class PlayerInventoryItem : MonoBehaviour {
 			LoadEmpty();
 			return;
 		}
-		name = TextDisplay.LabelForItem(filledItemType);
 		icon.enabled = true;
 		icon.sprite = IconManager.SpriteForItem(filledItemType);
 		countText.text = TextDisplay.CompressedNumber(itemCount);

@@ -20,19 +20,13 @@ public static partial class Scene {
 		bar.actionStatusBar.costGrid = CostGridChild(status);
 		bar.actionStatusBar.countText = Label(status, "Count", "");
 		bar.statusBarBounceEffect = status.GetComponent<StatusBarBounceEffect>();
-		BuildList(bar, RowPrefab<ListButton>("Build Category"));
+		List(bar, RowPrefab<ListButton>("Build Category"));
 
 		BuildMenu menu = m.buildMenu;
 		Label(menu.gameObject, "Title", "Build");
-		BuildList(menu, BuildItemRow());
-		menu.categoryItemGrid = Child(menu.gameObject, "Categories", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		menu.categoryItemPrefab = RowPrefab<ListButton>("Build Category");
+		List(menu, BuildItemRow());
+		CategoryList(menu, RowPrefab<ListButton>("Build Category"));
 		Button(menu.gameObject, "Close", menu, "Hide");
-	}
-
-	static void BuildList(MenuListPanel panel, GameObject rowPrefab) {
-		panel.listItemGrid = Child(panel.gameObject, "List", typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		panel.listItemPrefab = rowPrefab;
 	}
 
 	// A build menu row: its button, label, icon and cost, wired to the row's OnClick.

@@ -7,7 +7,7 @@ public static partial class Scene {
 	static void EconomyPanels(Menu m) {
 		ResearchPanel research = m.researchPanel;
 		Label(research.gameObject, "Title", "Research");
-		BuildList(research, RowPrefab<ListButton>("Research"));
+		List(research, RowPrefab<ListButton>("Research"));
 
 		BaseLevelPanel level = m.baseLevelPanel;
 		level.transform.SetParent(m.inventoryPanel.transform, false);

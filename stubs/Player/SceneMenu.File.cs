@@ -1,5 +1,5 @@
-// Stand-in for the file menu's part of Unity's menu prefab: the title, the list of save files (rows named
-// after the file), the name field whose end of edit saves, and the Back button.
+// Stand-in for the file menu's part of Unity's menu prefab: the title, the list of save files (rows labelled
+// with the file's name), the name field whose end of edit saves, and the Back button.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,8 +8,7 @@ public static partial class Scene {
 		GameObject go = menu.gameObject;
 		// The title label is the panel's first child.
 		menu.titleText = go.GetComponentInChildren<Text>(true);
-		menu.listItemGrid = Child(go, "List", typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		menu.listItemPrefab = RowPrefab<ListButton>("Save File");
+		List(menu, RowPrefab<ListButton>("Save File"));
 		menu.fileNameInput = Child(go, "File Name", typeof(InputField)).GetComponent<InputField>();
 		menu.fileNameInput.textComponent = Label(menu.fileNameInput.gameObject, "Text", "");
 		Wire(menu.fileNameInput.onEndEdit, menu, "OnFileNameEntered");

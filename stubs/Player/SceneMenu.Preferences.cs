@@ -37,11 +37,6 @@ public static partial class Scene {
 		m.tutorialPanel.instructionText = Label(m.tutorialPanel.gameObject, "Instructions", "");
 	}
 
-	static void List(MenuListPanel panel, GameObject rowPrefab) {
-		panel.listItemGrid = Child(panel.gameObject, "List", typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		panel.listItemPrefab = rowPrefab;
-	}
-
 	// A 0..100 slider with its label, wired to the panel's method.
 	static Slider Volume(AudioControlsPanel panel, string name, string method) {
 		GameObject go = Child(panel.gameObject, name, typeof(Slider));

@@ -1,7 +1,7 @@
 // Stand-in for the selection parts of Unity's menu prefab: the selection panel with its status groups and grid
 // cells, the action buttons (craft buttons, worker buttons, switch, status bars), the player's inventory, the
-// filter, item and number panels, and the item prefabs Menu instantiates. Cells, rows and craft buttons carry
-// their label as their name, so `press` finds them (a setting cell's Button calls its OnClick); the worker buttons are "Add Worker" and "Remove Worker".
+// filter, item and number panels, and the item prefabs Menu instantiates. A setting cell's Button calls its
+// OnClick; the worker buttons are "Add Worker" and "Remove Worker".
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,9 +31,9 @@ public static partial class Scene {
 		a.removeWorkerButton = Button(a.workerSection, "Remove Worker", a, "OnRemoveWorkerPressed");
 
 		m.inventoryPanel.inventoryGrid = Child(m.inventoryPanel.gameObject, "Items", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		ListOf(m.filterConfigPanel, RowPrefab<FilterItem>("Filter Item"));
-		ListOf(m.itemFilterPanel, RowPrefab<FilterItem>("Filter Item"));
-		ListOf(m.itemPickerPanel, RowPrefab<ListButton>("Option"));
+		List(m.filterConfigPanel, RowPrefab<FilterItem>("Filter Item"));
+		List(m.itemFilterPanel, RowPrefab<FilterItem>("Filter Item"));
+		List(m.itemPickerPanel, RowPrefab<ListButton>("Option"));
 		NumberInputPanel n = m.numberInputPanel;
 		n.inputField = Child(n.gameObject, "Input", typeof(InputField)).GetComponent<InputField>();
 		n.inputField.textComponent = Label(n.inputField.gameObject, "Text", "");
@@ -51,11 +51,6 @@ public static partial class Scene {
 		m.inhabitantGridItemPrefab = Prefab("Worker Place", typeof(InhabitantGridItem));
 		m.statusBarItemPrefab = Prefab("Status Bar", typeof(StatusBarItem));
 		m.switchControlsButtonPrefab = SwitchButtonPrefab();
-	}
-
-	static void ListOf(MenuListPanel panel, GameObject rowPrefab) {
-		panel.listItemGrid = Child(panel.gameObject, "List", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
-		panel.listItemPrefab = rowPrefab;
 	}
 
 	static GameObject StatusGroupPrefab(string name, System.Type layout) {

@@ -1,6 +1,6 @@
 // Stand-in for Unity's menu prefab: the canvas with every panel Menu refers to, the row prefabs of its lists
-// and the buttons the editor wired. A panel is a child named after it, inactive until shown; a button or list
-// row is named after its label, which is what the Player's `press NAME` clicks.
+// and the buttons the editor wired. A panel is a child named after it, inactive until shown; a button is named
+// after its label, and the Player's `press NAME` finds a list row by its label.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -112,9 +112,14 @@ public static partial class Scene {
 
 	static T ListPanel<T>(GameObject root, string name, GameObject rowPrefab) where T : MenuListPanel {
 		T panel = Panel<T>(root, name);
+		List(panel, rowPrefab);
+		return panel;
+	}
+
+	// A list panel's grid, the child "List", and the row prefab it fills it with.
+	static void List(MenuListPanel panel, GameObject rowPrefab) {
 		panel.listItemGrid = Child(panel.gameObject, "List", typeof(RectTransform), typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
 		panel.listItemPrefab = rowPrefab;
-		return panel;
 	}
 
 	static void CategoryList(MenuCategoryListPanel panel, GameObject rowPrefab) {

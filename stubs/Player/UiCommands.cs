@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class UiCommands {
 	// Clicks the first active, interactable Button (else Toggle, else InputField, which takes the keyboard) on a
-	// GameObject of that name, or whose hierarchy path ends in "/NAME" (e.g. "H Scale/Input").
+	// GameObject of that name or label (its first Text); "PARENT/NAME" also asks that of its parent (e.g. "H Scale/Input").
 	public static void Press(string name) {
 		List<Behaviour> found = new List<Behaviour>();
 		found.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && IsShown(b) && Named(b, name)));
@@ -34,8 +34,13 @@ public static class UiCommands {
 		}
 	}
 
-	static bool Named(Behaviour b, string name) {
-		return b.gameObject.name == name || (name.Contains('/') && PathOf(b.transform).EndsWith("/" + name));
+	static bool Named(Component c, string name) {
+		int i = name.LastIndexOf('/');
+		if (i >= 0) {
+			return c.transform.parent != null && Named(c, name.Substring(i + 1)) && Named(c.transform.parent, name.Substring(0, i));
+		}
+		Text label = c.GetComponentInChildren<Text>();
+		return c.gameObject.name == name || (label != null && label.text == name);
 	}
 
 	// Types into the focused input field (else the only active one) and presses Enter.
