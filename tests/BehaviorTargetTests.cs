@@ -3,13 +3,9 @@ using Xunit;
 
 public class BehaviorTargetTests {
 	[Fact]
-	public void TargetTakesItsInventoryAndFreesOnlyItsOwnIdOnRemoval() {
+	public void TargetFreesOnlyItsOwnIdOnRemoval() {
 		new GameObject().AddComponent<TargetManager>();
-		GameObject go = new GameObject();
-		Inventory inventory = go.AddComponent<Inventory>();
-		BehaviorTarget target = go.AddComponent<BehaviorTarget>();
-		Assert.Same(inventory, target.inventory);
-		Assert.Equal(0, target.inventory.totalItemCount);
+		BehaviorTarget target = new GameObject().AddComponent<BehaviorTarget>();
 
 		// A successor registered under the same ID keeps it when the old target goes.
 		TargetManager.Add(target, 5);

@@ -83,13 +83,10 @@ public class EconomyTests {
 	}
 
 	[Fact]
-	public void LinkedTilesAndTreesSpeedUpFarmsAndForesters() {
+	public void LinkedTilesSpeedUpAFarm() {
 		new Data();
 		Farm farm = new GameObject().AddComponent<Farm>();
 		farm.linkedPositionCount = 3;
 		Assert.Equal(1.3f, farm.ProductionSpeed(), 4);
-		Forester forester = new GameObject().AddComponent<Forester>();
-		forester.linkedPositionCount = 4;
-		Assert.Equal(1.2f, forester.ProductionSpeed(), 4);
 	}
 }

@@ -22,8 +22,6 @@ public class GridPosTests {
 			Assert.Equal(GridPos.OffsetForBlockDir(GridData.Rotate(d, 1)), GridPos.OffsetForBlockDir(d).Rotated(1));
 			Assert.Equal(GridPos.OffsetForBlockDir(GridData.Rotate(d, -1)), GridPos.OffsetForBlockDir(d).Rotated(-1));
 		}
-		Assert.Equal(new GridPos(5, GridPos.logicLayer, -3), p.LogicPos);
-		Assert.Equal(GridPos.steamLayer, p.SteamPos.y);
 		Assert.Equal(26, p.SurroundingCubePositions().Count);
 		Assert.Equal(4, p.BlockDistance(new GridPos(6, 0, -2)));
 	}

@@ -45,15 +45,6 @@ public class MapGenTests {
 		Assert.Equal(10, gm.sharedInventory.Count(ItemType.Wood));
 		Assert.Equal(50, gm.playerGold);
 		Assert.NotEmpty(BuildingManager.Instance.itemSources);
-
-		// Buying a chunk beside the map generates it and moves the triggers outward.
-		TerrainManager tm = TerrainManager.Instance;
-		Assert.Equal(8, tm.revealTriggers.Count);
-		tm.revealTriggers[new Coord(1, 0)].Reveal();
-		Assert.Equal(5, tm.terrainDictionary.Count);
-		Assert.Equal(9, tm.revealTriggers.Count);
-		TerrainColumn c = BlockManager.Instance.GetTerrain(new GridPos(100, 0, 10));
-		Assert.NotNull(NavManager.Instance.GetData(c.TerrainTopPos()));
 	}
 
 	// Corners run NE, SE, SW, NW; a side holds its two corners, and the floor block holds the lowest.

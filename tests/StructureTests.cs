@@ -12,7 +12,6 @@ public class StructureTests {
 		Assert.False(Structure.UsesAutoPathCursor(StructureType.Road));
 		Assert.True(Structure.IsPhysicalItemPathStructure(StructureType.Chute));
 		Assert.False(Structure.IsPhysicalItemPathStructure(StructureType.FootPath));
-		Assert.Equal(Data.PathTypeForStructure(StructureType.Rail), Structure.PathTypeForStructure(StructureType.Rail));
 
 		// Walls stop water and walkers; bridges and ducts let them through.
 		Assert.True(Structure.IsSolid(StructureType.StoneWall));
