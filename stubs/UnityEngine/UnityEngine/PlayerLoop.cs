@@ -63,9 +63,9 @@ namespace UnityEngine {
 		// As Unity logs an exception thrown by a script; the frame goes on.
 		internal static void LogException(Exception e) {
 			lastException = e;
-			Console.WriteLine(e.GetType().Name + ": " + e.Message);
+			Debug.Write(e.GetType().Name + ": " + e.Message);
 			foreach (string frame in (e.StackTrace ?? "").Split('\n')) {
-				if (!frame.Contains("System.Reflection.") && !frame.Contains("InvokeStub_")) Console.WriteLine(frame.TrimEnd());
+				if (!frame.Contains("System.Reflection.") && !frame.Contains("InvokeStub_")) Debug.Write(frame.TrimEnd());
 			}
 		}
 
@@ -250,6 +250,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Input.Reset();
 			Random.Reset();
+			Debug.Reset();
 		}
 	}
 }

@@ -1,5 +1,7 @@
-// Stand-in for Unity's engine: Time, Random and Debug. A frame is a fixed 1/60 s scaled by timeScale; logs go to standard output.
+// Stand-in for Unity's engine: Time, Random and Debug. A frame is a fixed 1/60 s scaled by timeScale; logs go to standard
+// output and, as Unity's player writes them, to output_log.txt in the data folder, begun anew at each boot.
 using System;
+using System.IO;
 
 namespace UnityEngine {
 	public static class Time {
@@ -40,12 +42,25 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static void Log(object message) { Console.WriteLine(Text(message)); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + Text(message)); }
-		public static void LogError(object message) { Console.WriteLine("Error: " + Text(message)); }
+		static StreamWriter outputLog;
+
+		public static void Log(object message) { Write(Text(message)); }
+		public static void LogWarning(object message) { Write("Warning: " + Text(message)); }
+		public static void LogError(object message) { Write("Error: " + Text(message)); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+		internal static void Write(string line) {
+			Console.WriteLine(line);
+			if (outputLog == null) outputLog = new StreamWriter(Path.Combine(Application.dataPath, "output_log.txt")) { AutoFlush = true };
+			outputLog.WriteLine(line);
+		}
+
+		internal static void Reset() {
+			outputLog?.Dispose();
+			outputLog = null;
+		}
 	}
 }
