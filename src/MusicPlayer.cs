@@ -74,8 +74,7 @@ public class MusicPlayer : MonoBehaviour {
 			}
 			currentSongIndex = index;
 			volume = VolumeForSong(song);
-			// The engine stand-in's clips tell no length, so a song's time is over at once.
-			countdown = 0f;
+			countdown = song.clip.length;
 			audioSource.PlayOneShot(song.clip, volume);
 			state = MusicPlayerState.Playing;
 			return;

@@ -2,7 +2,8 @@
 // component a blank placeholder, as a loaded scene is never missing them. Components become a child object
 // (named after the field) holding that component, filled in turn; GameObject prefabs a blank prefab, other
 // GameObjects a child object; Material, Sprite, Texture, AudioClip, Mesh and ScriptableObject fields blank
-// assets; lists and arrays empty ones; [Serializable] classes new instances, as Unity makes them.
+// assets; lists and arrays empty ones, but a clip list one blank clip; [Serializable] classes new instances, as Unity
+// makes them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,6 +89,7 @@ public static class Placeholders {
 			asset.name = name;
 			return asset;
 		}
+		if (type == typeof(List<AudioClip>)) return new List<AudioClip> { (AudioClip)Placeholder(owner, typeof(AudioClip), name, depth) };
 		if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 		if (type == typeof(string)) return "";

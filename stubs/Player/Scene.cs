@@ -29,7 +29,7 @@ public static partial class Scene {
 		s.menuPrefab = MenuPrefab();
 		s.tileHighlightManagerPrefab = Prefab("Tile Highlight Manager", typeof(TileHighlightManager));
 		s.soundManagerPrefab = Prefab("Sound Manager", typeof(SoundManager));
-		s.musicPlayerPrefab = Prefab("Music Player", typeof(MusicPlayer));
+		s.musicPlayerPrefab = MusicPlayerPrefab();
 		s.timeManagerPrefab = Prefab("Time Manager", typeof(TimeManager));
 		s.terrainManagerPrefab = TerrainManagerPrefab();
 		s.platformStandalonePrefab = Prefab("Platform Standalone", typeof(PlatformStandalone));
@@ -55,6 +55,19 @@ public static partial class Scene {
 	}
 
 	public static void BuildCircuit() { CircuitScene.Build(); }
+
+	// Two blank songs of half a minute, at full volume.
+	static GameObject MusicPlayerPrefab() {
+		GameObject go = Prefab("Music Player", typeof(MusicPlayer));
+		for (int i = 1; i <= 2; i++) {
+			Song song = ScriptableObject.CreateInstance<Song>();
+			song.name = "songs " + i;
+			song.clip = new AudioClip { name = song.name, length = 30 };
+			song.volumeAdjustment = 1;
+			go.GetComponent<MusicPlayer>().songs.Add(song);
+		}
+		return go;
+	}
 
 	// The camera rig CameraManager turns and zooms: the manager's object, a vertical rotator, the main camera.
 	static GameObject CameraRig() {

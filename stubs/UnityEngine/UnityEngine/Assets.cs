@@ -3,7 +3,10 @@
 using System;
 
 namespace UnityEngine {
-	public class AudioClip : Object { }
+	public class AudioClip : Object {
+		// Seconds; the host gives its blank songs a length.
+		public float length { get; internal set; }
+	}
 
 	public class AudioSource : Behaviour {
 		public void PlayOneShot(AudioClip clip, float volumeScale) {
