@@ -114,6 +114,11 @@ public static class Player {
 				case "type":
 					Ui(() => UiCommands.Type(rest));
 					break;
+				case "slide":
+					string slider = rest.Substring(0, rest.LastIndexOf(' ')).Trim();
+					float value = Float(a[a.Length - 1]);
+					Ui(() => UiCommands.Slide(slider, value));
+					break;
 				case "screen":
 					Ui(UiCommands.Screen);
 					return true;

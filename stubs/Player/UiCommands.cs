@@ -1,5 +1,5 @@
 // Stand-in for the player's pointer and keyboard on Unity's UI: the input-script commands
-// `press NAME`, `type TEXT` and `screen`.
+// `press NAME`, `slide NAME VALUE`, `type TEXT` and `screen`.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,21 @@ public static class UiCommands {
 		return c.gameObject.name == name || (label != null && label.text == name);
 	}
 
+	// Drags the first active Slider of that name (or path end) to the value, which raises its onValueChanged.
+	public static void Slide(string name, float value) {
+		Slider slider = InSceneOrder(UnityEngine.Object.FindObjectsOfType<Slider>().Where(s => IsShown(s) && Named(s, name))).FirstOrDefault();
+		if (slider == null) {
+			Console.WriteLine("slide: no active slider named " + name);
+			return;
+		}
+		EventSystem.isPressingUi = true;
+		try {
+			slider.value = value;
+		} finally {
+			EventSystem.isPressingUi = false;
+		}
+	}
+
 	// Types into the focused input field (else the only active one) and presses Enter.
 	public static void Type(string text) {
 		InputField field = InputField.focused;
@@ -58,11 +73,13 @@ public static class UiCommands {
 		field.EndEdit();
 	}
 
-	// Prints every active Text that shows something, with its hierarchy path.
+	// Prints every active Text that shows something and every active Slider's value, with its hierarchy path.
 	public static void Screen() {
-		IEnumerable<Text> texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => IsShown(t) && !string.IsNullOrEmpty(t.text));
-		foreach (Text t in InSceneOrder(texts)) {
-			Console.WriteLine(PathOf(t.transform) + ": " + t.text.Replace("\r", "").Replace('\n', ' '));
+		IEnumerable<Behaviour> shown = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => IsShown(t) && !string.IsNullOrEmpty(t.text))
+			.Concat<Behaviour>(UnityEngine.Object.FindObjectsOfType<Slider>().Where(IsShown));
+		foreach (Behaviour b in InSceneOrder(shown)) {
+			string value = b is Text t ? t.text.Replace("\r", "").Replace('\n', ' ') : ((Slider)b).value.ToString();
+			Console.WriteLine(PathOf(b.transform) + ": " + value);
 		}
 	}
 
