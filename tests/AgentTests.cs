@@ -39,16 +39,13 @@ public class AgentTests {
 		Assert.Null(Player.LastException);
 	}
 
-	// Over a building the selected worker hovers, a panel lists what it takes: wood's supply icon, hovered
-	// as the pointer does, and a click sends the worker fetching wood for the mill.
+	// Over a building the selected worker hovers, a panel lists what it takes: the pointer on wood's supply
+	// icon and a click send the worker fetching wood for the mill.
 	[Fact]
 	public void AWorkerSuppliesABuildingFromItsPanel() {
 		NewGame();
 		Building mill = Place(BuildingType.LumberMill, 6, 4);
-		Run("point 2 0.5 0", "click", "point 6 1 4");
-		TargetItemIcon icon = System.Array.Find(Object.FindObjectsOfType<TargetItemIcon>(), i => i.targetAction == TargetAction.Supply && i.itemType == ItemType.Wood);
-		icon.OnHover();
-		Run("frames 1", "click", "wait 20");
+		Run("point 2 0.5 0", "click", "point 6 1 4", "hover Action Supply:Wood", "click", "wait 20");
 		Assert.True(mill.inventory.Count(ItemType.Wood) + 2 * mill.inventory.Count(ItemType.Plank) >= 2);
 		Assert.Null(Player.LastException);
 	}

@@ -85,6 +85,7 @@ public static class Player {
 					break;
 				case "mouse":
 					Input.SetMousePosition(new Vector3(Float(a[0]), Float(a[1]), 0));
+					Ui(() => UiCommands.Hover(null));
 					break;
 				case "point":
 					Camera cam = Camera.main;
@@ -93,6 +94,7 @@ public static class Player {
 						return true;
 					}
 					Input.SetMousePosition(cam.WorldToScreenPoint(new Vector3(Float(a[0]), Float(a[1]), Float(a[2]))));
+					Ui(() => UiCommands.Hover(null));
 					break;
 				case "click":
 					Input.SetKey(Button(a), true);
@@ -113,6 +115,9 @@ public static class Player {
 					break;
 				case "type":
 					Ui(() => UiCommands.Type(rest));
+					break;
+				case "hover":
+					Ui(() => UiCommands.Hover(rest));
 					break;
 				case "slide":
 					string slider = rest.Substring(0, rest.LastIndexOf(' ')).Trim();

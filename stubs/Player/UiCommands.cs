@@ -1,5 +1,5 @@
 // Stand-in for the player's pointer and keyboard on Unity's UI: the input-script commands
-// `press NAME`, `slide NAME VALUE`, `type TEXT` and `screen`.
+// `press NAME`, `hover NAME`, `slide NAME VALUE`, `type TEXT` and `screen`.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +41,24 @@ public static class UiCommands {
 		}
 		Text label = c.GetComponentInChildren<Text>();
 		return c.gameObject.name == name || (label != null && label.text == name);
+	}
+
+	// Moves the pointer onto the first active UI object (under a Canvas) of that name or path end; null takes it
+	// off the UI.
+	public static void Hover(string name) {
+		GameObject target = null;
+		if (name != null) {
+			Behaviour found = InSceneOrder(UnityEngine.Object.FindObjectsOfType<Behaviour>()
+				.Where(b => IsShown(b) && Named(b, name) && b.GetComponentInParent<Canvas>() != null)).FirstOrDefault();
+			if (found == null) {
+				Console.WriteLine("hover: no active UI object named " + name);
+				return;
+			}
+			target = found.gameObject;
+		}
+		if (EventSystem.current != null) {
+			EventSystem.current.Hover(target);
+		}
 	}
 
 	// Drags the first active Slider of that name (or path end) to the value, which raises its onValueChanged.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's IPointerEnterHandler: the stand-in's pointer never hovers UI, so it is not called.
+// Stand-in for Unity's IPointerEnterHandler: called as the pointer enters the object (EventSystem.Hover).
 namespace UnityEngine.EventSystems {
 	public interface IPointerEnterHandler {
 		void OnPointerEnter(PointerEventData eventData);

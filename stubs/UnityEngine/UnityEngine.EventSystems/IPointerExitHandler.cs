@@ -1,4 +1,4 @@
-// Stand-in for Unity's IPointerExitHandler: the stand-in's pointer never hovers UI, so it is not called.
+// Stand-in for Unity's IPointerExitHandler: called as the pointer leaves the object (EventSystem.Hover).
 namespace UnityEngine.EventSystems {
 	public interface IPointerExitHandler {
 		void OnPointerExit(PointerEventData eventData);

@@ -1,5 +1,8 @@
-// Stand-in for Unity's PointerEventData: the pointer event passed to UI handlers.
+// Stand-in for Unity's BaseEventData and PointerEventData: the pointer event passed to UI handlers.
 namespace UnityEngine.EventSystems {
-	public class PointerEventData {
+	public class BaseEventData {
+	}
+
+	public class PointerEventData : BaseEventData {
 	}
 }
