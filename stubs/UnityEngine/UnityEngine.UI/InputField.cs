@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI InputField: holds the text and the keyboard focus. The Player types into
-// the focused field (UiCommands.Type), which then raises onEndEdit as Enter does in Unity.
+// the focused field (UiCommands.Type), which then raises onEndEdit as Enter does in Unity; Escape or a
+// click elsewhere ends the editing too (EventSystem).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI {
@@ -32,7 +33,7 @@ namespace UnityEngine.UI {
 		public void ActivateInputField() { focused = this; }
 		public void Select() { focused = this; }
 
-		// Enter: the field loses focus, then onEndEdit gets the text.
+		// Enter, Escape or a click elsewhere: the field loses focus, then onEndEdit gets the text.
 		internal void EndEdit() {
 			if (focused == this) {
 				focused = null;
