@@ -39,8 +39,8 @@ public class UserInput : MonoBehaviour {
 		isControlButtonDown = Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl);
 		isMultiBuildButtonDown = Input.GetKey(KeyCode.LeftShift);
 
-		// Keys typed into the admin console are not commands.
-		if (Menu.IsInTextInputField) {
+		// Keys typed into the admin console, or offered for a binding, are not commands.
+		if (Menu.IsInTextInputField || a.IsListeningForBinding) {
 			cameraMoveInput = Vector2.zero;
 			cameraRotateDirection = 0;
 			zoomInput = 0;

@@ -9,6 +9,7 @@ namespace InControl {
 	public abstract class PlayerActionSet {
 		public BindingListenOptions ListenOptions { get; set; } = new BindingListenOptions();
 		internal PlayerAction listenWithAction;
+		public bool IsListeningForBinding { get { return listenWithAction != null; } }
 		List<PlayerAction> actions = new List<PlayerAction>();
 		BindingListener listener;
 
