@@ -43,8 +43,8 @@ public static class UiCommands {
 		return c.gameObject.name == name || (label != null && label.text == name);
 	}
 
-	// Moves the pointer onto the first active UI object (under a Canvas) of that name or path end; null takes it
-	// off the UI.
+	// Moves the pointer onto the first active UI object (under a Canvas) of that name or label, as Press finds them;
+	// null takes it off the UI.
 	public static void Hover(string name) {
 		GameObject target = null;
 		if (name != null) {
@@ -61,7 +61,7 @@ public static class UiCommands {
 		}
 	}
 
-	// Drags the first active Slider of that name (or path end) to the value, which raises its onValueChanged.
+	// Drags the first active Slider of that name or label, as Press finds them, to the value (raising onValueChanged).
 	public static void Slide(string name, float value) {
 		Slider slider = InSceneOrder(UnityEngine.Object.FindObjectsOfType<Slider>().Where(s => IsShown(s) && Named(s, name))).FirstOrDefault();
 		if (slider == null) {
