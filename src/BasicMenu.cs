@@ -86,6 +86,7 @@ public class BasicMenu : MenuListPanel {
 				GameManager.Instance.LoadDefault();
 				break;
 			case MenuFunction.ReturnToGame:
+				queuedMenuFunction = MenuFunction.None;
 				menu.HideActiveModalPanel();
 				Hide();
 				break;
