@@ -1278,6 +1278,7 @@ public class GameManager : MonoBehaviour
         Menu.Instance.Clear();
         Instance.ClearGameState();
         Instance.currentFileName = null;
+        TimeManager.isManuallyPaused = false;
         
         instance.isMapDisplayed = false;
     }
