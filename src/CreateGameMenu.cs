@@ -213,6 +213,7 @@ public class CreateGameMenu : MenuCategoryListPanel {
             Scenario s = (Scenario)selectedItem.loadedObject;
             Debug.Log("Apply " + s.name);
             ApplyScenario(s);
+            OnRegeneratePressed();
         }
 
         // A scenario sets the biome and creative mode too, so every category label is refreshed
