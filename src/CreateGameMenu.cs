@@ -25,10 +25,11 @@ public class CreateGameMenu : MenuCategoryListPanel {
 
 	public override void Show() {
 
-        // Categories are built once; later shows only reset them, keeping the chosen values.
+        // Categories are built once; later shows relabel them with the current choices and reset them.
         if (null == categoryItems) {
 			LoadCategories();
 		}else{
+			ReloadAllCategories();
 			ResetCategoryItems();
 		}
         
