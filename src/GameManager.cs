@@ -460,10 +460,9 @@ public class GameManager : MonoBehaviour
                 {
                     foreach (ItemCount used in removeItemsFound)
                     {
-                        // An entry is dropped only when its recorded removal equals it; removal
-                        // goes by ItemCount equality. The need is not reduced by partial amounts,
-                        // so a later building can still supply the full amount again.
-                        costItemsNeeded.Remove(used);
+                        // The need falls by what this building gave; a need met drops to 0.
+                        int i = costItemsNeeded.FindIndex(c => c.itemType == used.itemType);
+                        costItemsNeeded[i] = new ItemCount(used.itemType, costItemsNeeded[i].count - used.count);
                     }
                     removeItemsFound.Clear();
                     if (!modifiedBuildings.Contains(b))
