@@ -54,4 +54,20 @@ public class BuildTests {
 		Assert.Equal(11, Wood);
 		Assert.Null(Player.LastException);
 	}
+
+	[Fact]
+	public void ACostTakenFromTwoStoresTakesFromTheSecondOnlyWhatIsStillNeeded() {
+		NewEmptyGame();
+		Run("key BackQuote", "type admin", "key 7", "point 6 0 -6", "click", "key BackQuote", "type admin off");
+		Run("press Select", "point 6 1 -6", "click", "key BackQuote", "type a Wood 20");
+		Building barn = At(6, 0, -6).building;
+		Assert.Equal(BuildingType.Barn, barn.type);
+
+		// A lodge costs 15 wood: the base's 10, then 5 of the barn's 20.
+		Run("key B", "press Building", "press Lodge", "point 6 0 6", "click", "frames 1");
+		Assert.Equal(BuildingType.Lodge, At(6, 0, 6).building.type);
+		Assert.Equal(15, barn.inventory.Count(ItemType.Wood));
+		Assert.Equal(15, Wood);
+		Assert.Null(Player.LastException);
+	}
 }
