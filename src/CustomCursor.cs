@@ -302,9 +302,9 @@ public partial class CustomCursor : MonoBehaviour
     /// </summary>
     void OnHighlightChanged()
     {
-        // Reset to 1 for the single hovered block. The pipe preview in CalcPreviewPath adds one
-        // for each new block, and the cost check multiplies by this count.
-        structurePreviewCount = 1;
+        // The pipe preview in CalcPreviewPath adds one for each new block, the hovered one
+        // included, and the cost check multiplies by this count.
+        structurePreviewCount = 0;
         previewType = CalcPreviewType();
         // A suggested partner target is only looked for when an agent is selected, something is
         // highlighted, and the user is not already dragging to an explicit target.
@@ -446,9 +446,8 @@ public partial class CustomCursor : MonoBehaviour
             }
             pipePreviewPath.Add(endPos);
 
-            // Only blocks with no path structure are counted as new pipe, on top of the 1 set in
-            // OnHighlightChanged. For example, a five-block run with two blocks already piped
-            // gives 1 + 3 = 4.
+            // Only blocks with no path structure are counted as new pipe. For example, a five-block
+            // run with two blocks already piped gives 3.
             for (int i = 0; i < pipePreviewPath.Count; i++) {
                 Block b = BlockManager.Instance.GetBlock(pipePreviewPath[i]);
                 if(null == b || null == b.pathStructure) {
