@@ -70,4 +70,22 @@ public class BuildTests {
 		Assert.Equal(15, Wood);
 		Assert.Null(Player.LastException);
 	}
+
+	// A steam pipe drag over 6 new cells asks for 6 pipes (and 4 gold each) and lays them all.
+	[Fact]
+	public void ASteamPipeDragAsksForOnePipeForEachNewCell() {
+		NewEmptyGame();
+		Research.DebugSetCompleted(ItemType.KnowledgeSteamPower);
+		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.SteamPipe, 6)));
+		CustomCursor.Instance.TrySetCursor(StructureType.SteamPipe);
+		Run("frames 30", "point 3 22 -2", "down", "point 3 22 -1", "point 3 22 3");
+		Assert.Equal(6, CustomCursor.Instance.structurePreviewCount);
+		Run("up", "frames 2");
+		for (int z = -2; z <= 3; z++) {
+			Assert.Equal(StructureType.SteamPipe, At(3, GridPos.steamLayer, z).pathStructure.type);
+		}
+		Assert.Equal(0, GameManager.Instance.sharedInventory.Count(ItemType.SteamPipe));
+		Assert.Equal(26, GameManager.Instance.sharedInventory.Count(ItemType.Gold));
+		Assert.Null(Player.LastException);
+	}
 }
