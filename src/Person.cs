@@ -180,10 +180,8 @@ public class Person : ItemAgent {
         water = data.FloatProperty ("w");
         maxWater = data.FloatProperty ("mw");
 
-        // The maxima read above are replaced, so after loading they are always 100.
         maxStamina = 100f;
         maxFood = 100f;
-        maxWater = 100f;
     }
 
     public override void ExpendStamina(float rawAmount) {
