@@ -269,8 +269,8 @@ public class GameSaveFile {
 			s.LoadFromData(d);
 		}
 		foreach (WaterData d in water) {
-			// Water sits on its column's floor, as a new game's sea does.
-			WaterColumn w = WaterManager.Instance.CreateWaterColumn(bm.GetTerrain(d.PosForProperty("p")), d.fill, d.sourceFlag == "y");
+			// Water sits where it was saved: on its column's floor, or on a dam, a wall or a bridge.
+			WaterColumn w = WaterManager.Instance.CreateWaterColumn(bm.GetTerrain(d.PosForProperty("p")), d.PosForProperty("p"), d.fill, d.sourceFlag == "y");
 			w.isActive = d.activeFlag == "y";
 		}
 

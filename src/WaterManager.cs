@@ -31,7 +31,7 @@ public class WaterManager : MonoBehaviour {
 		return CreateWaterColumn(terrain, terrain.TerrainTopPos(), fill, isSource);
 	}
 
-	WaterColumn CreateWaterColumn(TerrainColumn terrain, GridPos pos, float fill, bool isSource) {
+	public WaterColumn CreateWaterColumn(TerrainColumn terrain, GridPos pos, float fill, bool isSource) {
 		Block b = BlockManager.Instance.GetBlock(pos);
 		if (null == b) {
 			b = BlockManager.Instance.CreateEmptyBlock(pos);
