@@ -25,10 +25,11 @@ public class CreateGameMenu : MenuCategoryListPanel {
 
 	public override void Show() {
 
-        // Categories are built once; later shows only reset them, keeping the chosen values.
+        // Categories are built once; later shows relabel them with the current choices and reset them.
         if (null == categoryItems) {
 			LoadCategories();
 		}else{
+			ReloadAllCategories();
 			ResetCategoryItems();
 		}
         
@@ -213,6 +214,7 @@ public class CreateGameMenu : MenuCategoryListPanel {
             Scenario s = (Scenario)selectedItem.loadedObject;
             Debug.Log("Apply " + s.name);
             ApplyScenario(s);
+            OnRegeneratePressed();
         }
 
         // A scenario sets the biome and creative mode too, so every category label is refreshed

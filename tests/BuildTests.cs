@@ -54,4 +54,38 @@ public class BuildTests {
 		Assert.Equal(11, Wood);
 		Assert.Null(Player.LastException);
 	}
+
+	[Fact]
+	public void ACostTakenFromTwoStoresTakesFromTheSecondOnlyWhatIsStillNeeded() {
+		NewEmptyGame();
+		Run("key BackQuote", "type admin", "key 7", "point 6 0 -6", "click", "key BackQuote", "type admin off");
+		Run("press Select", "point 6 1 -6", "click", "key BackQuote", "type a Wood 20");
+		Building barn = At(6, 0, -6).building;
+		Assert.Equal(BuildingType.Barn, barn.type);
+
+		// A lodge costs 15 wood: the base's 10, then 5 of the barn's 20.
+		Run("key B", "press Building", "press Lodge", "point 6 0 6", "click", "frames 1");
+		Assert.Equal(BuildingType.Lodge, At(6, 0, 6).building.type);
+		Assert.Equal(15, barn.inventory.Count(ItemType.Wood));
+		Assert.Equal(15, Wood);
+		Assert.Null(Player.LastException);
+	}
+
+	// A steam pipe drag over 6 new cells asks for 6 pipes (and 4 gold each) and lays them all.
+	[Fact]
+	public void ASteamPipeDragAsksForOnePipeForEachNewCell() {
+		NewEmptyGame();
+		Research.DebugSetCompleted(ItemType.KnowledgeSteamPower);
+		GameManager.Instance.AddToShared(new ItemList(new ItemCount(ItemType.SteamPipe, 6)));
+		CustomCursor.Instance.TrySetCursor(StructureType.SteamPipe);
+		Run("frames 30", "point 3 22 -2", "down", "point 3 22 -1", "point 3 22 3");
+		Assert.Equal(6, CustomCursor.Instance.structurePreviewCount);
+		Run("up", "frames 2");
+		for (int z = -2; z <= 3; z++) {
+			Assert.Equal(StructureType.SteamPipe, At(3, GridPos.steamLayer, z).pathStructure.type);
+		}
+		Assert.Equal(0, GameManager.Instance.sharedInventory.Count(ItemType.SteamPipe));
+		Assert.Equal(26, GameManager.Instance.sharedInventory.Count(ItemType.Gold));
+		Assert.Null(Player.LastException);
+	}
 }
