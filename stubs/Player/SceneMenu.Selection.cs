@@ -50,6 +50,7 @@ public static partial class Scene {
 		m.playerInventoryHeaderItemPrefab = header;
 		m.inhabitantGridItemPrefab = Prefab("Worker Place", typeof(InhabitantGridItem));
 		m.statusBarItemPrefab = Prefab("Status Bar", typeof(StatusBarItem));
+		m.statusBarItemPrefab.GetComponent<StatusBarItem>().fillSprite.type = Image.Type.Filled;
 		m.switchControlsButtonPrefab = SwitchButtonPrefab();
 	}
 

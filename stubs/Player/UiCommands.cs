@@ -91,12 +91,14 @@ public static class UiCommands {
 		field.EndEdit();
 	}
 
-	// Prints every active Text that shows something and every active Slider's value, with its hierarchy path.
+	// Prints every active Text that shows something, every active Slider's value and every active filled Image's fill,
+	// with its hierarchy path.
 	public static void Screen() {
 		IEnumerable<Behaviour> shown = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => IsShown(t) && !string.IsNullOrEmpty(t.text))
-			.Concat<Behaviour>(UnityEngine.Object.FindObjectsOfType<Slider>().Where(IsShown));
+			.Concat<Behaviour>(UnityEngine.Object.FindObjectsOfType<Slider>().Where(IsShown))
+			.Concat(UnityEngine.Object.FindObjectsOfType<Image>().Where(i => IsShown(i) && i.type == Image.Type.Filled));
 		foreach (Behaviour b in InSceneOrder(shown)) {
-			string value = b is Text t ? t.text.Replace("\r", "").Replace('\n', ' ') : ((Slider)b).value.ToString();
+			string value = b is Text t ? t.text.Replace("\r", "").Replace('\n', ' ') : b is Slider s ? s.value.ToString() : ((Image)b).fillAmount.ToString();
 			Console.WriteLine(PathOf(b.transform) + ": " + value);
 		}
 	}

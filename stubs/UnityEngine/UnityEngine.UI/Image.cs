@@ -4,5 +4,8 @@ namespace UnityEngine.UI {
 		public Sprite sprite;
 		public Color color = Color.white;
 		public float fillAmount = 1f;
+		public Type type;
+
+		public enum Type { Simple, Sliced, Tiled, Filled }
 	}
 }
