@@ -377,6 +377,22 @@ public class Building : BehaviorTarget
             return;
         }
 
+        if (activeRecipeType == RecipeType.DiffuseManaPipeItem)
+        {
+            // The input is a packet stopped on the linked diffuser, and the output its element.
+            AutoMover packet = AgentManager.Instance.conveyors.Find(c => c.moveState == MoveState.ReachedTarget
+                && c.occupiedNode.GetOverlayStructure() is ManaDiffuser d && d.linkedBuilding == this);
+            if (null == packet)
+            {
+                productionState = ProductionState.InputStarved;
+                return;
+            }
+            ConsumeAndBeginProduction();
+            currentlyProducingRecipe.outputs[0] = new ItemCount(packet.inventory.AnyItem(), 1);
+            packet.RemoveFromGame(true);
+            return;
+        }
+
         for (int i = 0; i < activeRecipe.cachedInput.Count; i++)
         {
             ItemCount ic = activeRecipe.cachedInput[i];
@@ -1236,6 +1252,11 @@ public class Building : BehaviorTarget
     public virtual void ConsumeActiveRecipeInputs()
     {
         GameManager.Instance.SpendGoldFromList(activeRecipe.inputs);
+        if (activeRecipeType == RecipeType.ExtractMana)
+        {
+            // The cycle keeps the element it uses up: completion sends a packet of it (OnCrafted).
+            currentlyProducingRecipe.outputs[0] = new ItemCount(inventory.AnyItem(), 1);
+        }
         // Gold has already been taken from the player, so it is removed from the list before
         // subtracting inventory.
         inventory.Subtract(activeRecipe.inputs.MinusGold());
@@ -1309,6 +1330,17 @@ public class Building : BehaviorTarget
                     }
                 }
             }
+        }
+        else if (craftedRecipe.type == RecipeType.ExtractMana)
+        {
+            // A packet of the element used up (ConsumeActiveRecipeInputs), fully charged, enters
+            // the pipe at the linked mana producer and runs on its own.
+            Structure producer = linkedOverlayStructures.Find(s => s.type == StructureType.ManaProducer);
+            ManaPipeItem packet = (ManaPipeItem)AgentManager.Instance.CreateConveyor(ItemType.ManaPipeItem, producer.block.Position);
+            packet.inventory.AddItem(craftedRecipe.outputs[0].itemType, 1, SlotFilter.None);
+            packet.chargeRemaining = 1f;
+            packet.ConfigureForInventory();
+            packet.RunAutomatically();
         }
 
         if (craftedRecipe.category == RecipeCategory.Upgrade)

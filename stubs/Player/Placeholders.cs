@@ -28,7 +28,7 @@ public static class Placeholders {
 		"EntityHighlightPanel.behaviorTarget", "SelectionPanel.target", "TargetInventoryPanel.displayedTarget",
 		"TerrainPurchasePanel.parentTrigger", "Building.currentlyProducingRecipe",
 		"ItemConveyor.obstructionIndicator", "AutoMover.occupiedAutoPath", "RailCart.activeStop", "ItemAgent.targetTransformStart",
-		"ItemAgent.targetTransformEnd", "Person.carriedItem", "PhysicalItemMover.renderObject",
+		"ItemAgent.targetTransformEnd", "Person.carriedItem", "PhysicalItemMover.renderObject", "ManaPipeItem.activeConsumer",
 	};
 
 	// Concrete stand-ins for abstract field types.

@@ -1,7 +1,8 @@
 // Stand-in for Unity's prefab files, continued: the building prefabs Building.PrefabForBuilding hands out, each
 // its Building subclass with its inventory and a box over its footprint, and the structures' render pieces
 // (rail, chute and belt pieces, pipe renders) the structures instantiate, and the cursor's build marker, which
-// hold no collider; and the wagons, harvesters, rail carts and item movers the build cursor places.
+// hold no collider; and the wagons, harvesters, rail carts and item movers the build cursor places, and the
+// mana packet an extractor sends.
 using System;
 using UnityEngine;
 
@@ -69,6 +70,7 @@ public static partial class Scene {
 		m.harvester = AgentPrefab("Harvester", typeof(Harvester), ItemType.Harvester);
 		m.railCart = AgentPrefab("Rail Cart", typeof(RailCart), ItemType.RailCart);
 		m.physicalItemMover = AgentPrefab("Physical Item Mover", typeof(PhysicalItemMover), ItemType.PhysicalItemMover);
+		m.manaPipeItem = AgentPrefab("Mana Pipe Item", typeof(ManaPipeItem), ItemType.ManaPipeItem);
 	}
 
 	// An agent or conveyor the build cursor places, on the agents' layer.
