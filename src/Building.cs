@@ -592,13 +592,6 @@ public class Building : BehaviorTarget
             }
 
             IncrementProduction();
-            if(type == BuildingType.SteamPowerPlant)
-            {
-                // Set every frame while producing; nothing in this class resets it when production
-                // stops.
-                powerProducer.potentialOutput = 400;
-            }
-
             if (currentlyProducingRecipe.progress >= 1f)
             {
                 TryCompleteProduction();
@@ -607,6 +600,12 @@ public class Building : BehaviorTarget
         else if (productionState == ProductionState.OuputTempBlocked)
         {
             TryCompleteProduction();
+        }
+
+        if(type == BuildingType.SteamPowerPlant)
+        {
+            // Set every frame: only a producing plant offers steam.
+            powerProducer.potentialOutput = productionState == ProductionState.Producing ? 400 : 0;
         }
 
         if (occupantManager != null && occupantManager.hasInhabitants)

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Joins the building under it to the steam pipe network: it carries the building's power
 /// producer and consumer, so the flood in BlockManager.ConnectToPowerNetwork adds them from the
@@ -15,7 +17,25 @@ public class SteamConnector : Structure {
 		if (null == b.progressValueSteam) {
 			b.progressValueSteam = new ProgressValue(displayedSteamProgressType);
 		}
+		if (null == powerProducer) {
+			powerConsumer.onChangedDelegate = TakeSteam;
+		}
 		b.SetOverlayLink(this, true);
+	}
+
+	// While its network is fulfilled, the building's steam meter fills from the plants on the
+	// network, whose meters are drawn down by what it takes, so they burn fuel again.
+	void TakeSteam() {
+		if (powerConsumer.FinalFulfillment() < 1f) {
+			return;
+		}
+		foreach (Building plant in BuildingManager.Instance.buildings.GetList(BuildingType.SteamPowerPlant)) {
+			if (powerConsumer.parentNetworks.Contains(plant.powerProducer.parentPowerNetwork)) {
+				float taken = Mathf.Min(linkedBuilding.progressValueSteam.RemainingCapacity(), plant.progressValueSteam.currentValue);
+				linkedBuilding.progressValueSteam.ModifyValue(taken);
+				plant.progressValueSteam.ModifyValue(-taken);
+			}
+		}
 	}
 
 	void LinkBuildingBelow() {
