@@ -33,8 +33,10 @@ public class SwitchControlsButton : MonoBehaviour
 
     public void OnButtonPressed()
     {
-        // Only flips the value; the next Update picks up the difference and redraws.
+        // Flips and queues the value for sending, as a ctrl-click does; the next Update picks up
+        // the difference and redraws.
         switchable.currentBoolValue = !switchable.currentBoolValue;
+        switchable.isQueuedForSend = true;
     }
 
     public void UpdateForState(bool state)
