@@ -35,9 +35,11 @@ public class PowerTests {
 		return PlaceAt(x, z).GetLogicStructure();
 	}
 
-	// A steam pipe run from a producing plant to a lumber mill sawing planks: the plant's 400 meets
-	// the two requests of 100 and the mill works a whole 100% faster. Removing the plant takes its
-	// steam connector with it, and the mill's request goes unmet.
+	// A plant given water for one load burns it while its steam meter fills, then idles. A steam pipe
+	// run to a lumber mill sawing planks: the plant's 400 meets the two requests of 100, and the
+	// mill's steam meter fills from the plant's, so the mill works 100% faster for the power and 50%
+	// for the steam. Drawn down, the plant burns on until its load is spent; with no water left it
+	// offers nothing. Removing the plant takes its steam connector with it.
 	[Fact]
 	public void SteamPipeRunPowersTheMill() {
 		NewGame();
@@ -49,6 +51,9 @@ public class PowerTests {
 		mill.inventory.AddItem(ItemType.Wood, 6, SlotFilter.InputOnly);
 		mill.OnInventoryChanged();
 		float unpowered = mill.ProductionSpeed();
+		Run("wait 2");
+		Assert.True(plant.progressValueSteam.IsFull());
+		Assert.Equal(ProductionState.Producing, plant.productionState);
 
 		CustomCursor.Instance.TrySetCursor(StructureType.SteamPipe);
 		Run("frames 30", "point 8 22 0", "down", "point 8 22 1", "point 8 22 6", "up", "frames 2");
@@ -56,14 +61,18 @@ public class PowerTests {
 		Assert.Equal(400f, network.totalPowerProduced);
 		Assert.Equal(200f, network.totalPowerRequested);
 		Assert.Equal(1f, network.fulfillmentPercent);
-		Assert.Equal(unpowered + 1f / 3f, mill.ProductionSpeed(), 4);
+		Assert.True(mill.progressValueSteam.currentValue > 0.9f);
+		Assert.True(plant.progressValueSteam.currentValue < 0.1f);
+		Assert.Equal(unpowered + 1.5f / 3f, mill.ProductionSpeed(), 4);
+
+		Run("wait 6");
+		Assert.Equal(ProductionState.InputStarved, plant.productionState);
+		Assert.Equal(0f, network.totalPowerProduced);
+		Assert.Equal(0f, mill.powerConsumer.FinalFulfillment());
 
 		plant.RemoveFromGame(true);
 		Run("frames 2");
 		Assert.Null(At(8, GridPos.steamLayer, 0).overlayStructure);
-		network = Assert.Single(GameManager.Instance.powerNetworks);
-		Assert.Equal(0f, network.totalPowerProduced);
-		Assert.Equal(0f, mill.powerConsumer.FinalFulfillment());
 		Assert.Null(Player.LastException);
 	}
 
@@ -106,35 +115,23 @@ public class PowerTests {
 		Assert.Null(Player.LastException);
 	}
 
-	// A fire consumer drains a packet at the transfer rate into the building's fire value, only
-	// as far as it has room, a full packet being worth a quarter of it.
+	// A player toggle sensor linked through a gate to a lamp: selected, its panel's Switch button
+	// turns the lamp on and off again, as ctrl+click does.
 	[Fact]
-	public void ManaConsumerFillsItsBuildingsElement() {
-		float oldDelta = TimeManager.deltaGameTime;
-		ManaConsumer consumer = new GameObject().AddComponent<ManaConsumer>();
-		consumer.type = StructureType.FireConsumer;
-		consumer.Initialize();
-		Assert.Equal(ItemType.PurifiedFire, consumer.elementType);
-		ManaPipeItem packet = new ManaPipeItem();
-		packet.inventory = new GameObject().AddComponent<Inventory>();
-		packet.inventory.Init();
-		packet.inventory.AddItem(ItemType.PurifiedFire, 1, SlotFilter.None);
-		packet.chargeRemaining = 1f;
-		Assert.False(consumer.TryDisperse(packet));
+	public void SwitchButtonDrivesTheSensor() {
+		NewGame();
+		LogicStructure sensor = Place(StructureType.PlayerToggleSensor, 5, 4);
+		LogicStructure gate = Place(StructureType.LogicGate, 5, 2);
+		LogicLamp lamp = (LogicLamp)Place(StructureType.LogicLamp, 6, 2);
+		sensor.ToggleLink(gate);
+		gate.ToggleLink(lamp);
 
-		Building forge = NewBuilding(BuildingType.Forge);
-		consumer.LinkBuilding(forge);
-		TimeManager.deltaGameTime = 0.0625f;
-		Assert.True(consumer.TryDisperse(packet));
-		Assert.Equal(0.75f, packet.chargeRemaining);
-		Assert.Equal(0.0625f, forge.progressValueFire.currentValue);
-
-		forge.progressValueFire.currentValue = 0.875f;
-		TimeManager.deltaGameTime = 0.25f;
-		Assert.True(consumer.TryDisperse(packet));
-		Assert.Equal(0.25f, packet.chargeRemaining);
-		Assert.False(consumer.TryDisperse(packet));
-		TimeManager.deltaGameTime = oldDelta;
+		Run("press Select", "point 5 0.5 4", "click", "press Switch", "frames 3");
+		Assert.True(sensor.currentBoolValue);
+		Assert.True(lamp.lampLight.enabled);
+		Run("press Switch", "frames 3");
+		Assert.False(lamp.lampLight.enabled);
+		Assert.Null(Player.LastException);
 	}
 
 	static void DragPipe(string from, string next, string to) {
@@ -158,6 +155,39 @@ public class PowerTests {
 		Assert.Equal(4, producer.distanceFromDiffuser);
 		Assert.Equal(0, deadEnd.distanceFromDiffuser);
 		Assert.Equal(new List<int> { GridData.dirE, GridData.dirN }, producer.sortedOutlets);
+		Assert.Null(Player.LastException);
+	}
+
+	// An extractor given purified water and fire sends a full packet of each element it uses up into
+	// the pipe at its mana producer. Filters beside the producer route them: the water packet to the
+	// diffuser, whose building makes purified water of it, the fire packet to a fire consumer on a
+	// forge, which takes its charge as fire value: a quarter, 0.2 of which the forge has turned into
+	// 2 fuel.
+	[Fact]
+	public void ExtractedPacketsReachTheDiffuserAndAConsumer() {
+		NewGame();
+		Building extractor = Build(BuildingType.Extractor, -8, 0);
+		Building diffuser = Build(BuildingType.Diffuser, -12, 0);
+		Building forge = Build(BuildingType.Forge, -8, -4);
+		CustomCursor.Instance.TrySetCursor(StructureType.ManaPipe);
+		Run("frames 30");
+		DragPipe("-8 20 0", "-9 20 0", "-12 20 0");
+		DragPipe("-8 20 0", "-8 20 -1", "-8 20 -4");
+		foreach (var (type, at) in new[] { (StructureType.WaterFilter, "-9 20 0"), (StructureType.FireFilter, "-8 20 -1"), (StructureType.FireConsumer, "-8 20 -4") }) {
+			CustomCursor.Instance.TrySetCursor(type);
+			Run("point " + at, "click");
+		}
+
+		extractor.inventory.AddItem(ItemType.PurifiedWater, 1, SlotFilter.InputOnly);
+		extractor.inventory.AddItem(ItemType.PurifiedFire, 1, SlotFilter.InputOnly);
+		extractor.OnInventoryChanged();
+		Run("wait 3");
+		Assert.Equal(0, extractor.inventory.Count());
+		Assert.Equal(1, diffuser.inventory.Count(ItemType.PurifiedWater));
+		Assert.Equal(1, diffuser.inventory.Count());
+		Assert.Null(forge.progressValueWater);
+		Assert.Equal(0.05f, forge.progressValueFire.currentValue, 4);
+		Assert.Equal(2, forge.inventory.CountFilter(ItemType.FilterFuel));
 		Assert.Null(Player.LastException);
 	}
 }
