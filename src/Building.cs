@@ -564,6 +564,14 @@ public class Building : BehaviorTarget
             {
                 return ProductionBlockReason.NoValidOutputNode;
             }
+        } else if(currentlyProducingRecipe.type == RecipeType.ExtractMana)
+        {
+            //The packet needs a free pipe node at the mana producer
+            NavData node = NavManager.Instance.GetData(linkedOverlayStructures.Find(s => s.type == StructureType.ManaProducer).block.Position);
+            if (null == node || node.isOccupied)
+            {
+                return ProductionBlockReason.NoValidOutputNode;
+            }
         }
 
         return ProductionBlockReason.None;
