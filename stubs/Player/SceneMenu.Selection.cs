@@ -20,6 +20,7 @@ public static partial class Scene {
 		s.inventoryGridItemPrefab = slot;
 		GameObject charge = GridItemPrefab<ChargeProgressItem>("Charge Progress");
 		charge.GetComponent<ChargeProgressItem>().fillImage = Child(charge, "Fill", typeof(Image)).GetComponent<Image>();
+		charge.GetComponent<ChargeProgressItem>().fillImage.type = Image.Type.Filled;
 		s.chargeProgressItemPrefab = charge;
 
 		ActionButtonPanel a = m.actionButtonPanel;
