@@ -86,7 +86,6 @@ public class BasicMenu : MenuListPanel {
 				GameManager.Instance.LoadDefault();
 				break;
 			case MenuFunction.ReturnToGame:
-				queuedMenuFunction = MenuFunction.None;
 				menu.HideActiveModalPanel();
 				Hide();
 				break;
@@ -133,6 +132,8 @@ public class BasicMenu : MenuListPanel {
 	// A game with unsaved changes asks first; the answer's rows come from queuedMenuFunction.
 	void PromptOrRun(MenuFunction withoutSaving) {
 		if (GameManager.Instance.gameState == GameState.InGame && GameManager.Instance.isSaveFileStale) {
+			// Hidden first, so that showing the prompt doesn't pass through HideActiveModalPanel.
+			Hide();
 			queuedMenuFunction = withoutSaving;
 			ShowMenu(MenuFunction.SavePrompt);
 		} else {

@@ -183,6 +183,9 @@ public class Menu : MonoBehaviour {
       // MenuClassification.None compares equal to 0 here, so overlay and modal menus are both
       // hidden through this call.
       if (ModalMenuState() != 0) {
+         // Every way of leaving the save prompt, or the save it asked for, without answering
+         // passes here: what it was for is dropped.
+         basicMenu.queuedMenuFunction = MenuFunction.None;
          activeModalMenu.Hide();
       }
    }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class GridPosTests {
 	[Fact]
-	public void DirectionsOffsetsAndLayers() {
+	public void DirectionOffsetsRotationsAndDistances() {
 		GridPos p = new GridPos(5, 2, -3);
 		Assert.Equal(new GridPos(5, 2, -2), p.Offset(GridData.dirN));
 		Assert.Equal(new GridPos(6, 2, -3), p.Offset(GridData.dirE));

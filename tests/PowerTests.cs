@@ -4,14 +4,6 @@ using Xunit;
 using static GameScene;
 
 public class PowerTests {
-	static Building NewBuilding(BuildingType type) {
-		GameObject go = new GameObject();
-		go.AddComponent<Inventory>();
-		Building b = go.AddComponent<Building>();
-		b.type = type;
-		return b;
-	}
-
 	// A new game on the flat Empty map (base at 0,0,0, a worker at 2,0,0), building for free.
 	static void NewGame() {
 		NewEmptyGame();

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class UiCommands {
 	// Clicks the first active, interactable Button (else Toggle, else InputField, which takes the keyboard) on a
-	// GameObject of that name or label (its first Text); "PARENT/NAME" also asks that of its parent (e.g. "H Scale/Input").
+	// GameObject of that name or label (its first Text, unless a field's typed text); "PARENT/NAME" also asks that of its parent (e.g. "H Scale/Input").
 	public static void Press(string name) {
 		List<Behaviour> found = new List<Behaviour>();
 		found.AddRange(UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && IsShown(b) && Named(b, name)));
@@ -40,7 +40,9 @@ public static class UiCommands {
 			return c.transform.parent != null && Named(c, name.Substring(i + 1)) && Named(c.transform.parent, name.Substring(0, i));
 		}
 		Text label = c.GetComponentInChildren<Text>();
-		return c.gameObject.name == name || (label != null && label.text == name);
+		// What a player typed into a field is not a label.
+		bool typed = label != null && label.GetComponentInParent<InputField>()?.textComponent == label;
+		return c.gameObject.name == name || (label != null && !typed && label.text == name);
 	}
 
 	// Moves the pointer onto the first active UI object (under a Canvas) of that name or label, as Press finds them;
