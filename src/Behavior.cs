@@ -411,17 +411,17 @@ public class CompoundBehavior : Behavior
             calculatedBehavior.FinalizeTarget();
 
         invalidReason = InvalidBehaviorReason.None;
-        // Finalizing fails here if no sub-behaviour was calculated.
-        targetNode = calculatedBehavior.targetNode;
-        isTargetReachedWhenAdjacent = calculatedBehavior.isTargetReachedWhenAdjacent;
+        // Target fields are left unset if no sub-behaviour was calculated.
+        targetNode = calculatedBehavior != null ? calculatedBehavior.targetNode : null;
+        isTargetReachedWhenAdjacent = calculatedBehavior != null && calculatedBehavior.isTargetReachedWhenAdjacent;
 
         itemAgent.QueuePathRecalc();
         itemAgent.RecalculateTargetTransforms();
     }
 
-    public virtual TargetData CurrentTarget()
+    public override TargetData CurrentTarget()
     {
-        return calculatedBehavior.CurrentTarget();
+        return calculatedBehavior != null ? calculatedBehavior.CurrentTarget() : TargetData.Blank;
     }
 
     public override void OnTargetStateChanged(BehaviorTarget changedTarget)
@@ -637,7 +637,7 @@ public class DropOffItem : MoveItem
                     p = h;
                     minDistance = distance;
                 }
-                else if(val == bestValue && distance < minDistance)
+                else if(val > 0f && val == bestValue && distance < minDistance)
                 {
                     p = h;
                     minDistance = distance;
