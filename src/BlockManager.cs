@@ -459,7 +459,7 @@ public class BlockManager : MonoBehaviour {
         TerrainColumn c;
         GridPos key = new GridPos(b.Position.x, 0, b.Position.z);
 
-        if (terrainColumns.TryGetValue(key, out c)) {
+        if (terrainColumns.TryGetValue(key, out c) && c != null) {
             return c.globalMin;
         }
 
@@ -468,12 +468,12 @@ public class BlockManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// y is scaled by blockHeight, which assumes world y is measured in block-height units.
+    /// y is divided by blockHeight to turn world height into a block row.
     /// </summary>
     public static GridPos ClosestBlockPos(Vector3 vector) {
         return new GridPos(
             Mathf.FloorToInt(vector.x),
-            Mathf.FloorToInt(vector.y * GridPos.blockHeight),
+            Mathf.FloorToInt(vector.y / GridPos.blockHeight),
             Mathf.FloorToInt(vector.z)
         );
     }
@@ -1036,8 +1036,8 @@ public class BlockManager : MonoBehaviour {
 
     /// <summary>
     /// Walks the cursor's preview path and links each cell to the next and the previous one with
-    /// pipe directions. Only cells that have no path yet get a new structure and are charged, from
-    /// shared storage regardless of the inventory mode.
+    /// pipe directions. Only cells that do not hold such a path or pipe yet get a new structure and
+    /// are charged, from shared storage regardless of the inventory mode.
     /// </summary>
     public void CreatePipesFromCursor(StructureType structureType, GridPos start, GridPos end) {
 
@@ -1052,7 +1052,7 @@ public class BlockManager : MonoBehaviour {
 			bool isStart = i == 0;
             bool isEnd = i == positions.Count - 1;
             Block b = GetBlock(pos);
-            if (b == null || null == b.pathStructure) {
+            if (b == null || (isPath ? null == b.pathStructure : null == b.structure)) {
                 CreateStructure(structureType, pos, 0, false);
                 GameManager.Instance.SubtractFromShared(Crafting.GetStructureCost(structureType));
             }
@@ -1907,7 +1907,7 @@ public class BlockManager : MonoBehaviour {
         WaterBlock w;
 		Block b = GetBlock(position);
 		if (b == null) {
-            b = new Block();
+            b = CreateEmptyBlock(position);
             Vector3 pos = position.WorldVector;
             GameObject g = Instantiate(waterBlockPrefab, pos, Quaternion.identity);
             w = g.GetComponent<WaterBlock>();
