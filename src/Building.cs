@@ -2195,8 +2195,16 @@ public class Building : BehaviorTarget
     {
         if(productionState == ProductionState.OutputFull)
         {
-            // After everything is loaded, blocked buildings check their inputs once more.
-            CalcProductionState();
+            // After everything is loaded, blocked buildings check once more: a finished cycle
+            // resumes if there is output space, otherwise inputs are checked.
+            if (null != currentlyProducingRecipe)
+            {
+                TryBeginProduction();
+            }
+            else
+            {
+                CalcProductionState();
+            }
         } else if(null == currentlyProducingRecipe && productionState == ProductionState.InputStarved)
         {
             //For cloth interaction - might want to do this for other buildings
