@@ -303,6 +303,9 @@ public class BuildingManager : MonoBehaviour {
 					if (!candidate.inventory.isStorage) {
 						foundNonStorage = true;
 					}
+					else {
+						foundStorage = true;
+					}
 				}
 			}
 		}
