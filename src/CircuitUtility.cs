@@ -8,9 +8,9 @@ public class CircuitUtility : MonoBehaviour {
             case ColorType.Red:
                 return Color.red;
             case ColorType.Orange:
-                // Orange is drawn with the same RGB values as Color.yellow, which is (1, 0.92,
-                // 0.016), only slightly different.
-                return new Color(1.0f, 1.0f, 0.0f);
+                // Orange is drawn halfway between red and yellow, so it stays distinct from
+                // Color.yellow, which is (1, 0.92, 0.016).
+                return new Color(1.0f, 0.5f, 0.0f);
             case ColorType.Yellow:
                 return Color.yellow;
             case ColorType.Green:
