@@ -113,6 +113,7 @@ public class CursorTarget {
 		}
 		return isAssigned
 			&& gameObject == otherTarget.gameObject
+			&& (null != gameObject || actionPosition.Matches(otherTarget.actionPosition))
 			&& cursorHitGridY == otherTarget.cursorHitGridY
 			&& cursorHitDir == otherTarget.cursorHitDir;
 	}
@@ -181,8 +182,12 @@ public class CursorTarget {
 			return false;
 		}
 
-		if (null != behaviorTarget || null != pathStructure || null != overlayStructure) {
+		if (null != behaviorTarget || null != overlayStructure) {
 			return true;
+		}
+		// Path structures pick their action cell from the face hit, as in Set.
+		if (null != pathStructure) {
+			return otherHitDir == cursorHitDir;
 		}
 		// For block-cursor structures the face hit decides the action cell, so a change of
 		// direction is a new target.
@@ -224,6 +229,15 @@ public class CursorTarget {
 	}
 
 	public void Copy(CursorTarget other) {
+		if (null == other.gameObject && other.isAssigned) {
+			Clear();
+			isAssigned = true;
+			actionPosition = other.actionPosition;
+			hitPos = other.hitPos;
+			hitVector = other.hitVector;
+			LoadTargetsFromPosition(actionPosition);
+			return;
+		}
 		Set(other.gameObject, other.hitVector, other.cursorHitGridY, other.cursorHitDir);
 	}
 
