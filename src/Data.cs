@@ -191,15 +191,14 @@ public class Data {
 
         // Natural resources are listed before this loop runs, so every filter whose physical items
         // include at least one natural resource is itself added to naturalResources. The flag is
-        // set by any natural resource in physicalItemTypes, not only by items that match this
-        // filter.
+        // set only by natural resources in physicalItemTypes that match this filter.
         foreach (var kvp in itemFilterMap) {
             bool noMapCategorySkipped = false;
             foreach (var t in physicalItemTypes) {
                 if (Item.MatchesFilter(t, kvp.Key)) {
                     kvp.Value.Add(t);
                 }
-                if (naturalResources.Contains(t)) {
+                if (Item.MatchesFilter(t, kvp.Key) && naturalResources.Contains(t)) {
                     noMapCategorySkipped = true;
                 }
             }
