@@ -171,10 +171,10 @@ public class Item {
         // it goes to the player or becomes gold and never enters toInv.
         fromInv.RemoveItem(type, desiredCount);
 
-        // A consuming destination turns the drop into gold worth one item's sell value, whatever
-        // desiredCount is; 3 Bread still gives 15 gold.
+        // A consuming destination turns the drop into gold worth the sell value of every item
+        // moved; 3 Bread gives 45 gold.
         if (GameManager.convertBaseDropoffToGold && toInv.consumesItems) {
-            GameManager.Instance.ModifyPlayerResource(ItemType.Gold, SellValueForItem(type));
+            GameManager.Instance.ModifyPlayerResource(ItemType.Gold, SellValueForItem(type) * desiredCount);
         }
         else if (type == ItemType.Gold && toInv == GameManager.PlayerInventory) {
             GameManager.Instance.ModifyPlayerResource(ItemType.Gold, desiredCount);
