@@ -809,7 +809,7 @@ public class ItemAgent : ItemConveyor
         AddDropoffBehavior(pickupTarget, null, harvestTypes);
         harvest.AssignDropoff(pickupTarget);
 
-        DropOffItem dropoff = gameObject.GetComponent<DropOffItem>();
+        DropOffItem dropoff = commandBehaviors[commandBehaviors.Count - 1] as DropOffItem;
         if (null != dropoff)
         {
             dropoff.startPosition = harvestTarget.position.WorldVector;
