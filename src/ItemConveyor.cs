@@ -549,8 +549,9 @@ public class ItemConveyor : BehaviorTarget {
 
 		if(null == inventory) {
 			Debug.LogError("NULL INVENTORY WHEN TRYING TO SAVE CONVEYOR DATA!");
+		} else {
+			data.inventory = inventory.itemSlotList.itemSlots;
 		}
-		data.inventory = inventory.itemSlotList.itemSlots;
 		
 		TransformData transformData = new TransformData(transform);
 		data.transformDataString = transformData.ToString();
