@@ -213,7 +213,7 @@ public class NavManager : MonoBehaviour
         TerrainColumn column = BlockManager.Instance.GetTerrain(node);
         if (column != null)
         {
-            int minY = Mathf.Max(column.globalMinBlockY, node.y);
+            int minY = Mathf.Min(column.globalMinBlockY, node.y);
             for (int i = minY; i < BlockManager.Instance.heightRadius; i++)
             {
                 checkNodeData = GetData(new GridPos(node.x, i, node.z));
@@ -689,6 +689,10 @@ public class NavManager : MonoBehaviour
             // Steps back one link. The list is built front-first, so index 0 ends as startNode and
             // the last entry is the matched node.
             visittedNavigationNode = visittedNavigationNode.searchParent;
+            if (null == visittedNavigationNode)
+            {
+                break;
+            }
             ManaPipe.QueueDebug(visittedNavigationNode, visittedNavigationNode.searchParent, Color.blue);
 
             bestPath.Insert(0, visittedNavigationNode);
