@@ -70,7 +70,7 @@ public class OneWayModifier : Structure {
                         if (i == current.derivedOneWayDirection) {
                             int neighborPreferredDir = neighbor.DirToMatchingNeighborExcluding(current);
                             if (neighborPreferredDir == -1) {
-                                neighbor.derivedOneWayDirection = i; // this tile is a dead end, it's pointed at us now, but it can flip around.
+                                neighbor.derivedOneWayDirection = GridData.Inverse(i); // this tile is a dead end, it's pointed at us now, but it can flip around.
                             } else {
                                 neighbor.derivedOneWayDirection = neighborPreferredDir;
                             }
