@@ -120,7 +120,8 @@ public class Person : ItemAgent {
     public void TryDrinkWater() {
         if (inventory.Count(ItemType.Water) > 0) {
             inventory.RemoveItem(ItemType.Water);
-            water -= 60;
+            water += 60;
+            needsWater = false;
         } else {
             needsWater = true;
         }
