@@ -387,7 +387,7 @@ public class PropertyList {
         List<ItemType> ret = new List<ItemType>();
 
         string itemList = GetProperty(key);
-        if (itemList == null)
+        if (string.IsNullOrEmpty(itemList))
             return ret;
 
         // Every piece is passed to Item.Deserialized, with no filter for empty pieces.
