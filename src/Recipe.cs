@@ -51,6 +51,7 @@ public class Recipe {
 		inputs.Clear();
 		outputs.Clear();
 		requirements.Clear();
+		enabled = true;
 
 		LoadRecipe(type);
 
