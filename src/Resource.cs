@@ -14,7 +14,7 @@ public class Resource : MonoBehaviour
         // Lifetime counts game time, so pausing or speed changes affect it.
         timeAlive += TimeManager.deltaGameTime;
         if (timeAlive > 30) {
-            Destroy (this);
+            Destroy (gameObject);
         }
     }
 }
