@@ -97,9 +97,8 @@ public class TerrainGenUIParameter : ListItem
 
 		inputField.text = floatProperty.ToString();
 
-		// The range is tested against the slider's previous limits, before the new min and max are
-		// assigned below.
-		if(Mathf.Abs(Mathf.Abs(slider.maxValue) - Mathf.Abs(slider.minValue)) <= 2f)
+		// The range is tested against the new min and max, which are assigned to the slider below.
+		if(Mathf.Abs(Mathf.Abs(sliderMax) - Mathf.Abs(sliderMin)) <= 2f)
 		{
 			//dealing with a smaller range, add more slider precision
 			sliderDivisor = 100f;
