@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
+using System.Globalization;
 
 public class TransformData
 {
@@ -31,13 +32,13 @@ public class TransformData
     public TransformData(string s)
     {
         string[] split = s.Split(',');
-        pX = float.Parse(split[0]);
-        pY = float.Parse(split[1]);
-        pZ = float.Parse(split[2]);
-        rX = float.Parse(split[3]);
-        rY = float.Parse(split[4]);
-        rZ = float.Parse(split[5]);
-        rW = float.Parse(split[6]);
+        pX = float.Parse(split[0], CultureInfo.InvariantCulture);
+        pY = float.Parse(split[1], CultureInfo.InvariantCulture);
+        pZ = float.Parse(split[2], CultureInfo.InvariantCulture);
+        rX = float.Parse(split[3], CultureInfo.InvariantCulture);
+        rY = float.Parse(split[4], CultureInfo.InvariantCulture);
+        rZ = float.Parse(split[5], CultureInfo.InvariantCulture);
+        rW = float.Parse(split[6], CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -57,7 +58,7 @@ public class TransformData
 
     public override string ToString()
     {
-        return string.Format("{0},{1},{2},{3},{4},{5},{6}", pX, pY, pZ, rX, rY, rZ, rW);
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6}", pX, pY, pZ, rX, rY, rZ, rW);
     }
 
     public Vector3 GetPosition()
