@@ -102,7 +102,7 @@ public class WaterColumn : MonoBehaviour
         for (int i = 0;i<4;i++)
         {
             globalBaselines[i] = offset;
-            internalEdges[i] = Position.y + parentDuct.LocalHeightForSide(i);
+            internalEdges[i] = (Position.y + parentDuct.LocalHeightForSide(i)) * GridPos.blockHeight;
         }
     }
 
