@@ -203,7 +203,7 @@ public class NavManager : MonoBehaviour
         // Rounds to the nearest cell. If there is no data there, it scans upward in the same
         // column, starting from the lower of the column's floor and this y, and returns the first
         // cell found.
-        GridPos node = new GridPos(Mathf.RoundToInt(vector.x), Mathf.RoundToInt(vector.y), Mathf.RoundToInt(vector.z));
+        GridPos node = new GridPos(Mathf.RoundToInt(vector.x), Mathf.RoundToInt(vector.y / GridPos.blockHeight), Mathf.RoundToInt(vector.z));
         NavData checkNodeData = GetData(node);
         if (null != checkNodeData)
         {
