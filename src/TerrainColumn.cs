@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// One terrain cell of a chunk. The four corner heights are world heights, indexed like the diagonal
@@ -87,7 +89,7 @@ public class TerrainColumn {
 	}
 
 	public string DataString() {
-		return string.Join(",", globalCorners);
+		return string.Join(",", globalCorners.Select(corner => corner.ToString(CultureInfo.InvariantCulture)));
 	}
 
 	// Costs count the block steps of change: raising a flat column by one block is 1.

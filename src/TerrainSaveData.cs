@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
+using System.Globalization;
 
 public class TerrainSaveData
 {
@@ -42,7 +43,7 @@ public class TerrainSaveData
                 float value;
                 // Entries that fail to parse keep their default of 0, so "1.5,x,2,3" restores
                 // corners 1.5, 0, 2, 3.
-                if (float.TryParse(split[i], out value))
+                if (float.TryParse(split[i], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
                     cornerInfo[i] = value;
                 }
