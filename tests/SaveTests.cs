@@ -59,6 +59,32 @@ public class SaveTests {
 		Assert.False(gm.isLoading);
 	}
 
+	// A mill stopped with a finished plank and no room for it keeps that cycle through a save, and the wood
+	// waiting for the next one.
+	[Fact]
+	public void AMillWaitingForRoomKeepsItsFinishedCycleThroughASave() {
+		Boot();
+		Run("mouse 640 5000", "key F10", "press Quit to Main Menu", "press Quit Without Saving", "press New Game", "press Create");
+		GridPos millPos = BlockManager.Instance.baseOrigin.Offset(new GridPos(5, 0, 0));
+		Building mill = BlockManager.Instance.CreateBuildingFromCursor(BuildingType.LumberMill, millPos, 0);
+		ItemSlot output = mill.inventory.itemSlotList.itemSlots.First(slot => slot.type == SlotType.Output);
+		output.filledItemType = ItemType.Plank;
+		output.itemCount = output.itemCapacity;
+		mill.inventory.AddItem(ItemType.Wood, 2);
+		mill.OnInventoryChanged();
+		Run("wait 6");
+		mill.inventory.AddItem(ItemType.Wood, 2);
+		mill.OnInventoryChanged();
+		Assert.Equal(ProductionState.OutputFull, mill.productionState);
+
+		Run("key F10", "press Save", "type one", "key F10", "press Load", "press one");
+		mill = BlockManager.Instance.GetBlock(millPos).building;
+		Assert.Equal(ProductionState.OutputFull, mill.productionState);
+		Assert.Equal(1f, mill.currentlyProducingRecipe.progress);
+		Assert.Equal(2, mill.inventory.Count(ItemType.Wood));
+		Assert.Null(Player.LastException);
+	}
+
 	[Fact]
 	public void LoadReportsMissingAndBrokenFilesBeforeTouchingTheWorld() {
 		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
