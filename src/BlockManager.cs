@@ -2016,7 +2016,7 @@ public class BlockManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Raises (clampDirection 8), lowers (9) or flattens (any other value) one terrain column to
+    /// Raises (clampDirection dirUp), lowers (dirDown) or flattens (any other value) one terrain column to
     /// worldHeight, charging per unit of change. The steps run in a fixed order: obstruction check,
     /// cost, reshape the column and its 8 neighbours, reposition what stands on them, rebuild
     /// metadata, then reseat agents. Reseating before ProcessMetadataQueue would look up nav data
@@ -2047,10 +2047,10 @@ public class BlockManager : MonoBehaviour {
         int changeAmount;
         ItemList cost;
 
-        if (clampDirection == 8) {
+        if (clampDirection == GridData.dirUp) {
             changeAmount = c.AmountToFillToGlobalHeight(worldHeight);
             cost = Crafting.CostForCursorTool(CursorTool.BlockUp);
-        } else if (clampDirection == 9) {
+        } else if (clampDirection == GridData.dirDown) {
             changeAmount = c.AmountToClampToGlobalHeight(worldHeight);
             cost = Crafting.CostForCursorTool(CursorTool.BlockDown);
         } else {
@@ -2072,9 +2072,9 @@ public class BlockManager : MonoBehaviour {
 
         // CREATE REMAPPING
         int originalMinBlockY = c.globalMinBlockY;
-        if (clampDirection == 8) {
+        if (clampDirection == GridData.dirUp) {
             c.FillToGlobalHeight(worldHeight);
-        } else if (clampDirection == 9) {
+        } else if (clampDirection == GridData.dirDown) {
             c.ClampToGlobalHeight(worldHeight);
         } else {
             c.SetCornersToGlobalHeight(worldHeight, true);
@@ -2093,18 +2093,18 @@ public class BlockManager : MonoBehaviour {
                 // neighbours, which share a single corner. The side or corner to edit is the
                 // inverse of the offset direction, because it is the one that faces this column.
                 if (x < 4) {
-                    if (clampDirection == 8) {
+                    if (clampDirection == GridData.dirUp) {
                         t.RaiseHeightForCornersOnSide(GridData.Inverse(x), worldHeight);
-                    } else if (clampDirection == 9) {
+                    } else if (clampDirection == GridData.dirDown) {
                         t.LowerHeightForCornersOnSide(GridData.Inverse(x), worldHeight);
                     } else {
                         t.SetHeightForCornersOnSide(GridData.Inverse(x), worldHeight, true);
                     }
                     t.ApplyHeightsToMesh(true);
                 } else {
-                    if (clampDirection == 8) {
+                    if (clampDirection == GridData.dirUp) {
                         t.RaiseCorner(GridData.Inverse(x - 4), worldHeight);
-                    } else if (clampDirection == 9) {
+                    } else if (clampDirection == GridData.dirDown) {
                         t.LowerCorner(GridData.Inverse(x - 4), worldHeight);
                     } else {
                         t.SetCorner(GridData.Inverse(x - 4), worldHeight, true);
@@ -2690,9 +2690,9 @@ public class BlockManager : MonoBehaviour {
         int inverse = GridData.Inverse(offsetDir);
         if (!Structure.HasExternalAnchorInGlobalDir(s.type, inverse, s.facingDir)) { return false; }
 
-        // Anchoring down onto a structure, through direction 9, also needs a walkable top, except
+        // Anchoring down onto a structure, through dirDown, also needs a walkable top, except
         // for block-cursor types.
-        if (offsetDir == 9 
+        if (offsetDir == GridData.dirDown 
         && !Structure.UsesBlockCursor(type) 
         && Structure.PathTypeForStructureTop(s.type) == NavPathType.None) {
             return false;

@@ -306,7 +306,7 @@ public class CursorTarget {
 			if (CustomCursor.Instance.cursorTool == CursorTool.RemoveBlock
 			 || CustomCursor.Instance.cursorTool == CursorTool.RemoveBlockFilter) {
 				// check for top action (e.g. removing overheads slightly easier)
-				if (cursorHitDir == 8) {
+				if (cursorHitDir == GridData.dirUp) {
 					// Acting upwards only applies when a block exists above, so a removal never
 					// targets an empty cell.
 					Block upperBlock = BlockManager.Instance.GetBlock(structure.block.Position.Up);
@@ -317,7 +317,7 @@ public class CursorTarget {
 			} else if (CustomCursor.Instance.primaryCursorMode == CustomCursorMode.BlockStructure) {
 				// in block mode, we can always action the structure's adjacent block
 				actionUpwards = true;
-			} else if (cursorHitDir == 8 && Structure.PathTypeForStructureTop(structure.type) != NavPathType.None) {
+			} else if (cursorHitDir == GridData.dirUp && Structure.PathTypeForStructureTop(structure.type) != NavPathType.None) {
 				// top action, structure type has an external path
 				actionUpwards = true;
 			}
@@ -354,7 +354,7 @@ public class CursorTarget {
 			// Buildings and conveyors are compared by height and direction in Matches, so these
 			// are normalised to the action height and a top hit.
 			cursorHitGridY = actionPosition.y;
-			cursorHitDir = 8;
+			cursorHitDir = GridData.dirUp;
 		} else if (null != conveyor) {
 			NavData cNode = conveyor.occupiedNode;
 			if (null != cNode) {
@@ -365,7 +365,7 @@ public class CursorTarget {
 				hitPos = GridPos.Zero;
 			}
 			cursorHitGridY = actionPosition.y;
-			cursorHitDir = 8;
+			cursorHitDir = GridData.dirUp;
 		} else if (IsTerrainTarget()) {
 			GridPos tPos = TerrainPosFromVector(hitVector);
 			actionPosition = tPos;
@@ -391,7 +391,7 @@ public class CursorTarget {
 			actionPosition = GridPos.Zero;
 			hitPos = GridPos.Zero;
 			cursorHitGridY = actionPosition.y;
-			cursorHitDir = 8;
+			cursorHitDir = GridData.dirUp;
 		}
 
 		// An item icon redirects the target to its row's displayed target and that target's
@@ -401,7 +401,7 @@ public class CursorTarget {
 			behaviorTarget = itemTargetIcon.parentTargetRow.displayedTarget;
 			building = behaviorTarget.GetComponent<Building>();
 			actionPosition = building.block.Position;
-			cursorHitDir = 8;
+			cursorHitDir = GridData.dirUp;
 			cursorHitGridY = actionPosition.y;
 		}
 

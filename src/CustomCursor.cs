@@ -2121,24 +2121,24 @@ public partial class CustomCursor : MonoBehaviour
         if (tool == CursorTool.BlockUp) {
             if (action.selectionResult == SelectionResult.Valid) {
                 holdHeightRestriction = targetCreateTerrainHeight;
-                blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, 8);
+                blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, GridData.dirUp);
                 SetCursorEntityAsIgnore();
             }
         } else if (tool == CursorTool.BlockDown) {
             if (highlightedTarget.isAssigned && action.selectionResult == SelectionResult.Valid) {
                 holdHeightRestriction = targetRemoveTerrainHeight;
-                blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, 9);
+                blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, GridData.dirDown);
             }
         } else if (tool == CursorTool.FlattenUp) {
             if (action.selectionResult == SelectionResult.Valid) {
                 holdHeightRestriction = blockManager.GetTerrain(highlightedActionPos).globalMax;
-                blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, -1);
+                blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, GridData.dirNone);
                 SetCursorEntityAsIgnore();
             }
         } else if (tool == CursorTool.FlattenDown) {
             if (highlightedTarget.isAssigned && action.selectionResult == SelectionResult.Valid) {
                 holdHeightRestriction = blockManager.GetTerrain(highlightedActionPos).globalMin;
-                blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, -1);
+                blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, GridData.dirNone);
             }
         } else if (tool == CursorTool.Water) {
             if (action.selectionResult == SelectionResult.Valid) {
@@ -2369,13 +2369,13 @@ public partial class CustomCursor : MonoBehaviour
 
             if (action.selectionResult == SelectionResult.Valid) {
                 if (action.cursorTool == CursorTool.BlockUp) {
-                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, 8);
+                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, GridData.dirUp);
                 } else if (action.cursorTool == CursorTool.BlockDown) {
-                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, 9);
+                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, GridData.dirDown);
                 } else if (action.cursorTool == CursorTool.FlattenUp) {
-                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, -1);
+                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedActionPos, holdHeightRestriction, GridData.dirNone);
                 } else if (action.cursorTool == CursorTool.FlattenDown) {
-                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, -1);
+                    blockManager.ClampOrFillTerrainToWorldHeight(highlightedTarget.hitPos, holdHeightRestriction, GridData.dirNone);
                 } else if (action.cursorTool == CursorTool.Water) {
                     WaterManager.Instance.AddWater(highlightedActionPos);
                     return;

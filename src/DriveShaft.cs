@@ -59,8 +59,8 @@ public class DriveShaft : AgentPath
             shaftRender.SetActive(true);
             shaftRender.transform.rotation = GridData.RotationForDir(connectionDir);
 
-            // Directions 8 and 9 get half-length shafts on the local z axis.
-            if (connectionDir == 8 || connectionDir == 9)
+            // Up and down get half-length shafts on the local z axis.
+            if (connectionDir == GridData.dirUp || connectionDir == GridData.dirDown)
             {
                 shaftRender.transform.localScale = new Vector3(1, 1, .5f);
             }
