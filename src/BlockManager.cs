@@ -2016,8 +2016,8 @@ public class BlockManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Raises (clampDirection dirUp), lowers (dirDown) or flattens (any other value) one terrain column to
-    /// worldHeight, charging per unit of change. The steps run in a fixed order: obstruction check,
+    /// Raises (clampDirection dirUp), lowers (dirDown) or flattens (any other value) one terrain
+    /// column to worldHeight, charging per unit of change. The steps run in a fixed order: obstruction check,
     /// cost, reshape the column and its 8 neighbours, reposition what stands on them, rebuild
     /// metadata, then reseat agents. Reseating before ProcessMetadataQueue would look up nav data
     /// that has not been rebuilt yet.
