@@ -73,8 +73,8 @@ public class MeshTester : MonoBehaviour {
 
         uv0 = new Vector2(0f ,0f);
         uv1 = new Vector2(0f, 1f);
-        uv2 = new Vector2(1f, 0f);
-        uv3 = new Vector2(1f, 1f);
+        uv2 = new Vector2(1f, 1f);
+        uv3 = new Vector2(1f, 0f);
 
         if (useDynamic)
         {
